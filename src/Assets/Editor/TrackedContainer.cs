@@ -1,0 +1,22 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class TrackedContainer : MonoBehaviour
+{
+    public bool pickedUpByCrane;
+
+    public virtual void Update()
+    {
+        if (((Component) this).transform.parent != null)
+            pickedUpByCrane = true;
+    }
+
+    public virtual void Awake()
+    {
+    }
+
+    public virtual void Main()
+    {
+    }
+}

@@ -1,0 +1,16 @@
+[System.Serializable]
+public class CraneControls
+{
+	public float shift;
+
+	public float fold;
+
+	public float foldDrive;
+
+	public float cartMovement;
+
+	public float hookMovement;
+
+	public float hookShift;
+
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class ShipControls
+{
+    public double thrust;
+    public double steer;
+}

@@ -1,0 +1,12 @@
+using System;
+
+[Serializable]
+public class ShipControlsR
+{
+	public double thrust;
+	public double steer;
+
+	public ShipControlsR()
+	{
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+using UnityScript.Lang;
+
+[Serializable]
+public enum ISubPage
+{
+    Instructions,
+    Keyboard,
+    Joystick
+}

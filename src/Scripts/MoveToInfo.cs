@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class MoveToInfo
+{
+    public int nextPtIdx;
+
+    public object traj;
+}

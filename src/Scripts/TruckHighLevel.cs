@@ -1,0 +1,12 @@
+using System;
+using UnityScript.Lang;
+
+[Serializable]
+public enum TruckHighLevel
+{
+    MoveToLoad,
+    WaitForContainer,
+    MoveToExit,
+    MoveToCrane,
+    Idle
+}

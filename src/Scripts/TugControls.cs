@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class TugControls
+{
+    public double thrust;
+
+    public double steer;
+}

@@ -1,0 +1,14 @@
+using System;
+using UnityScript.Lang;
+
+[Serializable]
+public enum TugCommand
+{
+    Idle,
+    DriveOnRightSide,
+    DriveOnLeftSide,
+    MoveTo,
+    StayFixedRel,
+    Kinematic,
+    Nothing
+}
