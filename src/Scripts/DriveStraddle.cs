@@ -30,6 +30,8 @@ public class DriveStraddle : MonoBehaviour
 
     public bool ClampPosition;
 
+    public bool PickupMode = true;
+
     private bool isCameraActive;
 
     private bool isControlled;

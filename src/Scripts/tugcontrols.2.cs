@@ -2,6 +2,8 @@ using System;
 using Boo.Lang;
 using UnityEngine;
 using UnityScript.Lang;
+using Array = UnityScript.Lang.Array;
+using Runtime = Boo.Lang.Runtime;
 
 [Serializable]
 public class TugboatBehavior : MonoBehaviour

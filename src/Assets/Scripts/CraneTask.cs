@@ -3,13 +3,11 @@ using UnityEngine;
 
 public enum CraneHighLevel {Idle, Hoist, changeRow, changeCol};
 
-public enum CraneOpStates {Transition, Trolley, Gantry, Hoist, Wait};
 public enum CraneLowLevel {Transition, Hoist_Down, Hoist_Up, GantryBackward, GantryForward, TrolleyRight, TrolleyLeft, Wait};
 
 public enum CraneSafetyStates {Safe, MaxGantry, MaxTrolley, MaxHoist};
 public enum HoistSafetyStates {Safe, Top, Bottom, Obstacle};
 
-public enum TaskStatus {NoTask, InProgress, Done};
 
 [Serializable]
 public class ShipStackType {

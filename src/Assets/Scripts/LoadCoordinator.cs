@@ -30,7 +30,7 @@ public class LoadCoordinator : MonoBehaviour {
 		
 		//Add all Straddles here.. currently operating on the idea that all straddles outside initial ones will be spawned
 		var Vehicles = (UnityScript.Lang.Array)((Globals)GetComponent(typeof(Globals))).getVehicles();
-		foreach(Component veh in Vehicles) {
+		foreach(GameObject veh in Vehicles) {
 			if(((GlobalInterface)veh.GetComponent(typeof(GlobalInterface))).VehicleType == "Straddle") {
 				AddStraddle(veh.transform);
 			}
@@ -59,9 +59,9 @@ public class LoadCoordinator : MonoBehaviour {
 	}
 	
 	public virtual void GiveAssignment (Transform straddle) {
-		((StraddleAI)straddle.GetComponent(typeof(StraddleAI))).block = Random.value * 3;
+		((StraddleAI)straddle.GetComponent(typeof(StraddleAI))).block = (int)(Random.value * 3);
 		if(((StraddleAI)straddle.GetComponent(typeof(StraddleAI))).block<1 || ((StraddleAI)straddle.GetComponent(typeof(StraddleAI))).block>3)
 			((StraddleAI)straddle.GetComponent(typeof(StraddleAI))).block = 1;
-		((StraddleAI)straddle.GetComponent(typeof(StraddleAI))).row = Random.value * 14 + 1;
+		((StraddleAI)straddle.GetComponent(typeof(StraddleAI))).row = (int)(Random.value * 14 + 1);
 	}
 }

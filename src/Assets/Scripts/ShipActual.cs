@@ -74,7 +74,7 @@ public class ShipActual : MonoBehaviour
         tug1Sc = tug1.GetComponent(typeof(TugboatBehavior));
         tug2Sc = tug2.GetComponent(typeof(TugboatBehavior));
         camScLook = theCam.GetComponent(typeof(SmoothLookAt));
-        camScOrbit = theCam.GetComponent(typeof(CustomMouseOrbit));
+        camScOrbit = theCam.GetComponent(typeof(PortCamControl));
         messageQueue = new Array();
         Time.timeScale = 0;
         ((FillContainer) GetComponent(typeof(FillContainer))).Fill();

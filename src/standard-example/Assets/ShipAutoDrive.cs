@@ -17,7 +17,7 @@ public class ShipAutoDrive : UnityEngine.MonoBehaviour {
 	private TugboatBehavior tug1Sc;
 	private TugboatBehavior tug2Sc;
 	private SmoothLookAt camScLook;
-	private CustomMouseOrbit camScOrbit;
+	private PortCamControl camScOrbit;
 	private UnityEngine.Vector3 tug1Rel;
 	private UnityEngine.Vector3 tug2Rel;
 	private object prev_err;
@@ -47,7 +47,7 @@ public class ShipAutoDrive : UnityEngine.MonoBehaviour {
 		tug1Sc = (TugboatBehavior)tug1.GetComponent(typeof(TugboatBehavior));
 		tug2Sc = (TugboatBehavior)tug2.GetComponent(typeof(TugboatBehavior));
 		camScLook = (SmoothLookAt)theCam.GetComponent(typeof(SmoothLookAt));
-		camScOrbit = (CustomMouseOrbit)theCam.GetComponent(typeof(CustomMouseOrbit));
+		camScOrbit = (PortCamControl)theCam.GetComponent(typeof(PortCamControl));
 		messageQueue = new UnityScript.Lang.Array();
 		UnityEngine.Time.timeScale = 0;
 		UnityScript.Lang.UnityRuntimeServices.Invoke(this.GetComponent(typeof(FillContainer)), "Fill", new object[] {  }, typeof(UnityEngine.MonoBehaviour));

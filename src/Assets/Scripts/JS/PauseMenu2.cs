@@ -1,11 +1,3 @@
-public enum Page {
-	Instructions, Options, GameOver, Main
-}
-
-public enum ISubPage {
-	Instructions, Keyboard, Joystick
-}
-
 [System.Serializable]
 public class PauseMenu2 : UnityEngine.MonoBehaviour {
 	public bool menuMode;
