@@ -5,7 +5,7 @@ using System.Collections;
 public class MiniMap : MonoBehaviour {
 	public Camera MiniMapCam;
 	
-	public virtual void Start () { }
+	public virtual void Start () { StartCoroutine(RenderTimer()); }
 	
 	public virtual IEnumerator RenderTimer () {
 		while(true) {
