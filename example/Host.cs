@@ -137,7 +137,7 @@ public static class Host
             if (depth > 0) return type.Name + "(" + items.Count + ")";
             return "[" + string.Join(", ", items.Take(8).Select(x => Fmt(x, depth + 1))) + (items.Count > 8 ? ", ... " + items.Count : "") + "]";
         }
-        if (type.IsClass && type.IsSerializable && type.Namespace == null)
+        if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.Namespace == null)
         {
             if (depth > 0) return type.Name;
             return "{" + string.Join(", ", type.GetFields(BindingFlags.Public | BindingFlags.Instance)

@@ -29,7 +29,7 @@ public static class Level3
         Box(c, V(0, 1.3f, 0), V(2.44f, 2.6f, 12.2f), false);
         Add<Rigidbody>(c);
         Add<AudioSource>(c);
-        Add<ContainerScript>(c);
+        Art(Add<ContainerScript>(c));
         return c;
     }
 
@@ -64,7 +64,7 @@ public static class Level3
     {
         GameObject crane = Obj(name, pos);
         Add<GlobalInterface>(crane);
-        CraneControl cc = Add<CraneControl>(crane);
+        CraneControl cc = Art(Add<CraneControl>(crane));
         Add<CraneManual>(crane);
         Add<AudioSource>(crane);
         cc.anim = Add<Animation>(crane);
@@ -167,21 +167,12 @@ public static class Level3
         return net;
     }
 
-    // the object GlobalCameraControl sits on, with its free-view camera
-    public static GlobalCameraControl CameraControl(string camName)
-    {
-        GameObject ctl = Obj("GlobalCameraControl", Vector3.zero);
-        GlobalCameraControl gcc = Add<GlobalCameraControl>(ctl);
-        gcc.GlobalCamera = Cam(camName, ctl, V(150, 120, 300));
-        return gcc;
-    }
-
     public static void Build()
     {
         Add<GlobalVehiclesScript>(Obj("GlobalVehicles", Vector3.zero));
         Transform[] conts = Containers(3);
         // SimInit only fills the Drivables of this one; its free-view GUI stays off in the crane game
-        GlobalCameraControl gcc = CameraControl("GlobalCamera");
+        GlobalCameraControl gcc = Level2.CameraControl().GetComponent<GlobalCameraControl>();
         gcc.enabled = false;
 
         Vector3[] route = { V(140, 32, 390), V(130, 32, 395), V(123, 32, 402), V(121, 32, 410), V(121, 32, 420), V(121, 32, 472) };
@@ -210,12 +201,10 @@ public static class Level3
         init.contTemplate = conts;
         init.ship1Template = Ship();
         init.globCamControlGO = gcc.gameObject;
-        PauseMenu pause = Add<PauseMenu>(sim);
+        PauseMenu pause = Art(Add<PauseMenu>(sim));
         pause.myFile = Text("Instructions.txt");
         pause.StartCam = startCam.transform;
-        pause.KeyboardLayout = Blank();
-        pause.JoystickLayout = Blank();
-        CraneArcadeCoordinator game = Add<CraneArcadeCoordinator>(sim);
+        CraneArcadeCoordinator game = Art(Add<CraneArcadeCoordinator>(sim));
         game.TheCrane = crane.transform;
         game.StraddleTemplate = straddle.transform;
         game.ContainerTemplate = conts;

@@ -46,7 +46,7 @@ public static class Level5
     {
         Add<GlobalVehiclesScript>(Obj("GlobalVehicles", Vector3.zero));
         Transform[] conts = Containers(3);
-        GlobalCameraControl gcc = CameraControl("Cam_Main");
+        GlobalCameraControl gcc = Level2.CameraControl().GetComponent<GlobalCameraControl>();
         Add<MainCameraMovement>(gcc.GlobalCamera);
 
         // roads: a lane past the cranes (x 150), one along the yard blocks (x 188), a spur east (the tractor's goal)
