@@ -44,7 +44,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool m_awake;   // Awake ran (or was due)
+        internal int m_awake;    // when Awake ran (1, 2, ...; 0: not yet): Start runs in this order
         internal bool m_started; // Start ran
         internal int m_born;     // frame in which it was made: Start waits for a later frame
 

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -18,6 +19,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
         static bool s_loading;
         internal static int s_frame;
+        static int s_awakened;
 
         sealed class Routine
         {
@@ -70,7 +72,7 @@ namespace UnityEngine
             MonoBehaviour[] due = s_deferred.ToArray();
             s_deferred.Clear();
             foreach (MonoBehaviour mb in due)
-                if (!mb.m_dead && !mb.m_go.m_template) { mb.m_awake = true; Call(mb, "Awake", null); }
+                if (!mb.m_dead && !mb.m_go.m_template) { mb.m_awake = ++s_awakened; Call(mb, "Awake", null); }
         }
 
         /// <summary>go and its children leave the scene: a prefab, never awaked, updated, found or hit.</summary>
@@ -95,9 +97,9 @@ namespace UnityEngine
             Time.Advance();
             Input.BeginFrame();
             GUI.BeginFrame();
-            foreach (MonoBehaviour mb in Scripts())
+            foreach (MonoBehaviour mb in Scripts().OrderBy(m => m.m_awake))
             {
-                if (mb.m_started || !mb.m_awake || mb.m_born >= s_frame || !Runs(mb)) continue;
+                if (mb.m_started || mb.m_awake == 0 || mb.m_born >= s_frame || !Runs(mb)) continue;
                 mb.m_started = true;
                 Call(mb, "Start", null);
             }
@@ -145,7 +147,7 @@ namespace UnityEngine
         {
             if (mb.m_go.m_template) return;
             if (s_loading) { s_deferred.Add(mb); return; }
-            mb.m_awake = true;
+            mb.m_awake = ++s_awakened;
             Call(mb, "Awake", null);
         }
 
