@@ -62,7 +62,7 @@ public static class Host
                         GUI.Click(string.Join(" ", t.Skip(1).Take(t.Length - 2)), k);
                     else GUI.Click(rest, 1);
                     break;
-                case "axis": Input.SetAxis(t[1], float.Parse(t[2], Inv)); break;
+                case "axis": Input.SetAxis(string.Join(" ", t.Skip(1).Take(t.Length - 2)), F(t[t.Length - 1])); break;
                 case "press": Input.SetButton(rest, true); toRelease.Add(rest); break;
                 case "hold": Input.SetButton(rest, true); break;
                 case "release": Input.SetButton(rest, false); break;
