@@ -618,7 +618,7 @@ public class FillContainer : MonoBehaviour {
 				p = (int)(UnityEngine.Random.value * 6);
 				if(numContainers > 500 && p < 3)
 					p = 5;
-				if (r < 2 && p > 3)
+				if (r < 3 && p > 3)
 					p = 3;
 				for (l = 1; l <= p; l ++){
 					
