@@ -344,7 +344,7 @@ public class CraneControl : MonoBehaviour
 	public virtual void Look(float ud, float lr)
 	{
 		CabinCamera.transform.Rotate(new Vector3(0.15f * ud, 0, 0));
-		CabinCamera.transform.Rotate(new Vector3(0.15f * lr, 0, 0));
+		CabinCamera.transform.Rotate(new Vector3(0, 0.15f * lr, 0));
 	}
 	
 

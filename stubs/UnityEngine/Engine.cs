@@ -284,7 +284,7 @@ namespace UnityEngine
         internal static void SendMessage(GameObject go, string message, object arg)
         {
             foreach (Component c in go.m_comps.ToArray())
-                if (c is MonoBehaviour mb && !mb.m_dead && !mb.m_marked) Call(mb, message, arg);
+                if (c is MonoBehaviour mb && !mb.m_dead) Call(mb, message, arg);
         }
 
         // A message method by name, declared by the script's class or a base class below MonoBehaviour;

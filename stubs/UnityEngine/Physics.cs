@@ -181,6 +181,9 @@ namespace UnityEngine
         static bool Live(Collider c) =>
             !c.m_dead && !c.m_marked && !c.m_go.m_dead && !c.m_go.m_marked && !c.m_go.m_template && c.m_go.activeInHierarchy;
 
+        // Destroy takes effect at the end of the frame: the step's other messages still reach a marked object, as in Unity.
+        static bool Kept(Collider c) => !c.m_dead && !c.m_go.m_dead;
+
         static List<Box> Boxes(Func<BoxCollider, bool> wanted, bool withBody)
         {
             var list = new List<Box>();
@@ -244,7 +247,7 @@ namespace UnityEngine
 
             foreach (Pair p in pairs)
             {
-                if (!Live(p.a.collider) || !Live(p.b.collider)) continue;
+                if (!Kept(p.a.collider) || !Kept(p.b.collider)) continue;
                 if (oldKeys.Contains(Key(p)))
                 {
                     if (p.trigger) Send(p, "OnTriggerStay");
@@ -267,7 +270,7 @@ namespace UnityEngine
         static void Send(Pair p, string message)
         {
             SendSide(p.a, p.b, message, p.trigger);
-            if (Live(p.a.collider) && Live(p.b.collider)) SendSide(p.b, p.a, message, p.trigger);
+            if (Kept(p.a.collider) && Kept(p.b.collider)) SendSide(p.b, p.a, message, p.trigger);
         }
 
         // To the scripts of self's object and, if elsewhere, of its rigidbody's object: the other side's collider or collision.
