@@ -56,12 +56,16 @@ public static class Level5
         Level2.TruckNetwork();
         Obj("StraddleTarget", V(580, 32, 610));
         Obj("CraneEntry", V(150, 32, 460));
+        // the straddles' way from CraneEntry into the crane lanes (before CraneB's drop point) and out past the cranes
+        Vector3[] route = { V(144, 32, 461), V(134, 32, 463), V(126, 32, 465), V(121, 32, 467), V(121, 32, 469), V(121, 32, 540) };
+        for (int i = 0; i < route.Length; i++) Obj("P" + (i + 1), route[i]);
 
         GameObject crane = Crane("Crane", Vector3.zero);
         Add<AI_Crane>(crane);
         Template(crane);
         GameObject straddle = Straddle();
         Add<GUIScript>(straddle).StraddleCarrier = straddle;
+        Box(straddle.transform.Find("Implement").gameObject, Vector3.zero, V(2, 0.4f, 10), false); // touches Container2Script's sensor
         Template(straddle);
 
         // containers the straddles have already brought under the cranes' first two lanes
