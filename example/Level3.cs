@@ -145,6 +145,19 @@ public static class Level3
 
     // a road network: NetworkScript + CustomSplineController, one child node per point (every node an entry),
     // links as index pairs, both ways
+    // the Sim object of the crane game and the port simulation: Globals and SimInit with its config, containers and ship
+    public static SimInit Sim(string config, Transform[] conts, GameObject gcc)
+    {
+        GameObject sim = Obj("Sim", Vector3.zero);
+        Add<Globals>(sim);
+        SimInit init = Add<SimInit>(sim);
+        init.myFile = Text(config);
+        init.contTemplate = conts;
+        init.ship1Template = Ship();
+        init.globCamControlGO = gcc;
+        return init;
+    }
+
     public static GameObject Network(string name, Vector3[] points, int[] links)
     {
         GameObject net = Obj(name, Vector3.zero);
@@ -194,13 +207,7 @@ public static class Level3
         GameObject straddle = Straddle();
         Template(straddle);
 
-        GameObject sim = Obj("Sim", Vector3.zero);
-        Add<Globals>(sim);
-        SimInit init = Add<SimInit>(sim);
-        init.myFile = Text("Level3.txt");
-        init.contTemplate = conts;
-        init.ship1Template = Ship();
-        init.globCamControlGO = gcc.gameObject;
+        GameObject sim = Sim("Level3.txt", conts, gcc.gameObject).gameObject;
         PauseMenu pause = Art(Add<PauseMenu>(sim));
         pause.myFile = Text("Instructions.txt");
         pause.StartCam = startCam.transform;

@@ -72,18 +72,13 @@ public static class Level5
         float[] craneZ = { 496.3f, 470.3f };
         for (int i = 0; i < 4; i++) Container("Container_Lane" + (i + 1), V(i % 2 == 0 ? 121.2f : 115f, 32, craneZ[i / 2]));
 
-        GameObject sim = Obj("Sim", Vector3.zero);
-        Add<Globals>(sim);
-        SimInit init = Add<SimInit>(sim);
-        init.myFile = Text("Level5.txt");
-        init.contTemplate = conts;
-        init.ship1Template = Ship();
+        SimInit init = Sim("Level5.txt", conts, gcc.gameObject);
+        GameObject sim = init.gameObject;
         init.craneTemplate = crane.transform;
         init.straddleTemplate = straddle.transform;
         init.reachStackerTemplate = Template(Level2.ReachStacker("ReachStacker", Vector3.zero)).transform;
         init.tractorTemplate = Tractor().transform;
         init.chassisTemplate = Chassis().transform;
-        init.globCamControlGO = gcc.gameObject;
         Add<LoadCoordinator>(sim);
         Manager manager = Add<Manager>(sim);
         manager.RoadTruckTemplate = new[] { Level2.RoadTruckTemplate().transform };
