@@ -126,7 +126,7 @@ public static class Level3
         drive.colliders.left4Coll = Add<WheelCollider>(w[3].gameObject);
         drive.colliders.right1Coll = Add<WheelCollider>(w[4].gameObject);
         drive.colliders.right4Coll = Add<WheelCollider>(w[7].gameObject);
-        ai.TrackPiont = Kid("TrackPoint", s, Vector3.zero).transform;
+        ai.TrackPiont = Kid("TrackPoint", s, V(0, 0, 4.3f)).transform;  // the front, 4.3 m ahead of the Implement (GetDropPoint)
         GameObject bubble = Kid("CollisionBubble", s, V(0, 0, 10));
         Box(bubble, V(0, 6, 0), V(6, 12, 6), true);
         Add<VehicleCollision>(bubble);

@@ -14,11 +14,11 @@ public class CraneTests
     static System.Collections.Generic.List<T> All<T>() where T : Component =>
         Engine.SceneObjects.Select(g => g.GetComponent<T>()).Where(c => c != null).ToList();
 
-    // placed at p facing the way it came (the physics engine's part)
-    static void Drive(Component s, Vector3 p)
+    // its TrackPoint (the front) placed at p, facing the way it came (the physics engine's part)
+    static void Drive(StraddleAI s, Vector3 p)
     {
-        s.transform.rotation = Quaternion.LookRotation(p - s.transform.position);
-        s.transform.position = p;
+        s.transform.rotation = Quaternion.LookRotation(p - s.TrackPiont.position);
+        s.transform.position += p - s.TrackPiont.position;
         Game.Frames(2);
     }
 
@@ -55,6 +55,7 @@ public class CraneTests
         Deliver(s);
         Assert.True(Game.Printed("Opening Clamp / Dropping Container"));
         Assert.Null(box.transform.parent);
+        Assert.Equal(430f, box.transform.position.z, 0); // under the crane
         Drive(s, Game.Find("P6").transform.position);
         Assert.Equal(1, Destroyed());
         Assert.Empty(All<StraddleAI>());
@@ -72,6 +73,14 @@ public class CraneTests
         Assert.Single(spawned); // the first still stands in the box
         for (int k = 1; k <= 3; k++)
         {
+            if (k == 2) // the first passes through while the second stands in the box
+            {
+                spawned[0].transform.position = V(150, 32, 395);
+                Game.Frames(2);
+                spawned[0].transform.position = V(300, 32, 340);
+                Game.Frames(1); // the frame it leaves
+                Assert.True(start.collisionStatus);
+            }
             spawned[k - 1].transform.position = V(300, 32, 300 + 40 * k); // away
             Game.Frames(2);
             Assert.False(start.collisionStatus);
@@ -347,17 +356,31 @@ public class CraneTests
     static CraneTask[] Tasks(UnityScript.Lang.Array a) => (CraneTask[])a.ToBuiltin(typeof(CraneTask));
 
     [Fact]
-    public void CraneAI_LoadsTheContainerUnderItsLaneOntoTheLowestShipStack()
+    public void CraneAI_LoadsTheContainerAStraddleDroppedInItsLaneOntoTheLowestShipStack()
     {
         Game.Start(5);
+        Game.Run("move Container_Lane1 600 32 900", "move Container_Lane2 600 32 920"); // CraneA's lanes empty
         Game.Frames(5);
         AI_Crane ai = Game.Get<AI_Crane>("CraneA");
-        Transform box = Game.Find("Container_Lane1").transform;
+        StraddleAI s = Game.Get<StraddleAI>("Straddle(Clone)");
+        Assert.Same(ai.transform, s.theCrane);
+        Transform box = Container("ContainerBrought", s.transform.position).transform; // from the yard
+        s.GetComponent<DriveStraddle>().ForceContainerPickup(box.gameObject);
+        s.HighState = HighLevelStates.CraneDrop;
+        s.OpState = StraddleOpStates.MoveToCrane;
+        s.mtcwp = 6;
+        s.LaneOffset = s.GetLaneOffset(3);
+        s.DropPoint = s.GetDropPoint();
+        Drive(s, Game.Find("P5").transform.position + s.LaneOffset);
+        Drive(s, s.DropPoint);
+        Assert.Null(box.parent);
+        Assert.True(Vector3.Distance(box.position, V(109, 32, 496.3f)) < 0.3f, box.position.ToString()); // at the crane's z
+        Drive(s, Game.Find("P6").transform.position + s.LaneOffset); // it leaves
         Assert.Equal(10, ai.theTasks.Length);
         CraneTask task = ai.theTasks[0];
         Assert.True(task.loading && task.shipStack.row == 1);
         for (int f = 0; f < 4500 && !Game.Printed("DONE!"); f += 100) Game.Frames(100);
-        Order("Best container is at: (121.2, 32.0, 496.3)", "Closing Clamp / Attempting Pickup", "Picked up",
+        Order("Best container is at: (109.0, 32.0, 496.", "Closing Clamp / Attempting Pickup", "Picked up",
               "Raising container", "Moving to edge of ship", "Lowering", "Opening Clamp / Dropping Container", "DONE!");
         Assert.True(task.done && !ai.theTasks[1].done && box.parent == null);
         Vector3 onStack = task.ship.transform.TransformPoint(task.shipScript.ContainerPosition(1, task.shipStack.col, 2));

@@ -9,6 +9,8 @@ public class StraddleTests
     static GameObject S; static DriveStraddle D; static StraddleAI AI; static GlobalInterface GI;
 
     static void Go(Vector3 p, int frames = 1, float yaw = 0) { S.transform.position = p; S.transform.rotation = Quaternion.Euler(0, yaw, 0); F(frames); }
+    // the TrackPoint, the straddle's front, at p
+    static void Front(Vector3 p, int frames = 1, float yaw = 0) { Go(p - Quaternion.Euler(0, yaw, 0) * AI.TrackPiont.localPosition, frames, yaw); }
     static void State(HighLevelStates h, StraddleOpStates o) { AI.HighState = h; AI.OpState = o; }
     static Vector3 V(float x, float y, float z) { return new Vector3(x, y, z); }
     static void F(int n) { Game.Frames(n); }
@@ -164,15 +166,16 @@ public class StraddleTests
         Equal(V(121, 32, 434.3f) + AI.LaneOffset, AI.DropPoint);
         for (int i = 1; i <= 5; i++)
         {
-            Go(Game.Find("P" + i).transform.position + AI.LaneOffset, 2);
+            Front(Game.Find("P" + i).transform.position + AI.LaneOffset, 2);
             Equal(i + 1, AI.mtcwp);
             Driving();
         }
-        Go(AI.DropPoint);
+        Front(AI.DropPoint);
         True(Game.Printed("Opening Clamp / Dropping Container"));
         True(D.CarriedContainer == null && box.transform.parent == null && !box.rigidbody.isKinematic);
+        Equal(430f, box.transform.position.z, 0);  // at the crane's z, 4.3 m behind the drop point
         Stopped();
-        Go(Game.Find("P6").transform.position + AI.LaneOffset);
+        Front(Game.Find("P6").transform.position + AI.LaneOffset);
         Equal(7, AI.mtcwp);
     }
 
@@ -185,13 +188,13 @@ public class StraddleTests
         AI.LaneOffset = AI.GetLaneOffset(3);
         Equal(V(109, 32, 434.3f), AI.GetDropPoint());
         AI.mtcwp = 1;
-        Go(V(140, 32, 390), 1, 270);  // on P1 itself: 12 m short of lane 3's P1
+        Front(V(140, 32, 390), 1, 270);  // on P1 itself: 12 m short of lane 3's P1
         Equal(1, AI.mtcwp);
         Equal(0f, D.controls.steer, 3);  // dead ahead
-        Go(V(128, 32, 390), 2, 270);  // then P2 (118,395): ahead, to the right
+        Front(V(128, 32, 390), 2, 270);  // then P2 (118,395): ahead, to the right
         Equal(2, AI.mtcwp);
         Equal(0.8f * 26.565f, D.controls.steer, 1);
-        Go(V(128, 32, 390), 1, 90);  // facing away: 45 at most, wheels 40
+        Front(V(128, 32, 390), 1, 90);  // facing away: 45 at most, wheels 40
         Equal(-45f, D.controls.steer);
         Equal(-40f, D.colliders.left1Coll.steerAngle);
     }
@@ -243,7 +246,7 @@ public class StraddleTests
         Go(t.AlignmentPoint - V(10, 0, 0), 1, 90);  // entering the row
         Equal(StraddleOpStates.MoveToPoint, AI.OpState);
         for (int i = 0; i < 60 && AI.OpState == StraddleOpStates.MoveToPoint; i++)
-            Go(AI.WayPoints[AI.CurrentWaypoint], 1, 90);
+            Front(AI.WayPoints[AI.CurrentWaypoint], 1, 90);
         Equal(StraddleOpStates.AlignAtPoint, AI.OpState);
         Equal(3.3f, D.ImplementPos, 1);  // lifted on the way
         Go(V(t.Container.position.x, 32, t.Container.position.z), 1, 90);
@@ -253,7 +256,7 @@ public class StraddleTests
         Equal(StraddleOpStates.MoveToExit, AI.OpState);
         Same(t.Container.gameObject, D.CarriedContainer);
         Stopped();
-        Go(t.ExitPoint, 1, 90);
+        Front(t.ExitPoint, 1, 90);
         True(AI.HighState == HighLevelStates.CraneDrop && AI.OpState == StraddleOpStates.Transition);  // Loading
     }
 
@@ -274,9 +277,9 @@ public class StraddleTests
         Same(truck.gameObject, AI.TargetTruck);
         AI.OpState = StraddleOpStates.Drop_On_Truck;  // the network trip skipped
         Vector3 p = Game.Find("StraddleTarget").transform.position;
-        Go(p + V(0, 0, -3));
+        Front(p + V(0, 0, -3));
         True(D.controls.gas > 0);
-        Go(p, 5);
+        Front(p, 5);
         Equal("Dropping Container on Truck", GI.ObjectText);
         Stopped();
         NotNull(D.CarriedContainer);
@@ -287,7 +290,7 @@ public class StraddleTests
         True(D.gasdirection == -1 && D.controls.gas < 0 && D.controls.steer == 0);  // backing straight out
         var ai = truck.GetComponent<AIRoadTruck>();
         False(ai.OkToGo);
-        Go(p - 30 * truck.forward);
+        Front(p - 30 * truck.forward);
         True(ai.OkToGo);
         Equal(HighLevelStates.YardPickup, AI.HighState);
     }

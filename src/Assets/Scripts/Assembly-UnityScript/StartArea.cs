@@ -17,7 +17,7 @@ public class StartArea : MonoBehaviour
             collisionStatus = true;
         }
     }
-    public virtual void OnTriggerExit(Collider other)
+    public virtual void FixedUpdate() // before each physics step; OnTriggerStay sets it again while a vehicle stands in the box
     {
         collisionStatus = false;
     }
