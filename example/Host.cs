@@ -76,8 +76,14 @@ public static class Host
                     if (go == null) break;
                     go.transform.position = new Vector3(F(t[2]), F(t[3]), F(t[4]));
                     if (t.Length > 5) go.transform.rotation = Quaternion.Euler(0, F(t[5]), 0);
+                    // the speed the physics engine would report until the next move: velocity, and wheel rpm by radius
+                    float speed = t.Length > 6 ? F(t[6]) : 0;
+                    if (go.rigidbody != null) go.rigidbody.velocity = go.transform.forward * speed;
+                    foreach (WheelCollider w in go.GetComponentsInChildren(typeof(WheelCollider)))
+                        w.rpm = speed * 60 / (2 * Mathf.PI * w.radius);
                     break;
                 }
+                case "slide": GUI.Slide(F(t[1])); break;
                 case "show": foreach (string s in GUI.Screen) Console.WriteLine(s); break;
                 case "inspect": Inspect(rest); break;
                 case "quit": Quit = true; break;

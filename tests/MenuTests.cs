@@ -104,14 +104,17 @@ public class MenuTests
     public void PauseMenus_OptionsShowVolumeAndApplyFullScreenAndResolution(Type type)
     {
         dynamic m = Menu(type);
-        AudioListener.volume = 0.25f;
         try
         {
             Click("Options");
             Assert.Equal(Page.Options, (Page)m.currpage);
             Assert.Equal(1, (int)m.curidx);   // 1024 x 768 comes after the one smaller resolution
             Assert.True(Game.Shows("Box \"1024X768\""));
+            Game.Run("slide 0.25", "frames 2");
+            Assert.Equal(0.25f, AudioListener.volume);
             Assert.True(Game.Shows("Slider \"0.25\""));
+            Game.Run("slide 3", "frames 1");
+            Assert.Equal(1f, AudioListener.volume); // held to the slider's range
             Assert.True(Game.Shows("Toggle \"FullScreen: False\""));
             Click(">");
             Assert.True(Game.Shows("Box \"1280X1024\""));

@@ -53,18 +53,17 @@ public class VehicleTests
     public void TractorAI_BrakesOverTheSpeedLimitAndBeforeTheEnd_DriveVehicleClamps()
     {
         Tractor();
-        var rb = T.rigidbody;
-        rb.velocity = V(0, 0, 6);  // over 5 m/s
+        Game.Run("move Tractor(Clone) 180 32 470 0 6");  // over 5 m/s
         F(2);
         Equal(0f, D.controls.gas);
         Equal(0.4f, D.controls.brake, 3);  // 20/s, reset each frame
-        rb.velocity = V(0, 0, 3);
+        Game.Run("move Tractor(Clone) 180 32 470 0 3");
         F(2);
         Equal(0.02f, D.controls.gas, 3);
         Equal(0f, D.controls.brake);
         for (int i = 0; i < Route.Length - 1; i++) { Place(Route[i], 90); F(1); }
-        Place(Route[Route.Length - 1] - V(4, 0, 0), 90);
-        rb.velocity = V(3, 0, 0);  // 4 m at 3 m/s: under 2 s to the end
+        Vector3 end = Route[Route.Length - 1];
+        Game.Run(System.FormattableString.Invariant($"move Tractor(Clone) {end.x - 4} 32 {end.z} 90 3"));  // 4 m at 3 m/s: under 2 s to the end
         F(1);
         True(D.controls.gas == 0 && D.controls.brake > 0);
         D.SetSteer(-30);
@@ -80,15 +79,14 @@ public class VehicleTests
         Game.Start(5);
         F(1);
         var cs = Game.Get<ChassisScript>("Chassis(Clone)");
-        var rb = cs.rigidbody;
-        Equal(V(0, -0.3f, -0.5f), rb.centerOfMass);
-        rb.velocity = V(0, 0, 5);
+        Equal(V(0, -0.3f, -0.5f), cs.rigidbody.centerOfMass);
+        Game.Run("move Chassis(Clone) 180 32 440 0 5");
         F(1);  // 180 / (pi * 0.5 m) * 5 m/s * 0.02 s
         Equal(11.459f, cs.frontleftWheel.localEulerAngles.x, 2);
         cs.transform.rotation = Quaternion.Euler(0, 90, 0);
         F(1);  // sideways: no roll
         Equal(11.459f, cs.frontrightWheel.localEulerAngles.x, 2);
-        rb.velocity = V(-5, 0, 0);
+        Game.Run("move Chassis(Clone) 180 32 440 90 -5");  // backwards
         F(1);
         Equal(0f, cs.rearleftWheel.localEulerAngles.x, 2);
 
@@ -97,11 +95,10 @@ public class VehicleTests
         F(3);
         var ts = Game.Get<TrailerScript>("Trailer(Clone)");
         Equal(V(0, 0, 3), ts.rigidbody.centerOfMass);
-        ts.leftWheelColl.rpm = 100;
-        ts.rightWheelColl.rpm = -50;
-        F(1);  // 6 * 0.02 s * rpm
-        Equal(12f, ts.frontWheels.localEulerAngles.x, 2);
-        Equal(354f, ts.rearWheels.localEulerAngles.x, 2);
+        Game.Run("move Trailer(Clone) 376 32 380 90 -2");
+        F(1);  // 6 * 0.02 s * rpm: 2 m/s on 0.5 m wheels
+        Equal(360 - 4.584f, ts.frontWheels.localEulerAngles.x, 2);
+        Equal(360 - 4.584f, ts.rearWheels.localEulerAngles.x, 2);
     }
 
     [Fact]

@@ -13,6 +13,7 @@ namespace UnityEngine
         static bool s_inFrame;
         static string s_pendingText, s_clickText;
         static int s_pendingNth, s_clickNth, s_seen;
+        static float? s_pendingSlide, s_slide;
         static GUISkin s_defaultSkin = new GUISkin();
         static GUISkin s_skin = s_defaultSkin;
 
@@ -28,6 +29,9 @@ namespace UnityEngine
             s_pendingNth = nth < 1 ? 1 : nth;
         }
 
+        /// <summary>A horizontal slider drawn in the next frame returns this value, kept within its range.</summary>
+        public static void Slide(float value) { s_pendingSlide = value; }
+
         public static void BeginFrame()
         {
             s_lines.Clear();
@@ -38,6 +42,8 @@ namespace UnityEngine
                 s_clickText = s_pendingText; s_clickNth = s_pendingNth;
                 s_pendingText = null;
             }
+            s_slide = s_pendingSlide;
+            s_pendingSlide = null;
             s_seen = 0;
             s_inFrame = true;
         }
@@ -47,6 +53,7 @@ namespace UnityEngine
             Screen = s_lines;
             s_lines = new List<string>();
             s_clickText = null;
+            s_slide = null;
             s_inFrame = false;
         }
 
@@ -58,6 +65,7 @@ namespace UnityEngine
             s_origin = new Vector2(0, 0);
             s_inFrame = false;
             s_pendingText = null; s_clickText = null; s_seen = 0;
+            s_pendingSlide = null; s_slide = null;
             s_defaultSkin = new GUISkin();
             s_skin = s_defaultSkin;
             matrix = Matrix4x4.identity;
@@ -99,6 +107,7 @@ namespace UnityEngine
 
         public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
         {
+            if (s_slide != null) value = Mathf.Clamp(s_slide.Value, Math.Min(leftValue, rightValue), Math.Max(leftValue, rightValue));
             Record("Slider", value.ToString(CultureInfo.InvariantCulture), position);
             return value;
         }
