@@ -2,7 +2,7 @@ using UnityEngine;
 using static Build;
 
 // Level 2: the reach-stacker game. Move the target container of block 10 onto the road truck in 360 s.
-// Its builders of the reach stacker, road truck, truck network and camera control are reused by level 5.
+// Its builders of the reach stacker, road truck, truck network and camera control are reused by levels 5 and 6.
 public static class Level2
 {
     public static GameObject Kid(string name, GameObject parent, float x, float y, float z)
@@ -97,7 +97,7 @@ public static class Level2
             nodes[i] = Add<NetworkNodeScript>(Obj("TruckNode" + i, at[i], net.transform));
         for (int i = 0; i < at.Length; i++)
             nodes[i].Adjacent = new GameObject[] { i + 1 < at.Length ? nodes[i + 1].gameObject : null };
-        nodes[0].isEntry = true;
+        for (int i = 0; i < 3; i++) nodes[i].isEntry = true; // where a truck joins the road: entry, wait spot, parking spot
         return net;
     }
 
@@ -150,9 +150,22 @@ public static class Level2
         return rs;
     }
 
-    // The road-truck prefab (AIRoadTruck drives it along TruckNetwork; DriveRoadTruck makes its trailer from
-    // the Trailer prefab). The container goes on ContainerPoint, over the trailer.
+    // The road-truck prefab (AIRoadTruck drives it along TruckNetwork). The container goes on ContainerPoint, over the trailer.
     public static GameObject RoadTruckTemplate()
+    {
+        GameObject truck = RoadTruck();
+        AIRoadTruck ai = Add<AIRoadTruck>(truck);
+        ai.DriveScript = truck.GetComponent<DriveRoadTruck>();
+        ai.TrackPoint = Kid("TrackPoint", truck, 0, 0, 0).transform;
+        ai.ContainerPoint = Kid("ContainerPoint", truck, 0, 1.4f, -9).transform;
+        ai.SafetyBubble = Kid("SafetyBubble", truck, 0, 1.5f, 8);
+        Box(ai.SafetyBubble, Vector3.zero, new Vector3(3, 3, 8), true);
+        Add<VehicleCollision>(ai.SafetyBubble);
+        return Template(truck);
+    }
+
+    // The road truck driven by hand (DriveRoadTruck makes its trailer from the Trailer prefab; FP_GuiCode is its HUD).
+    public static GameObject RoadTruck()
     {
         GameObject trailer = Obj("Trailer", Vector3.zero);
         Add<Rigidbody>(trailer);
@@ -170,7 +183,6 @@ public static class Level2
         Box(truck, new Vector3(0, 1.5f, 0.25f), new Vector3(2.5f, 3, 5.5f), false);
         Add<GlobalInterface>(truck);
         DriveRoadTruck d = Add<DriveRoadTruck>(truck);
-        AIRoadTruck ai = Add<AIRoadTruck>(truck);
         FP_GuiCode gui = Add<FP_GuiCode>(truck);
         d.theTrailer = trailer;
         d.trailerOffset = -9;
@@ -188,12 +200,6 @@ public static class Level2
         d.Cam_TopDown = Kid("Cam_TopDown", truck, 0, 30, 0);
         foreach (GameObject cam in new[] { d.Cam_Main, d.Cam_Rear, d.Cam_TopDown }) Add<Camera>(cam).enabled = false;
         gui.Cam_Main = d.Cam_Main;
-        ai.DriveScript = d;
-        ai.TrackPoint = Kid("TrackPoint", truck, 0, 0, 0).transform;
-        ai.ContainerPoint = Kid("ContainerPoint", truck, 0, 1.4f, -9).transform;
-        ai.SafetyBubble = Kid("SafetyBubble", truck, 0, 1.5f, 8);
-        Box(ai.SafetyBubble, Vector3.zero, new Vector3(3, 3, 8), true);
-        Add<VehicleCollision>(ai.SafetyBubble);
-        return Template(truck);
+        return truck;
     }
 }

@@ -11,6 +11,7 @@ public static class Levels
             case 3: Level3.Build(); break;
             case 4: Level4.Build(); break;
             case 5: Level5.Build(); break;
+            case 6: Level6.Build(); break;
             default: System.Console.WriteLine("no level " + level); break;
         }
     }

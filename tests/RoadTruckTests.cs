@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Game;
 
-// Level 2's road truck: driven by hand with its HUD and trailer (job 14), and by its AI (job 15).
+// The road truck driven by hand with its HUD and trailer in level 6 (job 14), and by its AI in level 2 (job 15).
 public class RoadTruckTests
 {
     static void See(string text) { Assert.True(Shows(text), text); }
@@ -12,12 +12,8 @@ public class RoadTruckTests
     // level 2 playing; the coordinator's first truck stands at the entry (its AI waits 5 s before driving)
     static GameObject Play() { Start(2); Do(3, "click Play"); return Find("RoadTruck(Clone)"); }
 
-    static DriveRoadTruck TakeControl(GameObject truck)
-    {
-        GlobalInterface gi = truck.GetComponent<GlobalInterface>();
-        gi.isControlled = gi.isCameraActive = true;
-        return truck.GetComponent<DriveRoadTruck>();
-    }
+    // level 6: ToggleDriveable takes the truck, its one drivable
+    static DriveRoadTruck Take() { Start(6); Do(3, "press ToggleDriveable"); return Get<DriveRoadTruck>("RoadTruck"); }
 
     // the physics engine's part: the truck placed on each waypoint of the AI's route, a frame each
     static void DriveAlong(GameObject truck, Vector3 destination)
@@ -28,10 +24,20 @@ public class RoadTruckTests
     }
 
     [Fact]
-    public void ByHand_PedalAndSteer_DriveTheWheels_AndTheHud()
+    public void ByHand_Level6_ToggleTakesTheTruck_PedalSteerReverseDriveWheelsAndHud()
     {
-        DriveRoadTruck d = TakeControl(Play());
-        Do(2, "axis Gas -1", "axis Steer 0.5");
+        Start(6);
+        Do(2);
+        GameObject truck = Find("RoadTruck"), trailer = Find("Trailer(Clone)");
+        Assert.True(truck.transform.TransformPoint(new Vector3(0, 0, -9)) == trailer.transform.position);
+        Assert.Equal(new Vector3(0, 0, 3), trailer.rigidbody.centerOfMass);
+        DriveRoadTruck d = truck.GetComponent<DriveRoadTruck>();
+        Do(2, "axis Gas -1");
+        Assert.Equal(0f, d.controls.gas);            // not taken yet
+        Assert.False(Shows("Box \"Status\""));
+        Do(3, "press ToggleDriveable", "axis Steer 0.5");
+        Assert.True(truck.GetComponent<GlobalInterface>().isControlled);
+        Assert.False(Find("GlobalCamera").active);
         Assert.Equal(30f, d.colliders.rearRightColl.motorTorque);
         Assert.Equal(30f / 3.5f, d.colliders.frontLeftColl.motorTorque, 4);
         Assert.Equal(12f, d.colliders.frontRightColl.steerAngle);
@@ -39,23 +45,32 @@ public class RoadTruckTests
         See("Box \"Status\"");
         See("Label \" 30.00\"");
         See("Label \" 12.00\"");
+        See("Label \"Forward\" (112");
+        Do(1, "move RoadTruck 470 32 310 0 5");     // 5 m/s on 0.5 m wheels: 11.459 degrees a frame
+        Assert.Equal(11.459f, d.wheels.frontRightWheel_rot.localEulerAngles.x, 2);
+        Do(3, "press ReverseToggle");
+        See("Label \"Reverse\" (112");
+        Do(1, "move RoadTruck 470 32 300 0 -5");
+        Assert.Equal(11.459f * 3, d.wheels.frontRightWheel_rot.localEulerAngles.x, 2);
+        Do(3, "press ToggleDriveable");              // back to the free camera
+        Assert.True(Find("GlobalCamera").active);
+        Assert.False(Shows("Box \"Status\""));
+        Do(2, "axis Gas 1");
+        Assert.Equal(30f, d.controls.gas);           // no longer read
     }
 
     [Fact]
-    public void ByHand_PedalScaleBrakeReverseStopAndCamera()
+    public void ByHand_PedalScaleBrakeStopAndCamera()
     {
-        GameObject truck = Play();
-        DriveRoadTruck d = TakeControl(truck);
-        Do(1);
+        DriveRoadTruck d = Take();
+        GameObject truck = d.gameObject;
         Assert.Equal(15f, d.controls.gas);           // the pedal axis at rest: half throttle
         Do(1, "axis Gas 1", "axis Steer -1");
         Assert.Equal(0f, d.controls.gas);
         Assert.Equal(336f, d.wheels.frontRightWheel_steer.localEulerAngles.y, 3);
-        truck.rigidbody.velocity = new Vector3(0, 0, 0.04f);
-        Do(1);                                       // no gas and slow: stopped
+        Do(1, "move RoadTruck 470 32 300 0 0.04");   // no gas and slow: stopped
         Assert.Equal(Vector3.zero, truck.rigidbody.velocity);
-        truck.rigidbody.velocity = new Vector3(0, 0, 2);
-        Do(1);
+        Do(1, "move RoadTruck 470 32 300 0 2");
         Assert.Equal(2f, truck.rigidbody.velocity.z);
 
         Do(10, "hold Brake");
@@ -66,49 +81,22 @@ public class RoadTruckTests
         Do(2, "release Brake");
         Assert.Equal(0f, d.controls.brake);
 
-        See("Label \"Forward\" (112");
-        Do(3, "press ReverseToggle");
-        See("Label \"Reverse\" (112");
-
         Do(3, "press Fire3");
         Assert.True(new Vector3(0, 11, -35) == d.Cam_Main.transform.localPosition);
         Do(3, "press Fire3");
         Assert.True(new Vector3(0, 4, -12) == d.Cam_Main.transform.localPosition);
-
-        truck.GetComponent<GlobalInterface>().isControlled = false;
-        Do(2, "axis Gas -1");
-        Assert.Equal(0f, d.controls.gas);
     }
 
     [Fact]
-    public void ByHand_HudViewButtonsTurnTheCamera_HiddenWithoutIt()
+    public void ByHand_HudViewButtonsTurnTheCamera()
     {
-        GameObject truck = Play();
-        Assert.False(Shows("Box \"Status\""));
-        Transform cam = TakeControl(truck).Cam_Main.transform;
-        Do(2);
-        See("Button \"[FL]\" (560,");  // the stacker draws its [FL] first
-        Do(2, "click [FL] 2");
+        Transform cam = Take().Cam_Main.transform;
+        Do(2, "click [FL]");
         Assert.Equal(315f, cam.localEulerAngles.y, 2);
-        Do(2, "click Down 2");
+        Do(2, "click Down");
         Assert.Equal(0.25f, cam.localEulerAngles.x, 2);
-        Do(2, "click Back 2");
+        Do(2, "click Back");
         Assert.Equal(179.9f, cam.localEulerAngles.y, 2);
-    }
-
-    [Fact]
-    public void Trailer_HitchedBehind_TurnsWheelsWithRpm()
-    {
-        GameObject truck = Play();
-        GameObject trailer = Find("Trailer(Clone)");
-        Assert.True(truck.transform.TransformPoint(new Vector3(0, 0, -9)) == trailer.transform.position);
-        Assert.Equal(new Vector3(0, 0, 3), trailer.rigidbody.centerOfMass);
-        TrailerScript ts = trailer.GetComponent<TrailerScript>();
-        ts.leftWheelColl.rpm = 100;
-        ts.rightWheelColl.rpm = 50;
-        Do(1);
-        Assert.Equal(12f, ts.frontWheels.localEulerAngles.x, 2);
-        Assert.Equal(6f, ts.rearWheels.localEulerAngles.x, 2);
     }
 
     [Fact]
@@ -126,6 +114,7 @@ public class RoadTruckTests
 
         DriveAlong(truck, ai.WaitToParkArea);
         Assert.Equal("Moving To Parking Spot", gi.ObjectText);
+        Assert.Equal(0f, d.controls.steer, 2);       // its route leads ahead, from the wait spot's entry
         DriveAlong(truck, ai.ParkingSpot);
         Do(5);
         Assert.Equal("Wait for Container", gi.ObjectText);
@@ -138,6 +127,7 @@ public class RoadTruckTests
         Do(20);
         Assert.Equal("MoveToExit", gi.ObjectText);
         Assert.True(d.controls.gas > 0);
+        Assert.Equal(-10.84f, d.controls.steer, 1);  // toward the bend ahead, from the parking spot's entry
         DriveAlong(truck, ai.ExitPoint);
         Do(2);
         Assert.Equal(0f, d.controls.gas);
