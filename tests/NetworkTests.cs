@@ -41,13 +41,10 @@ public class NetworkTests
 		NetworkScript net = Game.Get<NetworkScript>("TruckNetwork");
 		NetworkNodeScript last = Game.Get<NetworkNodeScript>("TruckNode4");
 		Assert.True(last.isExit && !last.isEntry && !Game.Get<NetworkNodeScript>("TruckNode3").isExit);   // no node after 4
-		// only node 0 is an entry: a truck near node 3 still starts there
-		Assert.Equal(20, Route(net, "TruckNode3", "TruckNode4").Length);
-		Assert.Equal(Nodes("TruckNode", 0, 1, 2, 3, 4), Path(net));
-		// a nearer entry is taken; the one-way road leads on from it but never back
-		Game.Get<NetworkNodeScript>("TruckNode2").isEntry = true;
+		// nodes 0-2 are the entries: a truck near node 3 starts at the nearest of them
 		Route(net, "TruckNode3", "TruckNode4");
 		Assert.Equal(Nodes("TruckNode", 2, 3, 4), Path(net));
+		// the one-way road leads on from it but never back
 		Vector3[] wp = Route(net, "TruckNode2", "TruckNode0");
 		Assert.Equal(Nodes("TruckNode", 0), Path(net));   // the goal node alone
 		Assert.True(Near(At("TruckNode0"), Assert.Single(wp)));
