@@ -63,8 +63,6 @@ public class CraneControl : MonoBehaviour
 	
 	public virtual bool IsClear ()
 	{
-		if (isAIControlled && GetComponent<AI_Crane>() != null)
-			return GetComponent<AI_Crane>().IsClear();
 		return true;
 	}
 	

@@ -200,7 +200,7 @@ public class StraddleTests
     }
 
     [Fact]
-    public void AI_WaitsForVehiclesInItsBubble_AtTheCraneForTheCraneAndAnything()
+    public void AI_WaitsForVehiclesInItsBubble_AtTheCraneForAnythingAhead()
     {
         Level(5);
         var other = Engine.SceneObjects.Where(g => g.name == "Straddle(Clone)").ElementAt(1);
@@ -222,10 +222,7 @@ public class StraddleTests
         State(HighLevelStates.CraneDrop, StraddleOpStates.MoveToCrane);
         AI.mtcwp = 6;
         AI.DropPoint = V(121, 32, 500.6f);
-        Go(V(121, 32, 475));  // 23 m short of CraneA, which is busy
-        False(Game.Find("CraneA").GetComponent<CraneControl>().IsClear());
-        Stopped();
-        Go(V(150, 32, 462));  // 50 m off: no matter
+        Go(V(150, 32, 462));  // on its way to CraneA
         Driving();
         Game.Find("Chassis(Clone)").transform.position = V(150, 32, 470);  // no vehicle, but ahead
         F(3);
