@@ -363,9 +363,10 @@ public class CraneTests
         Game.Frames(5);
         AI_Crane ai = Game.Get<AI_Crane>("CraneA");
         StraddleAI s = Game.Get<StraddleAI>("Straddle(Clone)");
+        DriveStraddle ds = s.GetComponent<DriveStraddle>();
         Assert.Same(ai.transform, s.theCrane);
         Transform box = Container("ContainerBrought", s.transform.position).transform; // from the yard
-        s.GetComponent<DriveStraddle>().ForceContainerPickup(box.gameObject);
+        ds.ForceContainerPickup(box.gameObject);
         s.HighState = HighLevelStates.CraneDrop;
         s.OpState = StraddleOpStates.MoveToCrane;
         s.mtcwp = 6;
@@ -373,7 +374,6 @@ public class CraneTests
         s.DropPoint = s.GetDropPoint();
         Drive(s, Game.Find("P5").transform.position + s.LaneOffset);
         // the last stretch as its own controls would move it: a short step a frame while it does not brake
-        DriveStraddle ds = s.GetComponent<DriveStraddle>();
         for (int f = 0; f < 1000 && box.parent != null; f++)
         {
             Vector3 left = s.DropPoint - s.TrackPiont.position;
