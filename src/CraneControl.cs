@@ -326,14 +326,14 @@ public class CraneControl : MonoBehaviour
 		if (cameramode == 0)
 		{
 			cameramode = 1;
-			ExternalCamera.camera.enabled = true;
-			CabinCamera.camera.enabled = false;
+			ExternalCamera.camera.enabled = false;
+			CabinCamera.camera.enabled = true;
 		}
 		else
 		{
 			cameramode = 0;
-			ExternalCamera.camera.enabled = false;
-			CabinCamera.camera.enabled = true;
+			ExternalCamera.camera.enabled = true;
+			CabinCamera.camera.enabled = false;
 		}
 	}
 
@@ -372,7 +372,7 @@ public class CraneControl : MonoBehaviour
 			}
 
 
-
+			controls.foldDrive = 0;
 			if (Input.GetKey(KeyCode.V))
 			{
 				controls.foldDrive = 0.02f;

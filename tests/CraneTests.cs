@@ -247,6 +247,9 @@ public class CraneTests
         Game.Run("axis CraneSpreader -1", "frames 80");
         Assert.InRange(left.localPosition.z, -2.821f, -2.7999f);
         Assert.Equal(4.6f, right.localPosition.z - left.localPosition.z, 3);
+
+        Game.Run("hold N", "frames 10", "release N", "frames 10"); // the boom folds only while N is held
+        Assert.Equal(4.799f, cc.controls.fold, 3);
     }
 
     [Fact]
