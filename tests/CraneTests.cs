@@ -421,12 +421,19 @@ public class CraneTests
         CraneTask[] unload = Tasks(ai.DecomposeUnloadingTask(job));
         Assert.Equal(new[] { 4, 4, 10, 1 }, unload.Select(t => t.shipStack.col));
         Assert.All(unload, t => Assert.False(t.loading));
+        ai.controlScript.hook.transform.position = V(100, 50, 470.3f); // home: it plans its way over stacks 4..13
+        ai.StartCoroutine(ai.CraneUnloadSM(unload[0]));
+        Assert.True(ai.curState == CraneOpStates.Unload_MoveOntoShip && Game.Printed("  Hit Hull, elev=31.9")); // stack 7's deck
 
         job.row = 1; // twelve stacks in row 1
         job.numCont = 13;
         Assert.Equal(Enumerable.Range(1, 12).Concat(new[] { 1 }), Tasks(ai.DecomposeLoadingTask(job)).Select(t => t.shipStack.col));
-        job.row = 2; // nothing to unload from an empty row
+        Assert.Equal(12, ai.DecomposeUnloadingTask(job).length); // all it holds
+        job.numCont = 30; // room for 36 - 12
+        Assert.Equal(24, ai.DecomposeLoadingTask(job).length);
+        job.row = 2; // nothing to unload from an empty row, all of it to load
         Assert.Equal(0, ai.DecomposeUnloadingTask(job).length);
+        Assert.Equal(Enumerable.Range(0, 30).Select(k => k % 13 + 1), Tasks(ai.DecomposeLoadingTask(job)).Select(t => t.shipStack.col));
     }
 
     [Fact]

@@ -495,6 +495,7 @@ public class AI_Crane : MonoBehaviour
 					newTask.shipStack.col = i;
 			}
 			--(containersInStack[newTask.shipStack.col-1]);
+			--containersInShip;
 			tasks.Push(newTask);
 		}
 		return tasks;
@@ -521,7 +522,8 @@ public class AI_Crane : MonoBehaviour
 		CraneTask newTask;
 		// loading:  make a task for each container
 		for (int j=0;j<theJob.numCont;++j) {
-			if (containersInShip == 0)
+			// a full row: stacks hold 3 on rows 1 and 2, 6 on the others (ContainerPosition)
+			if (containersInShip == sz * (theJob.row < 3 ? 3 : 6))
 				break;
 			newTask = new CraneTask();
 			newTask.loading = true;
@@ -540,6 +542,7 @@ public class AI_Crane : MonoBehaviour
 					newTask.shipStack.col = i;
 				}
 			++(containersInStack[newTask.shipStack.col-1]);
+			++containersInShip;
 			tasks.Push(newTask);
 		}
 		return tasks;
@@ -621,7 +624,7 @@ public class AI_Crane : MonoBehaviour
 							if (Physics.Raycast(ori, -Vector3.up, out hit)) {
 								// I'm pretty sure it would hit at least the container.
 								// Stop us from turning over containers
-								print ("  Hit "+hit.transform.name.Substring(0,9)+", elev="+hit.point.y);
+								print ("  Hit "+hit.transform.name.Substring(0,System.Math.Min(9,hit.transform.name.Length))+", elev="+hit.point.y);
 								safeY = hit.point.y + ySpaceAbove;
 								if (hit.point.y > curSubtask.maxObstacleY)
 									curSubtask.maxObstacleY = 50 - hit.distance;
