@@ -59,6 +59,7 @@ public class DockingTests
 		Assert.Equal(ShipDriveState.RotateToDock1, auto.state);
 		Assert.True(Near(ship.position, new Vector3(70.905f, 32, 521.869f)));
 		Assert.True(Near(tug1.position, new Vector3(34.715f, 28.668f, 499.425f)) && Near(tug2.position, new Vector3(35.696f, 28.654f, 549.948f)));
+		Assert.False(Game.Printed("Exception"));   // the file's end finishes the replay
 	}
 
 	[Fact]
@@ -96,6 +97,25 @@ public class DockingTests
 		Game.Frames(245);
 		Assert.Equal(ShipDriveState.RotateToDock1, actual.state);
 		Assert.True(Near(ship.position, new Vector3(70.905f, 32, 521.869f)));
+		Assert.False(Game.Printed("Exception"));
+	}
+
+	[Fact]
+	public void ShipAutoDriveAndShipActual_FileEndingMidRecord_DockCleanly()
+	{
+		foreach (bool actual in new[] { false, true })
+		{
+			Game.Start(4);
+			string dir = Directory.CreateTempSubdirectory().FullName;
+			File.WriteAllLines(Path.Combine(dir, "TrajectoryFile.txt"), Traj()[..5]);   // ship and tug 1 of the 2nd record
+			Directory.SetCurrentDirectory(dir);
+			Transform ship = T("Ship");
+			ship.GetComponent<ShipAutoDrive>().enabled = !actual;
+			ship.GetComponent<ShipActual>().enabled = actual;
+			Game.Run("frames 1", "click Start", "frames 5");
+			Assert.False(Game.Printed("Exception"));
+			Assert.True(Near(ship.position, new Vector3(70.905f, 32, 521.869f)));
+		}
 	}
 
 	// a tug of level 4 placed beside the ship (at -760, 32, 521.9, heading +x)

@@ -132,6 +132,8 @@ public class ShipActual : MonoBehaviour
             if(txt != null)
             {
                 txt = sr.ReadLine();
+                if (txt == null)
+                    return;
                 print(RuntimeServices.op_Addition("txt is ", txt));
                 string[] val1 = txt.Split(new char[]{':'});
                 position = ship.transform.position; position.x = UnityBuiltins.parseFloat(val1[0]); ship.transform.position = position;
@@ -153,6 +155,8 @@ public class ShipActual : MonoBehaviour
                 position = ship.transform.position; position.z = UnityBuiltins.parseFloat(val1[2]); ship.transform.position = position;
                 ship.transform.eulerAngles = new Vector3(UnityBuiltins.parseFloat(val1[3]), UnityBuiltins.parseFloat(val1[4]), UnityBuiltins.parseFloat(val1[5]));
                 txt = sr.ReadLine();
+                if (txt == null)
+                    return;
                 string[] val2 = txt.Split(new char[]{':'});
                 position = tug1.transform.position; position.x = UnityBuiltins.parseFloat(val2[0]); tug1.transform.position = position;
                 position = tug1.transform.position; position.y = UnityBuiltins.parseFloat(val2[1]); tug1.transform.position = position;
@@ -161,6 +165,8 @@ public class ShipActual : MonoBehaviour
                 rotation = tug1.transform.rotation; rotation.y = UnityBuiltins.parseFloat(val2[4]); tug1.transform.rotation = rotation;
                 rotation = tug1.transform.rotation; rotation.z = UnityBuiltins.parseFloat(val2[5]); tug1.transform.rotation = rotation;
                 txt = sr.ReadLine();
+                if (txt == null)
+                    return;
                 if (tug1.transform.position.x < 80.81882f)
                     RuntimeServices.SetProperty(tug1Sc, "showRope", true);
                 else if (ship.transform.position.x == -36.48546f)

@@ -112,6 +112,7 @@ public class ShipAutoDrive : UnityEngine.MonoBehaviour {
 				}
 				if (txt == null) {
 					state = ShipDriveState.RotateToDock1;
+					return;
 				}
 				System.String[] a = null;
 				if (txt != null) {
@@ -182,6 +183,7 @@ public class ShipAutoDrive : UnityEngine.MonoBehaviour {
 				txt = sr.ReadLine();
 				if (txt == null) {
 					state = ShipDriveState.RotateToDock1;
+					return;
 				}
 				System.String[] b;
 				b = txt.Split(new System.Char[] { ":"[0] });
@@ -194,6 +196,7 @@ public class ShipAutoDrive : UnityEngine.MonoBehaviour {
 				txt = sr.ReadLine();
 				if (txt == null) {
 					state = ShipDriveState.RotateToDock1;
+					return;
 				}
 				System.String[] c;
 				c = txt.Split(new System.Char[] { ":"[0] });
