@@ -27,6 +27,8 @@ public class DockingTests
 		Transform ship = T("Ship"), tug1 = T("Tug1"), tug2 = T("Tug2");
 		ShipAutoDrive auto = ship.GetComponent<ShipAutoDrive>();
 		TugboatBehavior t1 = tug1.GetComponent<TugboatBehavior>(), t2 = tug2.GetComponent<TugboatBehavior>();
+		AudioSource sound = ship.GetComponent<AudioSource>();
+		float loudest = 0;
 		Game.Run("click Start");
 		var shown = new List<(int frame, string text)>();
 		int replayed = 0;
@@ -49,6 +51,7 @@ public class DockingTests
 			}
 			rope1 |= t1.showRope;
 			rope2 |= t2.showRope;
+			loudest = System.Math.Max(loudest, sound.volume);
 		}
 		Assert.Equal(traj.Length / 3, replayed);
 		Assert.True(rope1 && rope2 && !t1.showRope && !t2.showRope);   // towed, then cables released near the berth
@@ -60,6 +63,7 @@ public class DockingTests
 		Assert.True(Near(ship.position, new Vector3(70.905f, 32, 521.869f)));
 		Assert.True(Near(tug1.position, new Vector3(34.715f, 28.668f, 499.425f)) && Near(tug2.position, new Vector3(35.696f, 28.654f, 549.948f)));
 		Assert.False(Game.Printed("Exception"));   // the file's end finishes the replay
+		Assert.True(sound.started == 1 && !sound.isPlaying && loudest == 1);   // one drive sound, stopped at the berth
 	}
 
 	[Fact]

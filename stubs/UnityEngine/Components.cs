@@ -27,10 +27,13 @@ namespace UnityEngine
         public AudioClip clip;
         public float pitch = 1f;
         public float volume = 1f;
+        /// <summary>Sounds started (Play and PlayOneShot), for a run to read; a played clip plays until Stop.</summary>
+        public int started;
 
-        public void Play() { }
-        public void Stop() { }
-        public void PlayOneShot(AudioClip clip) { }
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = true; started++; }
+        public void Stop() { isPlaying = false; }
+        public void PlayOneShot(AudioClip clip) { started++; }
     }
 
     public class AudioListener : Behaviour

@@ -120,11 +120,17 @@ public class ShipAutoDrive : UnityEngine.MonoBehaviour {
 				}
 				SetPosition(ship.transform, 0, UnityScript.Lang.UnityBuiltins.parseFloat(a[0]));
 				if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) >= -183) {
-					this.audio.PlayOneShot(drive_audio);
+					if (!this.audio.isPlaying) {
+						this.audio.clip = drive_audio;
+						this.audio.Play();
+					}
 					this.audio.volume = 0.1f;
 				} else {
-					this.audio.PlayOneShot(drive_audio);
-					this.audio.volume = 5;
+					if (!this.audio.isPlaying) {
+						this.audio.clip = drive_audio;
+						this.audio.Play();
+					}
+					this.audio.volume = 1;
 				}
 				if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) == -712.4781f) {
 					var text = "As the ship approaches the port, it will begin slowing down.  At the same time, " + "the captain will coordinate the dispatch of a harbor pilot.\n\n" + "The harbor pilot is intimately familiar with the water around the port and is specially " + "qualified to pilot the ship in the viscinity of the port and" + " coordinate the movement of the tugboats used to berth the ship.";
