@@ -168,6 +168,22 @@ public class DockingTests
 	}
 
 	[Fact]
+	public void Tugs_MoveTo_SteerForTheirFirstPoint()
+	{
+		Game.Start(4);
+		Game.Frames(1);
+		Time.timeScale = 1;   // under way (the replay holds time still)
+		// heading +x; first point 100 ahead and 20 to its left: 11.31 degrees off, thrust 1150 * 102 / 150
+		TugboatBehavior tug = Tug("Tug1", TugCommand.MoveTo, 0, -40);
+		Vector3 p = tug.transform.position;
+		((MoveToInfo)tug.moveInfo).traj = new UnityScript.Lang.Array(new object[] { p + new Vector3(100, 0, 20), p + new Vector3(200, 0, 20) });
+		Game.Frames(3);
+		float err = -11.31f;
+		Assert.Equal(15.5f * err + 0.45f * err * 0.06f, tug.control.steer, 0);   // error steady: no derivative kick
+		Assert.Equal(1150 * new Vector3(100, 0, 20).magnitude / 150, tug.control.thrust, 1);
+	}
+
+	[Fact]
 	public void Tugs_StayFixedToTheShip_Kinematic()
 	{
 		Game.Start(4);

@@ -61,7 +61,7 @@ public class TugboatBehavior : MonoBehaviour
 		steer_integ = (float)0;
 		State = TugState.DriveOnSide;
 		moveInfo = new MoveToInfo();
-		Runtime.RuntimeServices.SetProperty(moveInfo, "nextPtIdx", TugCommand.Nothing);
+		Runtime.RuntimeServices.SetProperty(moveInfo, "nextPtIdx", 0);
 		Runtime.RuntimeServices.SetProperty(moveInfo, "traj", new Array());
 		Idle = true;
 		rope = ((Component)this).GetComponent(typeof(LineRenderer));
@@ -131,6 +131,7 @@ public class TugboatBehavior : MonoBehaviour
 			),
 			Time.deltaTime
 		));
+		steer_prev_err = steerErr;
 		control.steer = Runtime.RuntimeServices.UnboxDouble(Runtime.RuntimeServices.InvokeBinaryOperator("op_Addition",
 			Runtime.RuntimeServices.InvokeBinaryOperator("op_Addition",
 				Runtime.RuntimeServices.InvokeBinaryOperator("op_Multiply",
