@@ -196,6 +196,12 @@ public class ShipActual : MonoBehaviour
     {
     }
 
+    public virtual void OnDestroy()
+    {
+        if (sr != null)
+            sr.Close();
+    }
+
     public virtual void OnDrawGizmos()
     {
     }

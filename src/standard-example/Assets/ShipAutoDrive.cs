@@ -158,7 +158,8 @@ public class ShipAutoDrive : UnityEngine.MonoBehaviour {
 				}
 				if (tug2.transform.position.x == -193.4217f) {
 					tug2Sc.showRope = true;
-				} else if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) == -159.0009f) {
+				}
+				if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) == -159.0009f) {
 					var text = "With both tugboats in place, the ship is slowly towed towards the berth.\n\n" + "Depending on the size of the ship and the layout of the port, the harbor pilot " + "may partially use the ship's engines to help the tugboats tow the ship.";
 					Messanger(text, 5);
 				} else if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) == -35.71976f) {
@@ -216,6 +217,11 @@ public class ShipAutoDrive : UnityEngine.MonoBehaviour {
 			if (txt == null) {
 				state = ShipDriveState.RotateToDock1;
 			}
+		}
+	}
+	public virtual void OnDestroy() {
+		if (sr != null) {
+			sr.Close();
 		}
 	}
 	public virtual void OnDrawGizmos() {
