@@ -27,6 +27,8 @@ public class DockingTests
 		Transform ship = T("Ship"), tug1 = T("Tug1"), tug2 = T("Tug2");
 		ShipAutoDrive auto = ship.GetComponent<ShipAutoDrive>();
 		TugboatBehavior t1 = tug1.GetComponent<TugboatBehavior>(), t2 = tug2.GetComponent<TugboatBehavior>();
+		AudioSource sound = ship.GetComponent<AudioSource>();
+		float loudest = 0;
 		Game.Run("click Start");
 		var shown = new List<(int frame, string text)>();
 		int replayed = 0;
@@ -49,6 +51,7 @@ public class DockingTests
 			}
 			rope1 |= t1.showRope;
 			rope2 |= t2.showRope;
+			loudest = System.Math.Max(loudest, sound.volume);
 		}
 		Assert.Equal(traj.Length / 3, replayed);
 		Assert.True(rope1 && rope2 && !t1.showRope && !t2.showRope);   // towed, then cables released near the berth
@@ -59,6 +62,8 @@ public class DockingTests
 		Assert.Equal(ShipDriveState.RotateToDock1, auto.state);
 		Assert.True(Near(ship.position, new Vector3(70.905f, 32, 521.869f)));
 		Assert.True(Near(tug1.position, new Vector3(34.715f, 28.668f, 499.425f)) && Near(tug2.position, new Vector3(35.696f, 28.654f, 549.948f)));
+		Assert.False(Game.Printed("Exception"));   // the file's end finishes the replay
+		Assert.True(sound.started == 1 && !sound.isPlaying && loudest == 1);   // one drive sound, stopped at the berth
 	}
 
 	[Fact]
@@ -96,6 +101,25 @@ public class DockingTests
 		Game.Frames(245);
 		Assert.Equal(ShipDriveState.RotateToDock1, actual.state);
 		Assert.True(Near(ship.position, new Vector3(70.905f, 32, 521.869f)));
+		Assert.False(Game.Printed("Exception"));
+	}
+
+	[Fact]
+	public void ShipAutoDriveAndShipActual_FileEndingMidRecord_DockCleanly()
+	{
+		foreach (bool actual in new[] { false, true })
+		{
+			Game.Start(4);
+			string dir = Directory.CreateTempSubdirectory().FullName;
+			File.WriteAllLines(Path.Combine(dir, "TrajectoryFile.txt"), Traj()[..5]);   // ship and tug 1 of the 2nd record
+			Directory.SetCurrentDirectory(dir);
+			Transform ship = T("Ship");
+			ship.GetComponent<ShipAutoDrive>().enabled = !actual;
+			ship.GetComponent<ShipActual>().enabled = actual;
+			Game.Run("frames 1", "click Start", "frames 5");
+			Assert.False(Game.Printed("Exception"));
+			Assert.True(Near(ship.position, new Vector3(70.905f, 32, 521.869f)));
+		}
 	}
 
 	// a tug of level 4 placed beside the ship (at -760, 32, 521.9, heading +x)
@@ -141,6 +165,22 @@ public class DockingTests
 		Game.Frames(1);
 		Assert.Equal(1400 * new Vector3(14, 0, 40).magnitude / 150, right.control.thrust, 1);
 		Assert.True(right.control.steer < 0);
+	}
+
+	[Fact]
+	public void Tugs_MoveTo_SteerForTheirFirstPoint()
+	{
+		Game.Start(4);
+		Game.Frames(1);
+		Time.timeScale = 1;   // under way (the replay holds time still)
+		// heading +x; first point 100 ahead and 20 to its left: 11.31 degrees off, thrust 1150 * 102 / 150
+		TugboatBehavior tug = Tug("Tug1", TugCommand.MoveTo, 0, -40);
+		Vector3 p = tug.transform.position;
+		((MoveToInfo)tug.moveInfo).traj = new UnityScript.Lang.Array(new object[] { p + new Vector3(100, 0, 20), p + new Vector3(200, 0, 20) });
+		Game.Frames(3);
+		float err = -11.31f;
+		Assert.Equal(15.5f * err + 0.45f * err * 0.06f, tug.control.steer, 0);   // error steady: no derivative kick
+		Assert.Equal(1150 * new Vector3(100, 0, 20).magnitude / 150, tug.control.thrust, 1);
 	}
 
 	[Fact]

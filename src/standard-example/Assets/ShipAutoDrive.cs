@@ -112,6 +112,7 @@ public class ShipAutoDrive : UnityEngine.MonoBehaviour {
 				}
 				if (txt == null) {
 					state = ShipDriveState.RotateToDock1;
+					return;
 				}
 				System.String[] a = null;
 				if (txt != null) {
@@ -119,11 +120,17 @@ public class ShipAutoDrive : UnityEngine.MonoBehaviour {
 				}
 				SetPosition(ship.transform, 0, UnityScript.Lang.UnityBuiltins.parseFloat(a[0]));
 				if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) >= -183) {
-					this.audio.PlayOneShot(drive_audio);
+					if (!this.audio.isPlaying) {
+						this.audio.clip = drive_audio;
+						this.audio.Play();
+					}
 					this.audio.volume = 0.1f;
 				} else {
-					this.audio.PlayOneShot(drive_audio);
-					this.audio.volume = 5;
+					if (!this.audio.isPlaying) {
+						this.audio.clip = drive_audio;
+						this.audio.Play();
+					}
+					this.audio.volume = 1;
 				}
 				if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) == -712.4781f) {
 					var text = "As the ship approaches the port, it will begin slowing down.  At the same time, " + "the captain will coordinate the dispatch of a harbor pilot.\n\n" + "The harbor pilot is intimately familiar with the water around the port and is specially " + "qualified to pilot the ship in the viscinity of the port and" + " coordinate the movement of the tugboats used to berth the ship.";
@@ -151,7 +158,8 @@ public class ShipAutoDrive : UnityEngine.MonoBehaviour {
 				}
 				if (tug2.transform.position.x == -193.4217f) {
 					tug2Sc.showRope = true;
-				} else if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) == -159.0009f) {
+				}
+				if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) == -159.0009f) {
 					var text = "With both tugboats in place, the ship is slowly towed towards the berth.\n\n" + "Depending on the size of the ship and the layout of the port, the harbor pilot " + "may partially use the ship's engines to help the tugboats tow the ship.";
 					Messanger(text, 5);
 				} else if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) == -35.71976f) {
@@ -182,6 +190,7 @@ public class ShipAutoDrive : UnityEngine.MonoBehaviour {
 				txt = sr.ReadLine();
 				if (txt == null) {
 					state = ShipDriveState.RotateToDock1;
+					return;
 				}
 				System.String[] b;
 				b = txt.Split(new System.Char[] { ":"[0] });
@@ -194,6 +203,7 @@ public class ShipAutoDrive : UnityEngine.MonoBehaviour {
 				txt = sr.ReadLine();
 				if (txt == null) {
 					state = ShipDriveState.RotateToDock1;
+					return;
 				}
 				System.String[] c;
 				c = txt.Split(new System.Char[] { ":"[0] });
@@ -207,6 +217,11 @@ public class ShipAutoDrive : UnityEngine.MonoBehaviour {
 			if (txt == null) {
 				state = ShipDriveState.RotateToDock1;
 			}
+		}
+	}
+	public virtual void OnDestroy() {
+		if (sr != null) {
+			sr.Close();
 		}
 	}
 	public virtual void OnDrawGizmos() {
