@@ -438,7 +438,7 @@ public virtual void  DropContainer ( float dropheight  ){
 // Returns a Lane value depending on load
 // ---------------------------------------------------------------------//
 public virtual int  GetLane (){
-      lane = (int) (UnityEngine.Random.value * 4);
+      lane = (int) (UnityEngine.Random.value * 4 + 1);
       if(lane <1 | lane >4) lane=1;
       return lane;
 }

@@ -180,7 +180,7 @@ public class CraneArcadeCoordinator : MonoBehaviour
         );
         float getConValue = Random.value;
         int getCon = 
-            (int)(getConValue * (ContainerTemplate.Length - 1));
+            (int)(getConValue * ContainerTemplate.Length);
         container = 
             (Transform) 
             Instantiate
