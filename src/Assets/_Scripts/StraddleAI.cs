@@ -693,7 +693,7 @@ public virtual void  CreateWaypoints (){
             ((CustomSplineController)GetComponent(typeof(CustomSplineController))).Begin(); //go to work           
             for(int i =0; i<40; i++){
                 WayPoints[i] =  (Vector3)((CustomSplineController)GetComponent(typeof(CustomSplineController))).GetWaypoint(i); 
-                NumWaypoints = i; //Number of waypoints
+                NumWaypoints = i + 1; //Number of waypoints
             }
               //commit waypoints to array
 }
@@ -777,7 +777,7 @@ public virtual void  SetTarget ( int block , int row , int col  ){
                   myTarget.StackHeight = hit.point.y; //point is used for a second time
             }
       //Approach Vector
-      int dir =0; //sign dir from even/odd container row
+      int dir =1; //sign dir from even/odd container row
       if(transform.position.z > myTarget.AlignmentPoint.z) dir =-1;
             Vector3 enteringPoint = myTarget.AlignmentPoint; //guard position - what is infront of the straddle first?
             Vector3 sp = myTarget.AlignmentPoint + new Vector3(-6,0,0); //next
