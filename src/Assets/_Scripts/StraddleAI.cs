@@ -148,11 +148,11 @@ public virtual bool  AlignAtTruck (){
       Vector3 a;
       Vector3 b;
       a = transform.position;
-      b = myTarget.Container.position;
+      b = TargetContainer.position;
       a.y= 0;
       b.y = 0;
       dist = (a-b).magnitude;
-      if(dist > 0.2f) MoveToPointDirect(myTarget.Container.position + new Vector3(5,0,0),true); else return true;
+      if(dist > 0.2f) MoveToPointDirect(TargetContainer.position + new Vector3(5,0,0),true); else return true;
       return false;
 }
 
@@ -239,6 +239,7 @@ public virtual bool  DropOnTruck (){
       Vector3 p;
       if(TargetTruck==null) return true;
       p = GameObject.Find("StraddleTarget").transform.position;
+      if(DriveScript.CarriedContainer != null)
       if(Vector3.Distance(TrackPiont.position, p) > 1) MoveToPointDirect(p,true);
       else DropContainer(4); //constant
       if(DriveScript.CarriedContainer == null){ //await the operator dropping the container
