@@ -148,11 +148,11 @@ public virtual bool  AlignAtTruck (){
       Vector3 a;
       Vector3 b;
       a = transform.position;
-      b = myTarget.Container.position;
+      b = TargetContainer.position;
       a.y= 0;
       b.y = 0;
       dist = (a-b).magnitude;
-      if(dist > 0.2f) MoveToPointDirect(myTarget.Container.position + new Vector3(5,0,0),true); else return true;
+      if(dist > 0.2f) MoveToPointDirect(TargetContainer.position + new Vector3(5,0,0),true); else return true;
       return false;
 }
 
@@ -239,6 +239,7 @@ public virtual bool  DropOnTruck (){
       Vector3 p;
       if(TargetTruck==null) return true;
       p = GameObject.Find("StraddleTarget").transform.position;
+      if(DriveScript.CarriedContainer != null)
       if(Vector3.Distance(TrackPiont.position, p) > 1) MoveToPointDirect(p,true);
       else DropContainer(4); //constant
       if(DriveScript.CarriedContainer == null){ //await the operator dropping the container
@@ -438,7 +439,7 @@ public virtual void  DropContainer ( float dropheight  ){
 // Returns a Lane value depending on load
 // ---------------------------------------------------------------------//
 public virtual int  GetLane (){
-      lane = (int) (UnityEngine.Random.value * 4);
+      lane = (int) (UnityEngine.Random.value * 4 + 1);
       if(lane <1 | lane >4) lane=1;
       return lane;
 }
@@ -693,7 +694,7 @@ public virtual void  CreateWaypoints (){
             ((CustomSplineController)GetComponent(typeof(CustomSplineController))).Begin(); //go to work           
             for(int i =0; i<40; i++){
                 WayPoints[i] =  (Vector3)((CustomSplineController)GetComponent(typeof(CustomSplineController))).GetWaypoint(i); 
-                NumWaypoints = i; //Number of waypoints
+                NumWaypoints = i + 1; //Number of waypoints
             }
               //commit waypoints to array
 }
@@ -777,7 +778,7 @@ public virtual void  SetTarget ( int block , int row , int col  ){
                   myTarget.StackHeight = hit.point.y; //point is used for a second time
             }
       //Approach Vector
-      int dir =0; //sign dir from even/odd container row
+      int dir =1; //sign dir from even/odd container row
       if(transform.position.z > myTarget.AlignmentPoint.z) dir =-1;
             Vector3 enteringPoint = myTarget.AlignmentPoint; //guard position - what is infront of the straddle first?
             Vector3 sp = myTarget.AlignmentPoint + new Vector3(-6,0,0); //next
