@@ -127,6 +127,13 @@ public class SimInitTests
 		}
 		gen.GenContainersInBlock(3, 0, 0);
 		Assert.Equal(9, Kids(gen.liveGo.transform).Count);
+		// dead containers follow the live ones along the rows, under deadGo
+		gen.deadGo = new GameObject("DeadProbe");
+		gen.GenContainersInBlock(2, 2, 3);
+		Assert.Equal(11, Kids(gen.liveGo.transform).Count);
+		List<Transform> dead = Kids(gen.deadGo.transform);
+		Assert.Equal(3, dead.Count);
+		for (int k = 2; k < 5; k++) Assert.Single(dead, t => Near(t.position, V(223.7f + k % 4 * 12.44f, 32, 549.6f + k / 4 * 3.97f)));
 	}
 
 	[Fact]

@@ -179,6 +179,19 @@ public class GenContainersForYard : MonoBehaviour
 					}
 						countLiveOfCurType++;
 				}
+				else if (countDeadOfCurType < countDead){
+					if (numConType == 1)
+					{	tmpgo =Instantiate(contPreFab1, pos, tmpq);(tmpgo as Transform).parent = deadGo.transform;}
+					else if (numConType == 2)
+					{	tmpgo =Instantiate(contPreFab2, pos, tmpq);(tmpgo as Transform).parent = deadGo.transform;}
+					else if (numConType == 3)
+					{	tmpgo =Instantiate(contPreFab3, pos, tmpq);(tmpgo as Transform).parent = deadGo.transform;}
+					else if (numConType == 4)
+					{	tmpgo =Instantiate(contPreFab4, pos, tmpq);(tmpgo as Transform).parent = deadGo.transform;}
+					else
+					{	tmpgo =Instantiate(contPreFab5, pos, tmpq);(tmpgo as Transform).parent = deadGo.transform;}
+					countDeadOfCurType++;
+				}
 
 				}
 			}
