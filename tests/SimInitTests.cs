@@ -104,6 +104,11 @@ public class SimInitTests
 			Assert.True(Near(Game.Find(name).transform.position, V(112.7f, 32, z)), name);
 			Assert.Equal(brand, Game.Get<CraneControl>(name).brandSelect);
 		}
+		// yard and ship containers of several listed types take those types' templates
+		int Clones(int n) => Engine.SceneObjects.Count(g => g.name == "Container" + n + "(Clone)");
+		int c1 = Clones(1), c3 = Clones(3);
+		Sim("Containers Y\nBlock 3\nRow 1 ... 6\nCol 1\nType 1 2\nEnd\nShip S\nContainerSpec 1 1 ... 6 1 1 ... 2\nEnd\n").Awake();
+		Assert.True(Clones(1) == c1 && Clones(3) > c3);
 	}
 
 	[Fact]

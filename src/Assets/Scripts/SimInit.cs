@@ -635,7 +635,7 @@ public class SimInit : MonoBehaviour
 							}
 							else 
 							{
-								ctyp = Mathf.RoundToInt(contSize * (contInfo.types.Length - 1));
+								ctyp = contInfo.types[Mathf.RoundToInt(contSize * (contInfo.types.Length - 1))];
 							}
 							newCont = (Transform)UnityEngine.Object.Instantiate(contTemplate[ctyp], cp, contHdg);
 							newCont.parent = liveCont.transform;
@@ -689,7 +689,7 @@ public class SimInit : MonoBehaviour
 							}
 							else 
 							{
-								cnpick = Mathf.RoundToInt(UnityEngine.Random.value * (spec.contTypes.Length - 1));
+								cnpick = spec.contTypes[Mathf.RoundToInt(UnityEngine.Random.value * (spec.contTypes.Length - 1))];
 							}
 							UnityEngine.Object.Instantiate(contTemplate[cnpick], cp, contHdg);
 							l = l + 1;
