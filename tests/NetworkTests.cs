@@ -59,7 +59,7 @@ public class NetworkTests
 		GridScript grid = Game.Get<GridScript>("Grid");
 		Vector3 p = grid.GetNextPoint(new Vector3(200, 32, 431), At("GridPoint15"));   // off the grid: nearest point
 		Assert.Equal(At("GridPoint1"), p);
-		foreach (int n in new[] { 2, 3, 7, 11, 15, 15 })
+		foreach (int n in new[] { 5, 9, 10, 14, 15, 15 })
 		{
 			p = grid.GetNextPoint(p, At("GridPoint15"));
 			Assert.Equal(At("GridPoint" + n), p);
@@ -83,7 +83,7 @@ public class NetworkTests
 		Assert.Equal(0, grid.findclosestadjacent(0, new Vector3(0, 32, 0)));        // corners: nothing outside
 		Assert.Equal(15, grid.findclosestadjacent(15, new Vector3(400, 32, 700)));
 		Assert.Equal(0, grid.findclosestadjacent(4, new Vector3(150, 32, 200)));    // left edge: not back to 3
-		Assert.Equal(6, grid.findclosestadjacent(7, new Vector3(150, 32, 700)));    // right edge: not on to 8
+		Assert.Equal(11, grid.findclosestadjacent(7, new Vector3(150, 32, 700)));   // right edge: not on to 8
 		Assert.Equal(2, grid.findclosestadjacent(3, new Vector3(150, 32, 500)));
 	}
 }

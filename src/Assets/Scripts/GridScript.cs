@@ -77,17 +77,17 @@ public virtual int GetNearestNode(Vector3 Loc){
 		}	//end if
 			//if off bottom. Don't chage to that node
 		 if ((cgp+4) < 16){
-			if ((gridpoints[cgp].position - tl).magnitude > (gridpoints[cgp+4].position-tl).magnitude){
+			if ((gridpoints[t].position - tl).magnitude > (gridpoints[cgp+4].position-tl).magnitude){
 				t = cgp+4;
 				}	//end if
 		}	//end if
 		
 		//look at the nodes on the same level
 		if ((cgp-1)>= 0 && cgp != 0 && cgp != 4 && cgp != 8 && cgp != 12)
-			if ((gridpoints[cgp].position - tl).magnitude > (gridpoints[cgp-1].position-tl).magnitude)
+			if ((gridpoints[t].position - tl).magnitude > (gridpoints[cgp-1].position-tl).magnitude)
 				t = cgp-1;
 		if ((cgp+1) < 16 && cgp != 3 && cgp != 7 && cgp != 11 && cgp != 15)
-			if ((gridpoints[cgp].position - tl).magnitude > (gridpoints[cgp+1].position-tl).magnitude)
+			if ((gridpoints[t].position - tl).magnitude > (gridpoints[cgp+1].position-tl).magnitude)
 				t = cgp+1;
 		
 			
