@@ -24,10 +24,10 @@ public class SimInitTests
 	{
 		Game.Start(5);
 		Globals G = Game.Get<Globals>("Sim");
-		// yard: blocks 1-2, rows 1-14, cols 1-2, stacks of 1..3 as counted in g_Cont
+		// yard: blocks 1-3, rows 1-14, cols 1-2, stacks of 1..3 as counted in g_Cont
 		List<Transform> yard = Kids(Game.Find("LiveContainers").transform);
 		int total = 0;
-		for (int b = 1; b <= 2; b++)
+		for (int b = 1; b <= 3; b++)
 			for (int r = 1; r <= 14; r++)
 				for (int c = 1; c <= 2; c++)
 				{
@@ -36,7 +36,7 @@ public class SimInitTests
 					total += n;
 					for (int z = 1; z <= n; z++) Assert.Single(yard, t => Near(t.position, G.CalcContainerPosition(b, r, c, z)));
 				}
-		Assert.True(yard.Count == total && total > 56);   // some stacks higher than one
+		Assert.True(yard.Count == total && total > 84);   // some stacks higher than one
 		// Ship1 (heading 90: no turn) with row 1 cols 1-12 and row 3 cols 1-13, one layer
 		Transform ship = Game.Find("Ship1").transform;
 		Assert.True(Near(ship.position, V(75, 30, 450)));

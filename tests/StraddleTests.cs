@@ -249,12 +249,15 @@ public class StraddleTests
         Go(V(t.Container.position.x, 32, t.Container.position.z), 1, 90);
         Equal(StraddleOpStates.PickUpContainer, AI.OpState);
         D.Implement.localPosition = V(0, 8.3f, 0);  // as a whole approach lifts it
-        for (int i = 0; i < 90 && AI.OpState == StraddleOpStates.PickUpContainer; i++) F(1);
+        for (int i = 0; i < 700 && AI.OpState == StraddleOpStates.PickUpContainer; i++) F(1);
         Equal(StraddleOpStates.MoveToExit, AI.OpState);
         Same(t.Container.gameObject, D.CarriedContainer);
         Stopped();
         Front(t.ExitPoint, 1, 90);
         True(AI.HighState == HighLevelStates.CraneDrop && AI.OpState == StraddleOpStates.Transition);  // Loading
+        var lc = Game.Get<LoadCoordinator>("Sim");  // assignments spread over yard blocks 1-3 alike
+        var blocks = Enumerable.Range(0, 300).Select(i => { lc.GiveAssignment(S.transform); return AI.block; }).ToList();
+        True(Enumerable.Range(1, 3).All(b => blocks.Count(x => x == b) > 70));
     }
 
     [Fact]

@@ -59,7 +59,7 @@ public class LoadCoordinator : MonoBehaviour {
 	}
 	
 	public virtual void GiveAssignment (Transform straddle) {
-		((StraddleAI)straddle.GetComponent(typeof(StraddleAI))).block = (int)(Random.value * 3);
+		((StraddleAI)straddle.GetComponent(typeof(StraddleAI))).block = (int)(Random.value * 3 + 1);
 		if(((StraddleAI)straddle.GetComponent(typeof(StraddleAI))).block<1 || ((StraddleAI)straddle.GetComponent(typeof(StraddleAI))).block>3)
 			((StraddleAI)straddle.GetComponent(typeof(StraddleAI))).block = 1;
 		((StraddleAI)straddle.GetComponent(typeof(StraddleAI))).row = (int)(Random.value * 14 + 1);
