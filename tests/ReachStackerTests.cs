@@ -110,6 +110,14 @@ public class ReachStackerTests
         Coord.TargetContainer = null;
         Do(2);
         Assert.Same(top, Coord.TargetContainer);
+        foreach (GameObject c in stacks) UnityEngine.Object.Destroy(c);     // no stack left: no target, the game goes on
+        Coord.TargetContainer = null;
+        Do(2);
+        Assert.Null(Coord.TargetContainer);
+        GameObject other = Engine.SceneObjects.First(o => o.name == "Container(Clone)" && row(o) == 0);
+        other.transform.position = globals.CalcContainerPosition(10, 5, 7, 1);
+        Do(2);
+        Assert.Same(other, Coord.TargetContainer);
     }
 
     [Fact]

@@ -70,6 +70,7 @@ public class ReachStackerArcadeCoordinator : MonoBehaviour {
 		{
 			if (TargetContainer == null)
 				PickContainer();
+			if (TargetContainer == null) { yield return null; continue; }
 			if (!(TargetPickedUp) && !(TargetContainer.transform.parent == null))
 			{
 				TargetPickedUp = true;
@@ -96,7 +97,8 @@ public class ReachStackerArcadeCoordinator : MonoBehaviour {
 	public virtual void PickContainer() {
 		Vector3 pos;
 		int i;
-		while (TargetContainer == null)
+		int tries = 0;
+		while (TargetContainer == null && tries++ < 100)
 		{
 			i = (int)UnityEngine.Mathf.Floor(UnityEngine.Random.Range(4,10));
 			pos = (Vector3)UnityRuntimeServices.Invoke(GetComponent("Globals"), "CalcContainerPosition", new object[] { 10, i, 7, 1 }, typeof(MonoBehaviour));
@@ -266,7 +268,7 @@ public class ReachStackerArcadeCoordinator : MonoBehaviour {
 							if (newPosY < 0)
 								newPosY = 32;
 							if (newPosY > UnityEngine.Screen.height)
-								newPosY = UnityEngine.Screen.height;
+								newPosY = UnityEngine.Screen.height - 32;
 							if (newPosX < 0)
 								newPosX = 0;
 							if (newPosX > UnityEngine.Screen.width)
