@@ -127,6 +127,7 @@ public class DriveRoadTruck : MonoBehaviour {
 
 		Vector3 localVelocity = transform.InverseTransformDirection(rigidbody.velocity); 
 
+		colliders.rearRightColl.motorTorque = colliders.rearLeftColl.motorTorque = colliders.frontRightColl.motorTorque = colliders.frontLeftColl.motorTorque = 0;
         if (controls.gas > 0.1f || controls.gas < -0.1f) { //If throttle control and pedal is pressed
 
 			colliders.rearRightColl.motorTorque = controls.gas;
@@ -185,7 +186,7 @@ public class DriveRoadTruck : MonoBehaviour {
     public virtual void SetGas(float newgas) {
         if (newgas > 30) newgas = 30;
         if (newgas < 0) newgas = 0;
-        controls.gas = newgas;
+        controls.gas = newgas * controls.direction;
     }
 
     public virtual void HandleControls()

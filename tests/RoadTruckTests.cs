@@ -50,13 +50,14 @@ public class RoadTruckTests
         Assert.Equal(11.459f, d.wheels.frontRightWheel_rot.localEulerAngles.x, 2);
         Do(3, "press ReverseToggle");
         See("Label \"Reverse\" (112");
+        Assert.Equal(-30f, d.colliders.rearRightColl.motorTorque);   // full pedal, backwards
         Do(1, "move RoadTruck 470 32 300 0 -5");
         Assert.Equal(11.459f * 3, d.wheels.frontRightWheel_rot.localEulerAngles.x, 2);
         Do(3, "press ToggleDriveable");              // back to the free camera
         Assert.True(Find("GlobalCamera").active);
         Assert.False(Shows("Box \"Status\""));
         Do(2, "axis Gas 1");
-        Assert.Equal(30f, d.controls.gas);           // no longer read
+        Assert.Equal(-30f, d.controls.gas);          // no longer read
     }
 
     [Fact]
@@ -67,6 +68,7 @@ public class RoadTruckTests
         Assert.Equal(15f, d.controls.gas);           // the pedal axis at rest: half throttle
         Do(1, "axis Gas 1", "axis Steer -1");
         Assert.Equal(0f, d.controls.gas);
+        Assert.Equal(0f, d.colliders.rearLeftColl.motorTorque);      // pedal let go: no torque left on
         Assert.Equal(336f, d.wheels.frontRightWheel_steer.localEulerAngles.y, 3);
         Do(1, "move RoadTruck 470 32 300 0 0.04");   // no gas and slow: stopped
         Assert.Equal(Vector3.zero, truck.rigidbody.velocity);
