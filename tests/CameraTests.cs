@@ -114,7 +114,7 @@ public class CameraTests
     }
 
     [Fact]
-    public void BestRes_InFullScreenPicksTheSecondLargestResolution()
+    public void BestRes_InFullScreenPicksTheLargestResolution()
     {
         Level5();
         Screen.SetResolution(800, 600, true);
@@ -122,8 +122,8 @@ public class CameraTests
         Assert.True(Game.Shows("Button \"Best Res\" (700,10,90,20)"));
         Game.Run("click Best Res");
         Game.Frames(1);
-        Assert.Equal(1024, Screen.width);
-        Assert.Equal(768, Screen.height);
+        Assert.Equal(1280, Screen.width);
+        Assert.Equal(1024, Screen.height);
         Assert.True(Screen.fullScreen);
     }
 

@@ -186,7 +186,7 @@ public class DriveReachStacker : MonoBehaviour
         audio.Play();
         while (true)
         {
-            audio.pitch = 1 + controls.gas / 10;
+            audio.pitch = 1 + Mathf.Abs(controls.gas) / 10;
             yield return new WaitForSeconds(0.5f);
         }
     }

@@ -127,6 +127,10 @@ public class AIRoadTruck : MonoBehaviour {
 			Route = TruckNetwork.FindPath(TrackPoint.position, ExitPoint);
 			i = 0;
 			
+			if (Route == null) {
+				print("Error Null Route");
+				yield break;
+			}
 			
 			foreach (object wp in Route) {
 				i++;
@@ -163,6 +167,11 @@ public class AIRoadTruck : MonoBehaviour {
 		var i = 1;
 		if (TruckNetwork != null) {
 			Route = TruckNetwork.FindPath(this.transform.position, Destination);
+			if (Route == null) {
+				print("Error Null Route");
+				CurTask = TaskStatus.Done;
+				yield break;
+			}
 			print("Found Route, length: " + Route.length);
 			foreach (object wp in Route) {
 				while (Vector3.Distance(this.transform.position, (Vector3)wp) > 2) {

@@ -76,7 +76,7 @@ else if ((GUI.Button(new Rect(10,10,60,20),"Free View"))){
 
 		if (GUI.Button(new Rect((Screen.width - 100),myGUIPosVar,90,20),"Best Res"))
 		{
-			Screen.SetResolution (resolutions[resolutions.Length - 2].width, resolutions[resolutions.Length-2].height, true);
+			Screen.SetResolution (resolutions[resolutions.Length - 1].width, resolutions[resolutions.Length-1].height, true);
 		}  // end GUI.button("
 	}	//end if fullscreen
 

@@ -15,7 +15,7 @@ public class NetworkNodeScript : MonoBehaviour {
 	}
 	
 	public virtual void Start () {
-		if (Adjacent[0] == null)
+		if (Adjacent.Length == 0 || Adjacent[0] == null)
 		{
 			this.isEntry = false;
 			this.isExit = true;
