@@ -119,17 +119,13 @@ public class ShipAutoDrive : UnityEngine.MonoBehaviour {
 					a = txt.Split(new System.Char[] { ":"[0] });
 				}
 				SetPosition(ship.transform, 0, UnityScript.Lang.UnityBuiltins.parseFloat(a[0]));
+				if (!this.audio.isPlaying) {
+					this.audio.clip = drive_audio;
+					this.audio.Play();
+				}
 				if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) >= -183) {
-					if (!this.audio.isPlaying) {
-						this.audio.clip = drive_audio;
-						this.audio.Play();
-					}
 					this.audio.volume = 0.1f;
 				} else {
-					if (!this.audio.isPlaying) {
-						this.audio.clip = drive_audio;
-						this.audio.Play();
-					}
 					this.audio.volume = 1;
 				}
 				if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) == -712.4781f) {
