@@ -28,24 +28,23 @@ public class CraneArcadeCoordinator : MonoBehaviour
     public virtual IEnumerator CalcScore()
     {
         DropLocations = new UnityScript.Lang.Array();
-        Score = (int)0;
+        Score = 0;
         float dist = 5f;
         while (Ship == null)
         {
-            MonoBehaviour.print("No Ship Yet");
+            print("No Ship Yet");
             Ship = GameObject.Find("Ship1");
             yield return new WaitForSeconds(1);
         }
-        int i = (int) 0;
-        i = (int) 0;
+        int i = 0;
         while (i < 5)
         {
-            DropLocations.Add((object) Ship.transform.TransformPoint((Vector3) RuntimeServices.Invoke(Ship.GetComponent(typeof(FillContainer)), "ContainerPosition", new object[]   {5, checked(i + 5), 4})));
-            i = checked(i + 1);
+            DropLocations.Add(Ship.transform.TransformPoint((Vector3) RuntimeServices.Invoke(Ship.GetComponent(typeof(FillContainer)), "ContainerPosition", new object[]   {5, i + 5, 4})));
+            i++;
         }
         while (true)
         {
-            Score = (int)0;
+            Score = 0;
             IEnumerator containerEnumerator = UnityRuntimeServices.GetEnumerator(TrackedContainers);
             while (containerEnumerator.MoveNext())
             {
@@ -63,7 +62,7 @@ public class CraneArcadeCoordinator : MonoBehaviour
                     }
                 }
             }
-            yield return new WaitForSeconds((float)1);
+            yield return new WaitForSeconds(1);
         }
     }
     public virtual void OnDrawGizmos()
@@ -71,15 +70,15 @@ public class CraneArcadeCoordinator : MonoBehaviour
     }
     public virtual void Start()
     {
-        RuntimeServices.SetProperty(((Component)TheCrane).GetComponent("GlobalInterface"), "isControlled", true);
-        RuntimeServices.SetProperty(((Component)TheCrane).GetComponent("GlobalInterface"), "isCameraActive", true);
-        RuntimeServices.SetProperty(((Component)TheCrane).GetComponent("GlobalInterface"), "isSelected", true);
-        UnityRuntimeServices.Invoke(((Component)this).GetComponent("Globals"), "addCrane", new object[] {TheCrane}, typeof(MonoBehaviour));
+        RuntimeServices.SetProperty(TheCrane.GetComponent("GlobalInterface"), "isControlled", true);
+        RuntimeServices.SetProperty(TheCrane.GetComponent("GlobalInterface"), "isCameraActive", true);
+        RuntimeServices.SetProperty(TheCrane.GetComponent("GlobalInterface"), "isSelected", true);
+        UnityRuntimeServices.Invoke(GetComponent("Globals"), "addCrane", new object[] {TheCrane}, typeof(MonoBehaviour));
         if (gametime >= EndTime)
         {
             gameOver = true;
         }
-        DestroyerScript = (Destroyer) ((Component)transform.Find("Destroyer")).GetComponent("Destroyer");
+        DestroyerScript = (Destroyer)transform.Find("Destroyer").GetComponent("Destroyer");
         StartCoroutine_Auto(this.StraddleManager());
         StartCoroutine_Auto(this.CalcScore());
     }
@@ -104,22 +103,22 @@ public class CraneArcadeCoordinator : MonoBehaviour
     }
     public virtual IEnumerator ShowWarning(string warning, float duration)
     {
-        warnings = checked(warnings + 1);
+        warnings++;
         thewarning = warning;
         yield return new WaitForSeconds(duration);
-        warnings = checked(warnings - 1);
+        warnings--;
     }
     public virtual void OnGUI()
     {
-        for (int cam = 0; cam < Cameras.Length; cam = checked(cam + 1))
+        for (int cam = 0; cam < Cameras.Length; cam++)
         {
-            RuntimeServices.SetProperty(((Component)Cameras[cam]).GetComponent("SepiaToneEffect"), "enabled", false);
+            RuntimeServices.SetProperty(Cameras[cam].GetComponent("SepiaToneEffect"), "enabled", false);
         }
-        if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(((Component) this).GetComponent("PauseMenu"), "menuMode")))
+        if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(GetComponent("PauseMenu"), "menuMode")))
         {
-            for (int cam = 0; cam < Cameras.Length; cam = checked(cam + 1))
+            for (int cam = 0; cam < Cameras.Length; cam++)
             {
-                RuntimeServices.SetProperty(((Component)Cameras[cam]).GetComponent("SepiaToneEffect"), "enabled", true);
+                RuntimeServices.SetProperty(Cameras[cam].GetComponent("SepiaToneEffect"), "enabled", true);
             }
         }
         else if (gameOver)
@@ -140,79 +139,75 @@ public class CraneArcadeCoordinator : MonoBehaviour
             GUI.skin = customSkin;
             Matrix4x4 guiMatrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(1f * Screen.width / 1024, 1f * Screen.height / 768, 1f));
             GUI.matrix = guiMatrix;
-            GUI.Label(new Rect((float)924, (float)0, (float)100, (float)50), RuntimeServices.op_Addition("$", Score));
+            GUI.Label(new Rect(924, 0, 100, 50), RuntimeServices.op_Addition("$", Score));
             GUI.skin.label.normal.textColor = Color.black;
-            GUI.Label(new Rect((float)10, (float)0, (float)500, (float)50), RuntimeServices.op_Addition("Time Left: ",(EndTime - gametime).ToString("#.0")));
+            GUI.Label(new Rect(10, 0, 500, 50), RuntimeServices.op_Addition("Time Left: ",(EndTime - gametime).ToString("#.0")));
         }
     }
     public virtual void CreateStraddle(int row, Transform Crane)
     {
         Transform straddle = null;
         Transform container = null;
-        Quaternion myquat = new Quaternion();
-        myquat = Quaternion.LookRotation(new Vector3((float) -1, (float)0, (float)0));
+        Quaternion myquat = Quaternion.LookRotation(new Vector3(-1, 0, 0));
         straddle = 
             (Transform) 
             Instantiate
             (
                 StraddleTemplate, 
-                new Vector3((float)150, (float)32, (float)390), 
+                new Vector3(150, 32, 390), 
                 myquat
             );
-        RuntimeServices.SetProperty(((StraddleAI) ((Component) straddle).GetComponent(typeof(StraddleAI))), "theCrane", Crane);
-        RuntimeServices.SetProperty(((StraddleAI) ((Component) straddle).GetComponent(typeof(StraddleAI))), "lane", (int)row);
+        RuntimeServices.SetProperty(straddle.GetComponent(typeof(StraddleAI)), "theCrane", Crane);
+        RuntimeServices.SetProperty(straddle.GetComponent(typeof(StraddleAI)), "lane", row);
         RuntimeServices.SetProperty(
-            ((StraddleAI) ((Component) straddle).GetComponent(typeof(StraddleAI))),
+            straddle.GetComponent(typeof(StraddleAI)),
             "HighState",
             HighLevelStates.CraneDrop
         );
         RuntimeServices.SetProperty(
-            ((StraddleAI) ((Component) straddle).GetComponent(typeof(StraddleAI))), 
+            straddle.GetComponent(typeof(StraddleAI)), 
             "OpState", 
             StraddleOpStates.MoveToCrane
         );
         UnityRuntimeServices.Invoke
         (
-            (StraddleAI) ((Component) straddle).GetComponent(typeof(StraddleAI)), 
+            straddle.GetComponent(typeof(StraddleAI)), 
             "SetGlobals", 
-            new object[]   {((Component) this).GetComponent(typeof(Globals))},
+            new object[]   {GetComponent(typeof(Globals))},
             typeof(MonoBehaviour)
         );
-        float getConValue = Random.value;
         int getCon = 
-            (int)(getConValue * ContainerTemplate.Length);
+            (int)(Random.value * ContainerTemplate.Length);
         container = 
             (Transform) 
             Instantiate
             (
                 ContainerTemplate[getCon], 
-                new Vector3((float)130, (float)32, (float)390), 
+                new Vector3(130, 32, 390), 
                 myquat
             );
-        ((Component) container).gameObject.AddComponent(typeof(TrackedContainer));
+        container.gameObject.AddComponent(typeof(TrackedContainer));
         UnityRuntimeServices.Invoke(straddle.GetComponent(typeof(DriveStraddle)), "AttachContainer", new object[]   {container}, typeof(MonoBehaviour));
         TrackedContainers.Add(container);
-        numcontainers = checked(numcontainers + 1);
+        numcontainers++;
     }
     public virtual IEnumerator StraddleManager()
     {
         lanes = new int[15];
-        int i;
-        i = default(int);
-        i = 0;
+        int i = 0;
         while (i < 15)
         {
-            lanes[i] = ((int) (Random.value * 4 + 1));
-            i = ((int)i) + 1;
+            lanes[i] = (int)(Random.value * 4 + 1);
+            i++;
         }
-        i = (int) 0;
+        i = 0;
         while (true)
         {
             if (RuntimeServices.EqualityOperator(((StartArea) StartBox.GetComponent(typeof(StartArea))).collisionStatus, false) && i < 15 && RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan", RuntimeServices.InvokeBinaryOperator("op_Subtraction", TotalStraddles, DestroyerScript.numDestroyed), 3)))
             {
                 CreateStraddle(lanes[i], TheCrane);
                 TotalStraddles = RuntimeServices.InvokeBinaryOperator("op_Addition", TotalStraddles, 1);
-                i = checked(i + 1);
+                i++;
             }
             yield return new WaitForSeconds(25);
         }
