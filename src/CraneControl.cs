@@ -218,12 +218,12 @@ public class CraneControl : MonoBehaviour
 		anim["cartMovement"].time = 0;
 		
 
-		var cam3 = (Transform)ImplementCamera.GetComponent(typeof(Transform));
-		cam3.parent = hook.transform;
+		var implementCam = (Transform)ImplementCamera.GetComponent(typeof(Transform));
+		implementCam.parent = hook.transform;
 		
-		var value2 = 0.2f; var cam_x = cam3.localPosition; cam_x.x = value2; cam3.localPosition = cam_x;
-		var value = 6.5f; var cam_y = cam3.localPosition; cam_y.y = value; cam3.localPosition = cam_y;
-		var value3 = -1; var cam_z = cam3.localPosition; cam_z.z = value3; cam3.localPosition = cam_z;
+		var cam_x = implementCam.localPosition; cam_x.x = 0.2f; implementCam.localPosition = cam_x;
+		var cam_y = implementCam.localPosition; cam_y.y = 6.5f; implementCam.localPosition = cam_y;
+		var cam_z = implementCam.localPosition; cam_z.z = -1; implementCam.localPosition = cam_z;
 		
 		lineR.SetWidth(0.08f, 0.08f);
 		
@@ -468,15 +468,15 @@ public class CraneControl : MonoBehaviour
 			{
 				if (hookLeftSide.localPosition.z < -1.8f)
 				{
-					float finalY = hookLeftSide.localPosition.z + (controls.hookShift * Time.fixedDeltaTime);
+					float finalZ = hookLeftSide.localPosition.z + (controls.hookShift * Time.fixedDeltaTime);
 					
 					Vector3 sideMovement = hookLeftSide.localPosition;
-					var pos_z = sideMovement; pos_z.z = finalY; hookLeftSide.localPosition = pos_z;
+					sideMovement.z = finalZ; hookLeftSide.localPosition = sideMovement;
 					
-					float finalYb = hookRightSide.localPosition.z + (controls.hookShift * Time.fixedDeltaTime);
+					float finalZb = hookRightSide.localPosition.z + (controls.hookShift * Time.fixedDeltaTime);
 					
 					Vector3 sideMovementb = hookRightSide.localPosition;
-					var pos_zb = sideMovementb; pos_zb.z = finalYb; hookRightSide.localPosition = pos_zb;
+					sideMovementb.z = finalZb; hookRightSide.localPosition = sideMovementb;
 				}		
 			}
 		
@@ -485,15 +485,15 @@ public class CraneControl : MonoBehaviour
 				if (hookLeftSide.localPosition.z > -2.8f)
 				{
 					
-					float finalY = hookLeftSide.localPosition.z + (controls.hookShift * Time.fixedDeltaTime);
+					float finalZ = hookLeftSide.localPosition.z + (controls.hookShift * Time.fixedDeltaTime);
 					
 					Vector3 sideMovement = hookLeftSide.localPosition;
-					var pos_z2 = sideMovement; pos_z2.z = finalY; hookLeftSide.localPosition = pos_z2;
+					sideMovement.z = finalZ; hookLeftSide.localPosition = sideMovement;
 					
-					float finalYb = hookRightSide.localPosition.z + (controls.hookShift * Time.fixedDeltaTime);
+					float finalZb = hookRightSide.localPosition.z + (controls.hookShift * Time.fixedDeltaTime);
 					
 					Vector3 sideMovementb = hookRightSide.localPosition;
-					var pos_zb2 = sideMovementb; pos_zb2.z = finalYb; hookRightSide.localPosition = pos_zb2;
+					sideMovementb.z = finalZb; hookRightSide.localPosition = sideMovementb;
 					
 				}		
 			}
@@ -561,22 +561,22 @@ public class CraneControl : MonoBehaviour
 			float finalX = wholeCart.localPosition.x - (controls.cartMovement * Time.fixedDeltaTime);
 			
 			Vector3 cartPosition = wholeCart.localPosition;
-			var pos_cart_x = cartPosition; pos_cart_x.x = finalX; wholeCart.localPosition = pos_cart_x;
+			cartPosition.x = finalX; wholeCart.localPosition = cartPosition;
 			
 			if (wholeCart.localPosition.x < -55)
 			{
-				float finalY = -55;
+				float minX = -55;
 				
 				Vector3 sideMovement = wholeCart.localPosition;
-				var pos_y = sideMovement; pos_y.x = finalY; wholeCart.localPosition = pos_y;
+				sideMovement.x = minX; wholeCart.localPosition = sideMovement;
 			}
 			
 			if (wholeCart.localPosition.x > 26)
 			{
-				int finalY = 26;
+				float maxX = 26;
 				
 				Vector3 sideMovement = wholeCart.localPosition;
-				var pos_y2 = sideMovement; pos_y2.x = finalY; wholeCart.localPosition = pos_y2;
+				sideMovement.x = maxX; wholeCart.localPosition = sideMovement;
 			}
 			
 			HandleAnim = true;
@@ -646,10 +646,10 @@ public class CraneControl : MonoBehaviour
 		print("Closing Clamp / Attempting Pickup");
 		Pickup = false;
 
-		FrontLeftContainerColliderID = (GameObject)FrontLeftClamp.GetComponent<ImplementClamp>().AttachedTo;
-		FrontRightContainerColliderID = (GameObject)FrontRightClamp.GetComponent<ImplementClamp>().AttachedTo;
-		BackLeftContainerColliderID = (GameObject)BackLeftClamp.GetComponent<ImplementClamp>().AttachedTo;
-		BackRightContainerColliderID = (GameObject)BackRightClamp.GetComponent<ImplementClamp>().AttachedTo;
+		FrontLeftContainerColliderID = FrontLeftClamp.GetComponent<ImplementClamp>().AttachedTo;
+		FrontRightContainerColliderID = FrontRightClamp.GetComponent<ImplementClamp>().AttachedTo;
+		BackLeftContainerColliderID = BackLeftClamp.GetComponent<ImplementClamp>().AttachedTo;
+		BackRightContainerColliderID = BackRightClamp.GetComponent<ImplementClamp>().AttachedTo;
 		
 		if (BackRightContainerColliderID != null &&
 		    BackLeftContainerColliderID != null &&
@@ -732,19 +732,19 @@ public class CraneControl : MonoBehaviour
 		GameObject BackLeftContainerColliderID = null;
 		GameObject BackRightContainerColliderID = null;
 		
-		FrontLeftContainerColliderID = (GameObject)FrontLeftClamp.GetComponent<ImplementClamp>().AttachedTo;
+		FrontLeftContainerColliderID = FrontLeftClamp.GetComponent<ImplementClamp>().AttachedTo;
 		if (FrontLeftContainerColliderID)
 		{
 			
-			FrontRightContainerColliderID = (GameObject)FrontRightClamp.GetComponent<ImplementClamp>().AttachedTo;
+			FrontRightContainerColliderID = FrontRightClamp.GetComponent<ImplementClamp>().AttachedTo;
 			if (FrontRightContainerColliderID)
 			{
 				
-				BackLeftContainerColliderID = (GameObject)BackLeftClamp.GetComponent<ImplementClamp>().AttachedTo;
+				BackLeftContainerColliderID = BackLeftClamp.GetComponent<ImplementClamp>().AttachedTo;
 				if (BackLeftContainerColliderID)
 				{
 					
-					BackRightContainerColliderID = (GameObject)BackRightClamp.GetComponent<ImplementClamp>().AttachedTo;
+					BackRightContainerColliderID = BackRightClamp.GetComponent<ImplementClamp>().AttachedTo;
 					if (BackRightContainerColliderID)
 					{
 						
@@ -768,26 +768,26 @@ public class CraneControl : MonoBehaviour
 						float finalRot = -cta * 60;
 						
 						Vector3 rot = lockIndicator1.localEulerAngles;
-						var pos_rotY = rot; pos_rotY.y = finalRot; lockIndicator1.localEulerAngles = pos_rotY;		
+						rot.y = finalRot; lockIndicator1.localEulerAngles = rot;		
 						
 						
 						float finalRot2 = cta * 60;
 						
 						Vector3 rot2 = lockIndicator2.localEulerAngles;
-						var pos_rotY2 = rot2; pos_rotY2.y = finalRot2; lockIndicator2.localEulerAngles = pos_rotY2;
+						rot2.y = finalRot2; lockIndicator2.localEulerAngles = rot2;
 						
 						
 						float finalRot3 = -cta * 60;
 						
 						Vector3 rot3 = lockIndicator3.localEulerAngles;
-						var pos_rotY3 = rot3; pos_rotY3.y = finalRot3; lockIndicator3.localEulerAngles = pos_rotY3;		
+						rot3.y = finalRot3; lockIndicator3.localEulerAngles = rot3;		
 						
 						
 						
 						float finalRot4 = cta * 60;
 						
 						Vector3 rot4 = lockIndicator4.localEulerAngles;
-						var pos_rotY4 = rot4; pos_rotY4.y = finalRot4; lockIndicator4.localEulerAngles = pos_rotY4;
+						rot4.y = finalRot4; lockIndicator4.localEulerAngles = rot4;
 					}
 					
 				}
