@@ -46,14 +46,14 @@ public class AI_Crane : MonoBehaviour
 		RaycastHit hit;
 		float dist = 99999.9f;
 		Transform closest = null;
-		float craneProps = controlScript.wholeCart.position.x;
+		float cartX = controlScript.wholeCart.position.x;
 		Vector3 toCheck = new Vector3(8.5f,yvec,0);
 		if (Physics.Raycast(controlScript.theCrane.TransformPoint(toCheck),
 			-Vector3.up, out hit, yvec-0.3f)
 		) {
 			if (hit.transform.name.Substring(0,9) == "Container") {
-				if (Mathf.Abs(craneProps-hit.transform.position.x) < dist) {
-					dist = Mathf.Abs(craneProps-hit.transform.position.x);
+				if (Mathf.Abs(cartX-hit.transform.position.x) < dist) {
+					dist = Mathf.Abs(cartX-hit.transform.position.x);
 					closest = hit.transform;
 				}
 			}
@@ -64,8 +64,8 @@ public class AI_Crane : MonoBehaviour
 			-Vector3.up, out hit, yvec-0.3f)
 		) {
 			if (hit.transform.name.Substring(0,9) == "Container") {
-				if (Mathf.Abs(craneProps-hit.transform.position.x) < dist) {
-					dist = Mathf.Abs(craneProps-hit.transform.position.x);
+				if (Mathf.Abs(cartX-hit.transform.position.x) < dist) {
+					dist = Mathf.Abs(cartX-hit.transform.position.x);
 					closest = hit.transform;
 				}
 			}
@@ -76,8 +76,8 @@ public class AI_Crane : MonoBehaviour
 			-Vector3.up, out hit, yvec-0.3f)
 		) {
 			if (hit.transform.name.Substring(0,9) == "Container") {
-				if (Mathf.Abs(craneProps-hit.transform.position.x) < dist) {
-					dist = Mathf.Abs(craneProps-hit.transform.position.x);
+				if (Mathf.Abs(cartX-hit.transform.position.x) < dist) {
+					dist = Mathf.Abs(cartX-hit.transform.position.x);
 					closest = hit.transform;
 				}
 			}
@@ -88,8 +88,8 @@ public class AI_Crane : MonoBehaviour
 			-Vector3.up, out hit, yvec-0.3f)
 		) {
 			if (hit.transform.name.Substring(0,9) == "Container") {
-				if (Mathf.Abs(craneProps-hit.transform.position.x) < dist) {
-					dist = Mathf.Abs(craneProps-hit.transform.position.x);
+				if (Mathf.Abs(cartX-hit.transform.position.x) < dist) {
+					dist = Mathf.Abs(cartX-hit.transform.position.x);
 					closest = hit.transform;
 				}
 			}
@@ -150,18 +150,18 @@ public class AI_Crane : MonoBehaviour
 		int yvec = 20;
 		RaycastHit hit;
 		int layerMask = 1 << 9;
-		Vector3 winet = controlScript.theCrane.TransformPoint(new Vector3(-9.8f,yvec,0));
-		if (!Physics.Raycast(winet, -Vector3.up, out hit, Mathf.Infinity, layerMask))
-			return winet.x;
-		winet = controlScript.theCrane.TransformPoint(new Vector3(-3.5f,yvec,0));
-		if (!Physics.Raycast(winet, -Vector3.up, out hit, Mathf.Infinity, layerMask))
-			return winet.x;
-		winet = controlScript.theCrane.TransformPoint(new Vector3(2.3f,yvec,0));
-		if (!Physics.Raycast(winet, -Vector3.up, out hit, Mathf.Infinity, layerMask))
-			return winet.x;
-		winet = controlScript.theCrane.TransformPoint(new Vector3(8.5f,yvec,0));
-		if (!Physics.Raycast(winet, -Vector3.up, out hit, Mathf.Infinity, layerMask))
-			return winet.x;
+		Vector3 rowTop = controlScript.theCrane.TransformPoint(new Vector3(-9.8f,yvec,0));
+		if (!Physics.Raycast(rowTop, -Vector3.up, out hit, Mathf.Infinity, layerMask))
+			return rowTop.x;
+		rowTop = controlScript.theCrane.TransformPoint(new Vector3(-3.5f,yvec,0));
+		if (!Physics.Raycast(rowTop, -Vector3.up, out hit, Mathf.Infinity, layerMask))
+			return rowTop.x;
+		rowTop = controlScript.theCrane.TransformPoint(new Vector3(2.3f,yvec,0));
+		if (!Physics.Raycast(rowTop, -Vector3.up, out hit, Mathf.Infinity, layerMask))
+			return rowTop.x;
+		rowTop = controlScript.theCrane.TransformPoint(new Vector3(8.5f,yvec,0));
+		if (!Physics.Raycast(rowTop, -Vector3.up, out hit, Mathf.Infinity, layerMask))
+			return rowTop.x;
 		return -999;
 	}
 
@@ -442,8 +442,8 @@ public class AI_Crane : MonoBehaviour
 	}
 
 	public int ContainersInStack(GameObject ship, int row, int col) {
-		FillContainer dummy = ship.GetComponent<FillContainer>();
-		Vector3 lpos = dummy.ContainerPosition(row,col,1);
+		FillContainer shipScript = ship.GetComponent<FillContainer>();
+		Vector3 lpos = shipScript.ContainerPosition(row,col,1);
 		Vector3 wpos = ship.transform.TransformPoint(lpos);
 		RaycastHit hit;
 		Vector3 startPos = new Vector3(wpos.x,wpos.y+13,wpos.z);
@@ -453,9 +453,7 @@ public class AI_Crane : MonoBehaviour
 			return 0;
 		}
 		else {
-			int zz;
-			zz = (int)((hit.point.y - wpos.y + 0.15f)/2.6f);
-			return zz;
+			return (int)((hit.point.y - wpos.y + 0.15f)/2.6f);
 		}
 		
 	}
@@ -559,13 +557,13 @@ public class AI_Crane : MonoBehaviour
 	}
 
 	public void Start() {
-		GameObject camObj = GameObject.Find("/Ship1");
+		GameObject shipObj = GameObject.Find("/Ship1");
 		controlScript = GetComponent<CraneControl>();
 		controlScript.isAIControlled = true;
 		theJob = new CraneJob();
 		theJob.loading = true;
-		theJob.ship = camObj;
-		theJob.script = camObj.GetComponent<FillContainer>();
+		theJob.ship = shipObj;
+		theJob.script = shipObj.GetComponent<FillContainer>();
 		theJob.row = controlScript.loadRow;
 		theJob.numCont = 10;
 		Array lst;
