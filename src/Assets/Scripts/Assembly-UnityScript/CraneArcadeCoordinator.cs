@@ -79,8 +79,8 @@ public class CraneArcadeCoordinator : MonoBehaviour
             gameOver = true;
         }
         DestroyerScript = (Destroyer)transform.Find("Destroyer").GetComponent("Destroyer");
-        StartCoroutine_Auto(this.StraddleManager());
-        StartCoroutine_Auto(this.CalcScore());
+        StartCoroutine(StraddleManager());
+        StartCoroutine(CalcScore());
     }
     public virtual void Update()
     {
@@ -137,8 +137,7 @@ public class CraneArcadeCoordinator : MonoBehaviour
         else
         {
             GUI.skin = customSkin;
-            Matrix4x4 guiMatrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(1f * Screen.width / 1024, 1f * Screen.height / 768, 1f));
-            GUI.matrix = guiMatrix;
+            GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(1f * Screen.width / 1024, 1f * Screen.height / 768, 1f));
             GUI.Label(new Rect(924, 0, 100, 50), RuntimeServices.op_Addition("$", Score));
             GUI.skin.label.normal.textColor = Color.black;
             GUI.Label(new Rect(10, 0, 500, 50), RuntimeServices.op_Addition("Time Left: ",(EndTime - gametime).ToString("#.0")));
