@@ -59,7 +59,7 @@ public class AI_Crane : MonoBehaviour
 			}
 		}
 
-		toCheck = new Vector3(2.3f,20,0);
+		toCheck = new Vector3(2.3f,yvec,0);
 		if (Physics.Raycast(controlScript.theCrane.TransformPoint(toCheck),
 			-Vector3.up, out hit, yvec-0.3f)
 		) {
@@ -71,7 +71,7 @@ public class AI_Crane : MonoBehaviour
 			}
 		}
 
-		toCheck = new Vector3(-3.5f,20,0);
+		toCheck = new Vector3(-3.5f,yvec,0);
 		if (Physics.Raycast(controlScript.theCrane.TransformPoint(toCheck),
 			-Vector3.up, out hit, yvec-0.3f)
 		) {
@@ -83,7 +83,7 @@ public class AI_Crane : MonoBehaviour
 			}
 		}
 
-		toCheck = new Vector3(-9.8f,20,0);
+		toCheck = new Vector3(-9.8f,yvec,0);
 		if (Physics.Raycast(controlScript.theCrane.TransformPoint(toCheck),
 			-Vector3.up, out hit, yvec-0.3f)
 		) {
