@@ -724,7 +724,7 @@ public class CraneControl : MonoBehaviour
 		}
 		
 		float saveFloat = theJoint.linearLimit.limit;
-		var value = theJoint.linearLimit; value.limit = saveFloat; theJoint.linearLimit = value;
+		var jointLimit = theJoint.linearLimit; jointLimit.limit = saveFloat; theJoint.linearLimit = jointLimit;
 
 
 		GameObject FrontLeftContainerColliderID = null;
