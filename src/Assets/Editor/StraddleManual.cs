@@ -10,22 +10,21 @@ public class StraddleManual : MonoBehaviour
 
     public virtual void Update()
     {
-        if (System.Convert.ToBoolean(((object) RuntimeServices.GetProperty(((object) ((Component) this).GetComponent(typeof (GlobalInterface))), ("isControlled")))))
+        if (System.Convert.ToBoolean(RuntimeServices.GetProperty(GetComponent(typeof(GlobalInterface)), "isControlled")))
             HandleControls();
     }
 
     public virtual void Start()
     {
-        DriveScript = ((DriveStraddle) ((Component) this).GetComponent(typeof (DriveStraddle)));
+        DriveScript = (DriveStraddle)GetComponent(typeof(DriveStraddle));
     }
 
     public virtual void HandleControls()
     {
-        System.Boolean yes = true;
-        System.Single accel = 0;
-        System.Single balance = 0;
+        float accel = 0;
+        float steer = 0;
         DriveScript.MoveImplement(Input.GetAxis("StraddleCarrierImplementUpDown"));
-        balance = Input.GetAxis("KeyTurn") * 35;
+        steer = Input.GetAxis("KeyTurn") * 35;
         accel = Input.GetAxis("KeyGas") * 15;
         DriveScript.MoveImplement(Input.GetAxis("Mouse ScrollWheel") * 5);
         if (Input.GetAxis("Gas") != 0)
@@ -34,8 +33,8 @@ public class StraddleManual : MonoBehaviour
             accel = 15 - (Input.GetAxis("Gas") + 1) * 7.5f;
         }
         DriveScript.SetBrake((Input.GetAxis("BrakeWheel") - 1) * -10);
-        if (balance == 0)
-            balance = Input.GetAxis("Steer") * 35;
+        if (steer == 0)
+            steer = Input.GetAxis("Steer") * 35;
         if (Input.GetButtonUp("ReverseToggle"))
             DriveScript.ToggleDirection();
         if (Input.GetButton("Brake"))
@@ -47,9 +46,9 @@ public class StraddleManual : MonoBehaviour
             DriveScript.ResetBrake();
         if (Input.GetButtonUp("Pickup"))
             DriveScript.Pickup();
-        if (Input.GetButtonUp("Fire3") == yes || Input.GetButtonUp("Fire") == yes)
-            UnityRuntimeServices.Invoke(((object) ((Component) this).GetComponent("StraddleCarrierGUI")), "CameraSwap", new System.Object[0], typeof(MonoBehaviour));
-        DriveScript.SetSteer(balance);
+        if (Input.GetButtonUp("Fire3") || Input.GetButtonUp("Fire"))
+            UnityRuntimeServices.Invoke(GetComponent("StraddleCarrierGUI"), "CameraSwap", new System.Object[0], typeof(MonoBehaviour));
+        DriveScript.SetSteer(steer);
         Debug.Log(RuntimeServices.op_Addition("The gas at this point is ", accel));
         DriveScript.SetGas(accel);
     }

@@ -8,7 +8,7 @@ public class TrackedContainer : MonoBehaviour
 
     public virtual void Update()
     {
-        if (((Component) this).transform.parent != null)
+        if (transform.parent != null)
             pickedUpByCrane = true;
     }
 

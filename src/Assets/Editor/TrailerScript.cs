@@ -14,20 +14,19 @@ public class TrailerScript : MonoBehaviour
 
     public virtual void Start()
     {
-        ((Component) this).rigidbody.centerOfMass = new Vector3(((System.Single) (0)), ((System.Single) (0)), ((System.Single) (3)));
+        rigidbody.centerOfMass = new Vector3(0, 0, 3);
     }
 
     public virtual void FixedUpdate()
     {
-        System.Single factor = default(System.Single);
-        factor = Time.fixedDeltaTime * 6f;
-        ((Component) frontWheels).transform.Rotate(factor * leftWheelColl.rpm, ((System.Single) (0)), ((System.Single) (0)));
-        ((Component) rearWheels).transform.Rotate(factor * rightWheelColl.rpm, ((System.Single) (0)), ((System.Single) (0)));
+        float factor = Time.fixedDeltaTime * 6f;
+        frontWheels.transform.Rotate(factor * leftWheelColl.rpm, 0, 0);
+        rearWheels.transform.Rotate(factor * rightWheelColl.rpm, 0, 0);
     }
 
     public virtual void OnDrawGizmos()
     {
-        Gizmos.DrawSphere(((Component) this).transform.TransformPoint(((Component) this).rigidbody.centerOfMass), 0.1f);
+        Gizmos.DrawSphere(transform.TransformPoint(rigidbody.centerOfMass), 0.1f);
     }
 
     public virtual void Main()

@@ -3,11 +3,11 @@ using UnityEngine;
 public class ImplementClamp : MonoBehaviour {
 	public GameObject AttachedTo;
 	public virtual void OnTriggerEnter (Collider other) {
-		AttachedTo = (other as Collider).gameObject;
+		AttachedTo = other.gameObject;
 
 	}	//end OnTrggerEnter
 	public virtual void OnTriggerStay(Collider other){
-		AttachedTo = (other as Collider).gameObject;
+		AttachedTo = other.gameObject;
 	}
 	public virtual void OnTriggerExit(Collider other){
 		AttachedTo = null;
