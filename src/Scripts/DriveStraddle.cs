@@ -78,31 +78,30 @@ public class DriveStraddle : MonoBehaviour
         guidance.targPos = new Vector3(0, 0, 0);
         isControlled = false;
         isSelected = false;
-        float loweredY = GetComponent<Rigidbody>().centerOfMass.y - 8;
         Vector3 centerOfMass = GetComponent<Rigidbody>().centerOfMass;
-        centerOfMass.y = loweredY;
+        centerOfMass.y -= 8;
         GetComponent<Rigidbody>().centerOfMass = centerOfMass;
         RuntimeServices.SetProperty(GetComponent(typeof(GlobalInterface)), "VehicleType", "Straddle");
     }
 
     public virtual float SteerControl(Vector3 targ)
     {
-        Vector3 point;
+        Vector3 toTarget;
         Vector3 v1;
-        float minDist;
+        float dist;
         float kP = 0.8f;
         float angle;
         float dot;
         targ.y = 0;
         v1 = transform.position;
         v1.y = 0;
-        point = targ - v1;
-        minDist = point.magnitude;
-        point.Normalize();
-        dot = Mathf.Clamp(Vector3.Dot(point, transform.forward), -1.0f, 1.0f);
+        toTarget = targ - v1;
+        dist = toTarget.magnitude;
+        toTarget.Normalize();
+        dot = Mathf.Clamp(Vector3.Dot(toTarget, transform.forward), -1.0f, 1.0f);
         float angleError = Mathf.Acos(dot) / Mathf.Deg2Rad;
         dbg_angErr = angleError;
-        if (!(Vector3.Cross(transform.forward, point).y <= 0))
+        if (!(Vector3.Cross(transform.forward, toTarget).y <= 0))
             angle = kP * angleError;
         else
             angle = (-kP) * angleError;
@@ -190,10 +189,6 @@ public class DriveStraddle : MonoBehaviour
         GameObject frontRightHeld;
         GameObject backLeftHeld;
         GameObject backRightHeld;
-        frontLeftHeld = null;
-        frontRightHeld = null;
-        backLeftHeld = null;
-        backRightHeld = null;
         frontLeftHeld = (GameObject)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(FrontLeftClamp.GetComponent(typeof(ImplementClamp)), "AttachedTo"), typeof(GameObject));
         frontRightHeld = (GameObject)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(FrontRightClamp.GetComponent(typeof(ImplementClamp)), "AttachedTo"), typeof(GameObject));
         backLeftHeld = (GameObject)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(BackLeftClamp.GetComponent(typeof(ImplementClamp)), "AttachedTo"), typeof(GameObject));
@@ -202,11 +197,11 @@ public class DriveStraddle : MonoBehaviour
         if (backRightHeld != null && backLeftHeld != null && frontLeftHeld != null && frontRightHeld != null)
         {
             print("All not Null");
-            print(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition((object)backRightHeld.GetInstanceID(), " "), (object)backLeftHeld.GetInstanceID()), " "), (object)frontRightHeld.GetInstanceID()), " "), (object)frontLeftHeld.GetInstanceID()));
+            print(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(backRightHeld.GetInstanceID(), " "), backLeftHeld.GetInstanceID()), " "), frontRightHeld.GetInstanceID()), " "), frontLeftHeld.GetInstanceID()));
             if (backRightHeld.GetInstanceID() == backLeftHeld.GetInstanceID() && frontLeftHeld.GetInstanceID() == frontRightHeld.GetInstanceID() && frontLeftHeld.GetInstanceID() == backRightHeld.GetInstanceID())
             {
                 CarriedContainer = frontLeftHeld;
-                print(RuntimeServices.op_Addition("Picked up", (object)CarriedContainer.GetInstanceID()));
+                print(RuntimeServices.op_Addition("Picked up", CarriedContainer.GetInstanceID()));
                 RuntimeServices.SetProperty(CarriedContainer.GetComponent(typeof(Rigidbody)), "isKinematic", true);
                 CarriedContainer.transform.parent = transform.Find("Implement").transform;
             }
@@ -216,7 +211,7 @@ public class DriveStraddle : MonoBehaviour
     public virtual void AttachContainer(Transform cont)
     {
         CarriedContainer = cont.gameObject;
-        print(RuntimeServices.op_Addition("Picked up", (object)CarriedContainer.GetInstanceID()));
+        print(RuntimeServices.op_Addition("Picked up", CarriedContainer.GetInstanceID()));
         RuntimeServices.SetProperty(CarriedContainer.GetComponent(typeof(Rigidbody)), "isKinematic", true);
         CarriedContainer.transform.position = Implement.TransformPoint(Implement.localPosition + new Vector3(0.1f, -5.1f, -0.3f));
         CarriedContainer.transform.parent = Implement.transform;
@@ -225,7 +220,7 @@ public class DriveStraddle : MonoBehaviour
     public virtual void ForceContainerPickup(GameObject Container)
     {
         CarriedContainer = Container;
-        print(RuntimeServices.op_Addition("Picked up", (object)CarriedContainer.GetInstanceID()));
+        print(RuntimeServices.op_Addition("Picked up", CarriedContainer.GetInstanceID()));
         RuntimeServices.SetProperty(CarriedContainer.GetComponent(typeof(Rigidbody)), "isKinematic", true);
         CarriedContainer.transform.position = transform.Find("Implement").transform.position + new Vector3(0, -2.45f, -0.2f);
         CarriedContainer.transform.parent = transform.Find("Implement").transform;
@@ -254,7 +249,7 @@ public class DriveStraddle : MonoBehaviour
 
     public virtual void ToggleDirection()
     {
-        gasdirection = checked(gasdirection * -1);
+        gasdirection *= -1;
     }
 
     public virtual void SetDirection(int newdirection)
