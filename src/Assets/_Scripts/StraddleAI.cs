@@ -693,7 +693,7 @@ public virtual void  CreateWaypoints (){
             ((CustomSplineController)GetComponent(typeof(CustomSplineController))).AddPoint(cp);
             ((CustomSplineController)GetComponent(typeof(CustomSplineController))).Begin(); //go to work           
             for(int i =0; i<40; i++){
-                WayPoints[i] =  (Vector3)((CustomSplineController)GetComponent(typeof(CustomSplineController))).GetWaypoint(i); 
+                WayPoints[i] =  ((CustomSplineController)GetComponent(typeof(CustomSplineController))).GetWaypoint(i); 
                 NumWaypoints = i + 1; //Number of waypoints
             }
               //commit waypoints to array
@@ -715,19 +715,19 @@ public virtual void  OnDrawGizmos (){
 // Outputs: Steering Command
 // ----------------------------------------------------------------------//
 public virtual float  SteerControl ( Vector3 targ , int dir  ){
-      Vector3 tegNorm;  Vector3 nelNorm;  Vector3 normVec;
+      Vector3 toTarg;  Vector3 trackPos;  Vector3 normVec;
       float mag;        float gainP   =.8f;  float hc;
       float sc;               float cosVal;
       targ.y = 0;
-      nelNorm = TrackPiont.position;
-      nelNorm.y = 0;
-      tegNorm = targ - nelNorm;
-      mag = tegNorm.magnitude;
-      tegNorm.Normalize();
-      cosVal = Mathf.Clamp(Vector3.Dot(tegNorm,(dir  * transform.forward)),-1,1);
-      float ac = Mathf.Acos(cosVal)/0.0174532924f ; //precomputed radians to dec
+      trackPos = TrackPiont.position;
+      trackPos.y = 0;
+      toTarg = targ - trackPos;
+      mag = toTarg.magnitude;
+      toTarg.Normalize();
+      cosVal = Mathf.Clamp(Vector3.Dot(toTarg,(dir  * transform.forward)),-1,1);
+      float ac = Mathf.Acos(cosVal)/Mathf.Deg2Rad ; //precomputed radians to dec
       float error = ac;
-      if(Vector3.Cross(dir  * transform.forward, tegNorm).y > 0) hc = gainP*(ac); else  hc = -gainP*ac;
+      if(Vector3.Cross(dir  * transform.forward, toTarg).y > 0) hc = gainP*(ac); else  hc = -gainP*ac;
       return Mathf.Clamp(hc,-45f,45f); // 45 deg is the max steering ability per truck
       
 }
