@@ -653,11 +653,9 @@ public class SimInit : MonoBehaviour
 		while (i < parsedShips.length)
 		{
 			ShipParseInfo shipInfo = (ShipParseInfo)parsedShips[i];
-			contHdg = Quaternion.LookRotation(new Vector3(Mathf.Cos(0.017453292f * shipInfo.initHdg), 0, Mathf.Sin(0.017453292f * shipInfo.initHdg)));
+			contHdg = Quaternion.LookRotation(new Vector3(Mathf.Cos(Mathf.Deg2Rad * shipInfo.initHdg), 0, Mathf.Sin(Mathf.Deg2Rad * shipInfo.initHdg)));
 			Transform dynName = (Transform)UnityEngine.Object.Instantiate(ship1Template, new Vector3(shipInfo.initPos.x, shipInfo.initPos.y, shipInfo.initPos.z), contHdg);
-			string tempName = null;
-			tempName = "Ship" + checked(i + 1).ToString();
-			dynName.name = tempName;
+			dynName.name = "Ship" + (i + 1).ToString();
 			FillContainer cs = (FillContainer)dynName.GetComponent(typeof(FillContainer));
 			int cspec = 0;
 			int idx1 = 0;
@@ -733,7 +731,7 @@ public class SimInit : MonoBehaviour
 		while (i < parsedReachStackers.length)
 		{
 			VehicleParseInfo vehInfo = (VehicleParseInfo)parsedReachStackers[i];
-			contHdg = Quaternion.LookRotation(new Vector3(Mathf.Cos(0.017453292f * vehInfo.initHdg), 0, Mathf.Sin(0.017453292f * vehInfo.initHdg)));
+			contHdg = Quaternion.LookRotation(new Vector3(Mathf.Cos(Mathf.Deg2Rad * vehInfo.initHdg), 0, Mathf.Sin(Mathf.Deg2Rad * vehInfo.initHdg)));
 			newReachStackerShip = (Transform)UnityEngine.Object.Instantiate(reachStackerTemplate, new Vector3(vehInfo.initPos.x, vehInfo.initPos.y, vehInfo.initPos.z), contHdg);
 			RuntimeServices.SetSlice(globCamControlGO.GetComponent(typeof(GlobalCameraControl)), "Drivables", new object[] { j0, newReachStackerShip });
 			j0 = j0 + 1;
@@ -745,7 +743,7 @@ public class SimInit : MonoBehaviour
 		while (i < parsedTractors.length)
 		{
 			VehicleParseInfo vehInfo = (VehicleParseInfo)parsedTractors[i];
-			contHdg = Quaternion.LookRotation(new Vector3(Mathf.Cos(0.017453292f * vehInfo.initHdg), 0, Mathf.Sin(0.017453292f * vehInfo.initHdg)));
+			contHdg = Quaternion.LookRotation(new Vector3(Mathf.Cos(Mathf.Deg2Rad * vehInfo.initHdg), 0, Mathf.Sin(Mathf.Deg2Rad * vehInfo.initHdg)));
 			newTractorShip = (Transform)UnityEngine.Object.Instantiate(tractorTemplate, new Vector3(vehInfo.initPos.x, vehInfo.initPos.y, vehInfo.initPos.z), contHdg);
 			RuntimeServices.SetSlice(globCamControlGO.GetComponent(typeof(GlobalCameraControl)), "Drivables", new object[] { j0, newTractorShip });
 			j0 = j0 + 1;
@@ -756,7 +754,7 @@ public class SimInit : MonoBehaviour
 		while (i < parsedChassis.length)
 		{
 			VehicleParseInfo vehInfo = (VehicleParseInfo)parsedChassis[i];
-			contHdg = Quaternion.LookRotation(new Vector3(Mathf.Cos(0.017453292f * vehInfo.initHdg), 0, Mathf.Sin(0.017453292f * vehInfo.initHdg)));
+			contHdg = Quaternion.LookRotation(new Vector3(Mathf.Cos(Mathf.Deg2Rad * vehInfo.initHdg), 0, Mathf.Sin(Mathf.Deg2Rad * vehInfo.initHdg)));
 			UnityEngine.Object.Instantiate(chassisTemplate, new Vector3(vehInfo.initPos.x, vehInfo.initPos.y, vehInfo.initPos.z), contHdg);
 			i = i + 1;
 		}
@@ -765,7 +763,7 @@ public class SimInit : MonoBehaviour
 		while (i < parsedStraddles.length)
 		{
 			VehicleParseInfo vehInfo = (VehicleParseInfo)parsedStraddles[i];
-			contHdg = Quaternion.LookRotation(new Vector3(Mathf.Cos(0.017453292f * vehInfo.initHdg), 0, Mathf.Sin(0.017453292f * vehInfo.initHdg)));
+			contHdg = Quaternion.LookRotation(new Vector3(Mathf.Cos(Mathf.Deg2Rad * vehInfo.initHdg), 0, Mathf.Sin(Mathf.Deg2Rad * vehInfo.initHdg)));
 			newStraddleShip = (Transform)UnityEngine.Object.Instantiate(straddleTemplate, new Vector3(vehInfo.initPos.x, vehInfo.initPos.y, vehInfo.initPos.z), contHdg);
 			RuntimeServices.SetSlice(globCamControlGO.GetComponent(typeof(GlobalCameraControl)), "Drivables", new object[] { j0, newStraddleShip });
 			if (i % 2 == 0)
