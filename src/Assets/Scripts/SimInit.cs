@@ -98,7 +98,7 @@ public class SimInit : MonoBehaviour
 	public virtual int ParseShip(object name, object datalines, ShipParseInfo ship)
 	{
 		int i = 0;
-		int Count1 = 0;
+		int tokenIdx = 0;
 		string[] tokens = null;
 		Array contSpecs = new Array();
 		ship.initPos.x = 0;
@@ -143,10 +143,10 @@ public class SimInit : MonoBehaviour
 				int last = -1;
 				bool dotDotDot = false;
 				ShipContSpec contSpec = new ShipContSpec();
-				Count1 = 1;
-				while (Count1 < tokens.Length)
+				tokenIdx = 1;
+				while (tokenIdx < tokens.Length)
 				{
-					if (tokens[Count1] == "...")
+					if (tokens[tokenIdx] == "...")
 					{
 						if (first < 0)
 						{
@@ -159,7 +159,7 @@ public class SimInit : MonoBehaviour
 					{
 						if (dotDotDot)
 						{
-							last = int.Parse(tokens[Count1]);
+							last = int.Parse(tokens[tokenIdx]);
 							ShipAddContainerSpec(contSpec, whichType, first, last);
 							whichType = whichType + 1;
 							first = -1;
@@ -170,17 +170,17 @@ public class SimInit : MonoBehaviour
 						{
 							if (first < 0)
 							{
-								first = int.Parse(tokens[Count1]);
+								first = int.Parse(tokens[tokenIdx]);
 							}
 							else 
 							{
 								ShipAddContainerSpec(contSpec, whichType, first, first);
 								whichType = whichType + 1;
-								first = int.Parse(tokens[Count1]);
+								first = int.Parse(tokens[tokenIdx]);
 							}
 						}
 					}
-					Count1 = Count1 + 1;
+					tokenIdx = tokenIdx + 1;
 				}
 				if (first > -1)
 				{
@@ -586,16 +586,16 @@ public class SimInit : MonoBehaviour
 		ParseConfigFile(parsedCranes, parsedShips, parsedReachStackers, parsedTractors, parsedChassis, parsedStraddles, parsedConts);
 		i = 0;
 		int nrVehicles = 0;
-		int j0 = 0;
+		int drivableIdx = 0;
 		int col = 0;
 		int blk = 0;
 		int row = 0;
-		int val = 0;
+		int stackHeight = 0;
 		int rn = 0;
 		int ctyp = 0;
 		nrVehicles = checked(parsedReachStackers.length + parsedTractors.length + parsedStraddles.length + parsedCranes.length);
 		RuntimeServices.SetProperty(globCamControlGO.GetComponent(typeof(GlobalCameraControl)), "Drivables", new Transform[nrVehicles + 1]);
-		j0 = 0;
+		drivableIdx = 0;
 		print("Have " + parsedReachStackers.length.ToString() + " reach stackers " + parsedTractors.length.ToString() + "  tractors " + parsedConts.length.ToString() + " container sets ");
 		print("Have " + parsedCranes.length.ToString() + " cranes");
 		GameObject liveCont = new GameObject();
@@ -619,9 +619,9 @@ public class SimInit : MonoBehaviour
 						blk = contInfo.blocks[j] - 1;
 						row = contInfo.rows[k] - 1;
 						col = contInfo.cols[l] - 1;
-						val = checked((int)(UnityEngine.Random.value * 3 + 1));
+						stackHeight = checked((int)(UnityEngine.Random.value * 3 + 1));
 						rn = 0;
-						while (rn < val)
+						while (rn < stackHeight)
 						{
 							object contRow = RuntimeServices.GetSlice(G.g_Cont[blk], "rows", new object[] { row });
 							RuntimeServices.SetSlice(contRow, "cols", new object[] { col, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.GetSlice(contRow, "cols", new object[] { col }), 1) });
@@ -654,9 +654,9 @@ public class SimInit : MonoBehaviour
 		{
 			ShipParseInfo shipInfo = (ShipParseInfo)parsedShips[i];
 			contHdg = Quaternion.LookRotation(new Vector3(Mathf.Cos(Mathf.Deg2Rad * shipInfo.initHdg), 0, Mathf.Sin(Mathf.Deg2Rad * shipInfo.initHdg)));
-			Transform dynName = (Transform)UnityEngine.Object.Instantiate(ship1Template, new Vector3(shipInfo.initPos.x, shipInfo.initPos.y, shipInfo.initPos.z), contHdg);
-			dynName.name = "Ship" + (i + 1).ToString();
-			FillContainer cs = (FillContainer)dynName.GetComponent(typeof(FillContainer));
+			Transform newShip = (Transform)UnityEngine.Object.Instantiate(ship1Template, new Vector3(shipInfo.initPos.x, shipInfo.initPos.y, shipInfo.initPos.z), contHdg);
+			newShip.name = "Ship" + (i + 1).ToString();
+			FillContainer cs = (FillContainer)newShip.GetComponent(typeof(FillContainer));
 			int cspec = 0;
 			int idx1 = 0;
 			int idx2 = 0;
@@ -680,7 +680,7 @@ public class SimInit : MonoBehaviour
 						{
 							idx3 = spec.contHei[l];
 							cp = cs.ContainerPosition(idx1, idx2, idx3);
-							cp = dynName.TransformPoint(cp);
+							cp = newShip.TransformPoint(cp);
 							if (spec.contTypes.Length == 1)
 							{
 								cnpick = spec.contTypes[0];
@@ -721,33 +721,33 @@ public class SimInit : MonoBehaviour
 			RuntimeServices.SetProperty(newCrane.GetComponent(typeof(CraneControl)), "brandSelect", CraneModel);
 			RuntimeServices.SetProperty(newCrane.GetComponent(typeof(CraneControl)), "mustLoad", true);
 			RuntimeServices.SetProperty(newCrane.GetComponent(typeof(CraneControl)), "loadRow", checked(1 + i * 2));
-			RuntimeServices.SetSlice(globCamControlGO.GetComponent(typeof(GlobalCameraControl)), "Drivables", new object[] { j0, newCrane });
-			j0 = j0 + 1;
+			RuntimeServices.SetSlice(globCamControlGO.GetComponent(typeof(GlobalCameraControl)), "Drivables", new object[] { drivableIdx, newCrane });
+			drivableIdx = drivableIdx + 1;
 			UnityRuntimeServices.Invoke(GetComponent(typeof(Globals)), "addCrane", new object[] { newCrane }, typeof(MonoBehaviour));
 			i = i + 1;
 		}
 		i = 0;
-		Transform newReachStackerShip = null;
+		Transform newReachStacker = null;
 		while (i < parsedReachStackers.length)
 		{
 			VehicleParseInfo vehInfo = (VehicleParseInfo)parsedReachStackers[i];
 			contHdg = Quaternion.LookRotation(new Vector3(Mathf.Cos(Mathf.Deg2Rad * vehInfo.initHdg), 0, Mathf.Sin(Mathf.Deg2Rad * vehInfo.initHdg)));
-			newReachStackerShip = (Transform)UnityEngine.Object.Instantiate(reachStackerTemplate, new Vector3(vehInfo.initPos.x, vehInfo.initPos.y, vehInfo.initPos.z), contHdg);
-			RuntimeServices.SetSlice(globCamControlGO.GetComponent(typeof(GlobalCameraControl)), "Drivables", new object[] { j0, newReachStackerShip });
-			j0 = j0 + 1;
-			UnityRuntimeServices.Invoke(GetComponent(typeof(Globals)), "addVehicle", new object[] { newReachStackerShip }, typeof(MonoBehaviour));
+			newReachStacker = (Transform)UnityEngine.Object.Instantiate(reachStackerTemplate, new Vector3(vehInfo.initPos.x, vehInfo.initPos.y, vehInfo.initPos.z), contHdg);
+			RuntimeServices.SetSlice(globCamControlGO.GetComponent(typeof(GlobalCameraControl)), "Drivables", new object[] { drivableIdx, newReachStacker });
+			drivableIdx = drivableIdx + 1;
+			UnityRuntimeServices.Invoke(GetComponent(typeof(Globals)), "addVehicle", new object[] { newReachStacker }, typeof(MonoBehaviour));
 			i = i + 1;
 		}
 		i = 0;
-		Transform newTractorShip = null;
+		Transform newTractor = null;
 		while (i < parsedTractors.length)
 		{
 			VehicleParseInfo vehInfo = (VehicleParseInfo)parsedTractors[i];
 			contHdg = Quaternion.LookRotation(new Vector3(Mathf.Cos(Mathf.Deg2Rad * vehInfo.initHdg), 0, Mathf.Sin(Mathf.Deg2Rad * vehInfo.initHdg)));
-			newTractorShip = (Transform)UnityEngine.Object.Instantiate(tractorTemplate, new Vector3(vehInfo.initPos.x, vehInfo.initPos.y, vehInfo.initPos.z), contHdg);
-			RuntimeServices.SetSlice(globCamControlGO.GetComponent(typeof(GlobalCameraControl)), "Drivables", new object[] { j0, newTractorShip });
-			j0 = j0 + 1;
-			UnityRuntimeServices.Invoke(GetComponent(typeof(Globals)), "addVehicle", new object[] { newTractorShip }, typeof(MonoBehaviour));
+			newTractor = (Transform)UnityEngine.Object.Instantiate(tractorTemplate, new Vector3(vehInfo.initPos.x, vehInfo.initPos.y, vehInfo.initPos.z), contHdg);
+			RuntimeServices.SetSlice(globCamControlGO.GetComponent(typeof(GlobalCameraControl)), "Drivables", new object[] { drivableIdx, newTractor });
+			drivableIdx = drivableIdx + 1;
+			UnityRuntimeServices.Invoke(GetComponent(typeof(Globals)), "addVehicle", new object[] { newTractor }, typeof(MonoBehaviour));
 			i = i + 1;
 		}
 		i = 0;
@@ -759,26 +759,26 @@ public class SimInit : MonoBehaviour
 			i = i + 1;
 		}
 		i = 0;
-		Transform newStraddleShip = null;
+		Transform newStraddle = null;
 		while (i < parsedStraddles.length)
 		{
 			VehicleParseInfo vehInfo = (VehicleParseInfo)parsedStraddles[i];
 			contHdg = Quaternion.LookRotation(new Vector3(Mathf.Cos(Mathf.Deg2Rad * vehInfo.initHdg), 0, Mathf.Sin(Mathf.Deg2Rad * vehInfo.initHdg)));
-			newStraddleShip = (Transform)UnityEngine.Object.Instantiate(straddleTemplate, new Vector3(vehInfo.initPos.x, vehInfo.initPos.y, vehInfo.initPos.z), contHdg);
-			RuntimeServices.SetSlice(globCamControlGO.GetComponent(typeof(GlobalCameraControl)), "Drivables", new object[] { j0, newStraddleShip });
+			newStraddle = (Transform)UnityEngine.Object.Instantiate(straddleTemplate, new Vector3(vehInfo.initPos.x, vehInfo.initPos.y, vehInfo.initPos.z), contHdg);
+			RuntimeServices.SetSlice(globCamControlGO.GetComponent(typeof(GlobalCameraControl)), "Drivables", new object[] { drivableIdx, newStraddle });
 			if (i % 2 == 0)
 			{
-				RuntimeServices.SetProperty(newStraddleShip.GetComponent(typeof(StraddleAI)), "myCrane", "CraneA");
-				RuntimeServices.SetProperty(newStraddleShip.GetComponent(typeof(StraddleAI)), "theCrane", RuntimeServices.GetSlice(globCamControlGO.GetComponent(typeof(GlobalCameraControl)), "Drivables", new object[] { 0 }));
+				RuntimeServices.SetProperty(newStraddle.GetComponent(typeof(StraddleAI)), "myCrane", "CraneA");
+				RuntimeServices.SetProperty(newStraddle.GetComponent(typeof(StraddleAI)), "theCrane", RuntimeServices.GetSlice(globCamControlGO.GetComponent(typeof(GlobalCameraControl)), "Drivables", new object[] { 0 }));
 			}
 			else 
 			{
-				RuntimeServices.SetProperty(newStraddleShip.GetComponent(typeof(StraddleAI)), "myCrane", "CraneB");
-				RuntimeServices.SetProperty(newStraddleShip.GetComponent(typeof(StraddleAI)), "theCrane", RuntimeServices.GetSlice(globCamControlGO.GetComponent(typeof(GlobalCameraControl)), "Drivables", new object[] { 1 }));
+				RuntimeServices.SetProperty(newStraddle.GetComponent(typeof(StraddleAI)), "myCrane", "CraneB");
+				RuntimeServices.SetProperty(newStraddle.GetComponent(typeof(StraddleAI)), "theCrane", RuntimeServices.GetSlice(globCamControlGO.GetComponent(typeof(GlobalCameraControl)), "Drivables", new object[] { 1 }));
 			}
-			j0 = j0 + 1;
-			UnityRuntimeServices.Invoke(GetComponent(typeof(Globals)), "addVehicle", new object[] { newStraddleShip }, typeof(MonoBehaviour));
-			UnityRuntimeServices.Invoke(newStraddleShip.GetComponent(typeof(StraddleAI)), "SetGlobals", new object[] { GetComponent(typeof(Globals)) }, typeof(MonoBehaviour));
+			drivableIdx = drivableIdx + 1;
+			UnityRuntimeServices.Invoke(GetComponent(typeof(Globals)), "addVehicle", new object[] { newStraddle }, typeof(MonoBehaviour));
+			UnityRuntimeServices.Invoke(newStraddle.GetComponent(typeof(StraddleAI)), "SetGlobals", new object[] { GetComponent(typeof(Globals)) }, typeof(MonoBehaviour));
 			i = i + 1;
 		}
 		initfinished = true;
