@@ -15,8 +15,7 @@ public class ContRow {
 
 		cols = new UnityScript.Lang.Array();
 		for (int i = 0; i < numCols; i++){
-			int count = 0;
-			cols.Add(count);
+			cols.Add(0);
 		}	//end for
 		}	//end constructor
 }	//end class Controw

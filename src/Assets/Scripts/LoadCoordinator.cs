@@ -25,11 +25,11 @@ public class LoadCoordinator : MonoBehaviour {
 	public virtual System.Collections.IEnumerator StraddleManager () {
 		
 		//Wait until Globals register it
-		while(!(bool)((SimInit)GetComponent(typeof(SimInit))).initfinished)
+		while(!((SimInit)GetComponent(typeof(SimInit))).initfinished)
 			yield return new WaitForSeconds(1);
 		
 		//Add all Straddles here.. currently operating on the idea that all straddles outside initial ones will be spawned
-		var Vehicles = (UnityScript.Lang.Array)((Globals)GetComponent(typeof(Globals))).getVehicles();
+		var Vehicles = ((Globals)GetComponent(typeof(Globals))).getVehicles();
 		foreach(GameObject veh in Vehicles) {
 			if(((GlobalInterface)veh.GetComponent(typeof(GlobalInterface))).VehicleType == "Straddle") {
 				AddStraddle(veh.transform);

@@ -39,14 +39,9 @@ public class Manager : MonoBehaviour {
 	}
 	
 	public virtual float GetExponential (float lambda) {
-		var result = default(float);
-		var num = default(float);
-		
-		num = Random.value;
+		float num = Random.value;
 		if(num == 1)
 			num = 0;
-		result = -1*Mathf.Log(1-num)/lambda;
-		
-		return result;
+		return -1*Mathf.Log(1-num)/lambda;
 	}
 }
