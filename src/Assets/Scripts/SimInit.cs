@@ -656,11 +656,11 @@ public class SimInit : MonoBehaviour
 			contHdg = Quaternion.LookRotation(new Vector3(Mathf.Cos(Mathf.Deg2Rad * shipInfo.initHdg), 0, Mathf.Sin(Mathf.Deg2Rad * shipInfo.initHdg)));
 			Transform newShip = (Transform)UnityEngine.Object.Instantiate(ship1Template, new Vector3(shipInfo.initPos.x, shipInfo.initPos.y, shipInfo.initPos.z), contHdg);
 			newShip.name = "Ship" + (i + 1).ToString();
-			FillContainer cs = (FillContainer)newShip.GetComponent(typeof(FillContainer));
+			FillContainer fillScript = (FillContainer)newShip.GetComponent(typeof(FillContainer));
 			int cspec = 0;
-			int idx1 = 0;
-			int idx2 = 0;
-			int idx3 = 0;
+			int shipRow = 0;
+			int shipCol = 0;
+			int shipLevel = 0;
 			int cnpick = 0;
 			cspec = 0;
 			while (cspec < shipInfo.contSpecs.Length)
@@ -673,13 +673,13 @@ public class SimInit : MonoBehaviour
 					k = 0;
 					while (k < spec.contCols.Length)
 					{
-						idx1 = spec.contRows[j];
-						idx2 = spec.contCols[k];
+						shipRow = spec.contRows[j];
+						shipCol = spec.contCols[k];
 						l = 0;
 						while (l < spec.contHei.Length)
 						{
-							idx3 = spec.contHei[l];
-							cp = cs.ContainerPosition(idx1, idx2, idx3);
+							shipLevel = spec.contHei[l];
+							cp = fillScript.ContainerPosition(shipRow, shipCol, shipLevel);
 							cp = newShip.TransformPoint(cp);
 							if (spec.contTypes.Length == 1)
 							{
