@@ -127,30 +127,27 @@ public class StraddleCarrierGUI : MonoBehaviour
 
     public virtual void CameraSwap()
     {
-        Vector3 v3 = default(Vector3);
-        Vector3 v31 = default(Vector3);
-        Vector3 v33 = default(Vector3);
-        Vector3 v34 = default(Vector3);
+        Vector3 pos;
         if (cameramode == 0)
         {
             cameramode = 1;
-            v3 = Cam_Main.transform.localPosition;
-            v3.y += 5;
-            Cam_Main.transform.localPosition = v3;
-            v31 = Cam_Main.transform.localPosition;
-            v31.z -= 30;
-            Cam_Main.transform.localPosition = v31;
+            pos = Cam_Main.transform.localPosition;
+            pos.y += 5;
+            Cam_Main.transform.localPosition = pos;
+            pos = Cam_Main.transform.localPosition;
+            pos.z -= 30;
+            Cam_Main.transform.localPosition = pos;
             pitch = 25f;
         }
         else
         {
             cameramode = 0;
-            v33 = Cam_Main.transform.localPosition;
-            v33.y -= 5;
-            Cam_Main.transform.localPosition = v33;
-            v34 = Cam_Main.transform.localPosition;
-            v34.z += 30;
-            Cam_Main.transform.localPosition = v34;
+            pos = Cam_Main.transform.localPosition;
+            pos.y -= 5;
+            Cam_Main.transform.localPosition = pos;
+            pos = Cam_Main.transform.localPosition;
+            pos.z += 30;
+            Cam_Main.transform.localPosition = pos;
             pitch = 0;
         }
     }
