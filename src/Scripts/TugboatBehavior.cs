@@ -321,7 +321,6 @@ public class TugboatBehavior : MonoBehaviour
 
 	public virtual void Update()
 	{
-		bool False = true;
 		if (showRope)
 		{
 			Runtime.RuntimeServices.SetProperty(rope, "useWorldSpace", true);
@@ -400,7 +399,7 @@ public class TugboatBehavior : MonoBehaviour
 		{
 			rigidbody.isKinematic = true;
 		}
-		if (rigidbody.isKinematic != False)
+		if (!rigidbody.isKinematic)
 		{
 			me.rigidbody.AddRelativeForce(0f, 0f, (float)control.thrust);
 			me.rigidbody.AddRelativeTorque(0f, (float)control.steer, 0f);
