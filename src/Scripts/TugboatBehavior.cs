@@ -31,17 +31,17 @@ public class TugboatBehavior : MonoBehaviour
 	{
 		prev_err = new Array(new object[4]
 		{
-			(float)0,
-			(float)0,
-			(float)0,
-			(float)0
+			0f,
+			0f,
+			0f,
+			0f
 		});
 		integ = new Array(new object[4]
 		{
-			(float)0,
-			(float)0,
-			(float)0,
-			(float)0
+			0f,
+			0f,
+			0f,
+			0f
 		});
 		kI = new Array(new object[4]
 		{
@@ -57,14 +57,14 @@ public class TugboatBehavior : MonoBehaviour
 			29.7f,
 			29.7f
 		});
-		steer_prev_err = (float)0;
-		steer_integ = (float)0;
+		steer_prev_err = 0f;
+		steer_integ = 0f;
 		State = TugState.DriveOnSide;
 		moveInfo = new MoveToInfo();
 		Runtime.RuntimeServices.SetProperty(moveInfo, "nextPtIdx", 0);
 		Runtime.RuntimeServices.SetProperty(moveInfo, "traj", new Array());
 		Idle = true;
-		rope = ((Component)this).GetComponent(typeof(LineRenderer));
+		rope = GetComponent(typeof(LineRenderer));
 		showRope = false;
 	}
 
@@ -426,7 +426,7 @@ public class TugboatBehavior : MonoBehaviour
 		float kD = 2.0f;
 
 		double errorRate;
-		for (int i = 0; i < contactPointMe.length; i = checked(i + 1))
+		for (int i = 0; i < contactPointMe.length; i++)
 		{
 			heightError = Runtime.RuntimeServices.UnboxDouble(Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction",
 				Runtime.RuntimeServices.GetSlice(this, "level", new object[1]
@@ -506,7 +506,7 @@ public class TugboatBehavior : MonoBehaviour
 			for (i = 0; Runtime.RuntimeServices.ToBool(Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan",
 				i,
 				UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(moveInfo, "traj"), "length")
-			)); i = checked(i + 1))
+			)); i++)
 			{
 				trajPoint = (Vector3)Runtime.RuntimeServices.GetSlice(moveInfo, "traj", new object[1]
 				{
