@@ -191,10 +191,7 @@ public class TugboatBehavior : MonoBehaviour
 			}
             else
             {
-                object val = UnityRuntimeServices.GetProperty(moveInfo, "nextPtIdx");
-                object val2 = 1;
-                object val3 = Runtime.RuntimeServices.InvokeBinaryOperator("op_Addition", val, val2);
-                Runtime.RuntimeServices.SetProperty(moveInfo, "nextPtIdx", val3);
+                Runtime.RuntimeServices.SetProperty(moveInfo, "nextPtIdx", Runtime.RuntimeServices.InvokeBinaryOperator("op_Addition", UnityRuntimeServices.GetProperty(moveInfo, "nextPtIdx"), 1));
             }
 		}
 	}
