@@ -71,12 +71,11 @@ public class TugboatBehavior : MonoBehaviour
 	public virtual void MoveTo()
 	{
 		double sideSign;
-		double direction;
 		double distance;
-		object moveInfoProperty = Runtime.RuntimeServices.GetSlice(moveInfo, "traj", new object[1] { UnityRuntimeServices.GetProperty(moveInfo, "nextPtIdx") });
-		object moveInfoPropertyMinusMe = Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", moveInfoProperty, me.transform.position);
+		object nextPt = Runtime.RuntimeServices.GetSlice(moveInfo, "traj", new object[1] { UnityRuntimeServices.GetProperty(moveInfo, "nextPtIdx") });
+		object toNextPt = Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", nextPt, me.transform.position);
 		Vector3 trajSegDir;
-        distance = Runtime.RuntimeServices.UnboxDouble(UnityRuntimeServices.GetProperty(moveInfoPropertyMinusMe, "magnitude"));
+        distance = Runtime.RuntimeServices.UnboxDouble(UnityRuntimeServices.GetProperty(toNextPt, "magnitude"));
 		if (distance <= 25.0)
 		{
 			if (Runtime.RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(moveInfo, "nextPtIdx"), Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction",
@@ -95,7 +94,7 @@ public class TugboatBehavior : MonoBehaviour
 		}
 		else
 		{
-			trajSegDir = (Vector3)moveInfoPropertyMinusMe;
+			trajSegDir = (Vector3)toNextPt;
 		}
 		var trajAngle
 			= Vector3.Angle(trajSegDir, me.transform.forward);
@@ -107,7 +106,6 @@ public class TugboatBehavior : MonoBehaviour
 		{
             sideSign = 1;
 		}
-        direction = sideSign;
 		targPos = ship.transform.position + targPosOfs2;
 		if (Runtime.RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(moveInfo, "nextPtIdx"), 0))
 		{
@@ -119,7 +117,7 @@ public class TugboatBehavior : MonoBehaviour
 		}
 		double steerErr;
 		double steerDeriv;
-		steerErr = direction * trajAngle;
+		steerErr = sideSign * trajAngle;
 		steer_integ = Runtime.RuntimeServices.InvokeBinaryOperator("op_Addition",
 			steer_integ,
 			steerErr * Time.deltaTime
@@ -419,7 +417,7 @@ public class TugboatBehavior : MonoBehaviour
 		});
 		double heightError;
 		double gFactor;
-		float mass = 5.5f * (0.25f * me.rigidbody.mass);
+		float kP = 5.5f * (0.25f * me.rigidbody.mass);
 		float kD = 2.0f;
 
 		double errorRate;
@@ -461,7 +459,7 @@ public class TugboatBehavior : MonoBehaviour
 			gFactor = Runtime.RuntimeServices.UnboxDouble(Runtime.RuntimeServices.InvokeBinaryOperator("op_Addition",
 				Runtime.RuntimeServices.InvokeBinaryOperator("op_Addition",
 					Runtime.RuntimeServices.InvokeBinaryOperator("op_Multiply",
-						mass,
+						kP,
 						heightError
 					),
 					Runtime.RuntimeServices.InvokeBinaryOperator("op_Multiply",
@@ -482,14 +480,14 @@ public class TugboatBehavior : MonoBehaviour
 			));
 			me.rigidbody.AddForceAtPosition(new Vector3(0f, (float)gFactor, 0f), (Vector3)contactPointMe[i]);
 		}
-		float velocity_to_Kph = me.rigidbody.velocity.magnitude;
+		float speed = me.rigidbody.velocity.magnitude;
 		
 		Vector3 localVelocity = me.transform.InverseTransformDirection(me.rigidbody.velocity);
-		if (velocity_to_Kph > 25f)
+		if (speed > 25f)
 		{
-			velocity_to_Kph = 25;
+			speed = 25;
 		}
-		float drag = Mathf.InverseLerp(0f, 25f, velocity_to_Kph);
+		float drag = Mathf.InverseLerp(0f, 25f, speed);
 		localVelocity.x = localVelocity.x * (0.75f + 0.25f * drag);
 		me.rigidbody.velocity = me.transform.TransformDirection(localVelocity);
 	}
