@@ -209,10 +209,10 @@ public class ShipActual : MonoBehaviour
     public virtual void OnGUI()
     {
         GUI.skin = null;
-        int num = 0;
-        int num1 = 0;
-        int num2 = 0;
-        int num3 = 0;
+        int w = 0;
+        int h = 0;
+        int row = 0;
+        int numRows = 0;
         string text = String.Empty;
         if (state == ShipDriveState.Prompt)
         {
@@ -228,14 +228,14 @@ public class ShipActual : MonoBehaviour
             GUI.skin = null;
             GUI.EndGroup();
         }
-        num = 130;
-        num1 = 160;
-        GUI.BeginGroup(new Rect(8,5,num,num1));
-        GUI.Box(new Rect(0,0,num,num1),"Camera Origin");
-        num3 = 5;
-        num2 = 1;
-        GUI.BeginGroup(new Rect(5,num2 * num1 / (num3 + 1),num - 5,num1/num3 - 2));
-        if (GUI.Button(new Rect(0,5,num - 15,20),"Ship"))
+        w = 130;
+        h = 160;
+        GUI.BeginGroup(new Rect(8,5,w,h));
+        GUI.Box(new Rect(0,0,w,h),"Camera Origin");
+        numRows = 5;
+        row = 1;
+        GUI.BeginGroup(new Rect(5,row * h / (numRows + 1),w - 5,h/numRows - 2));
+        if (GUI.Button(new Rect(0,5,w - 15,20),"Ship"))
         {
             RuntimeServices.SetProperty(camScLook, "enabled", false);
             RuntimeServices.SetProperty(camScOrbit, "enabled", true);
@@ -243,9 +243,9 @@ public class ShipActual : MonoBehaviour
             RuntimeServices.SetProperty(camScOrbit, "distance", 100f);
         }
         GUI.EndGroup();
-        num2 = 2;
-        GUI.BeginGroup(new Rect(5,num2 * num1 / (num3 + 1),num - 5,num1/num3 - 2));
-        if (GUI.Button(new Rect(0,5,num - 15,20),"Cranes"))
+        row = 2;
+        GUI.BeginGroup(new Rect(5,row * h / (numRows + 1),w - 5,h/numRows - 2));
+        if (GUI.Button(new Rect(0,5,w - 15,20),"Cranes"))
         {
             RuntimeServices.SetProperty(camScLook, "enabled", false);
             RuntimeServices.SetProperty(camScOrbit, "enabled", true);
@@ -253,9 +253,9 @@ public class ShipActual : MonoBehaviour
             RuntimeServices.SetProperty(camScOrbit, "distance", 15f);
         }
         GUI.EndGroup();
-        num2 = 3;
-        GUI.BeginGroup(new Rect(5,num2 * num1 / (num3 + 1),num - 5,num1/num3 - 2));
-        if (GUI.Button(new Rect(0,5,num - 15,20),"Tugboat 1"))
+        row = 3;
+        GUI.BeginGroup(new Rect(5,row * h / (numRows + 1),w - 5,h/numRows - 2));
+        if (GUI.Button(new Rect(0,5,w - 15,20),"Tugboat 1"))
         {
             RuntimeServices.SetProperty(camScLook, "enabled", false);
             RuntimeServices.SetProperty(camScOrbit, "enabled", true);
@@ -263,9 +263,9 @@ public class ShipActual : MonoBehaviour
             RuntimeServices.SetProperty(camScOrbit, "distance", 30f);
         }
         GUI.EndGroup();
-        num2 = 4;
-        GUI.BeginGroup(new Rect(5,num2 * num1 / (num3 + 1),num - 5,num1/num3 - 2));
-        if (GUI.Button(new Rect(0,5,num - 15,20),"Tugboat 2"))
+        row = 4;
+        GUI.BeginGroup(new Rect(5,row * h / (numRows + 1),w - 5,h/numRows - 2));
+        if (GUI.Button(new Rect(0,5,w - 15,20),"Tugboat 2"))
         {
             RuntimeServices.SetProperty(camScLook, "enabled", false);
             RuntimeServices.SetProperty(camScOrbit, "enabled", true);
@@ -274,30 +274,30 @@ public class ShipActual : MonoBehaviour
         }
         GUI.EndGroup();
         GUI.EndGroup();
-        GUI.BeginGroup(new Rect(10 + num,5,num,num1));
-        GUI.Box(new Rect(0,0,num,num1),"Camera Direction");
-        num3 = 5;
-        num2 = 1;
-        GUI.BeginGroup(new Rect(5,num2 * num1 / (num3 + 1),num - 5,num1/num3 - 2));
-        if (GUI.Button(new Rect(0,5,num - 15,20),"Ship"))
+        GUI.BeginGroup(new Rect(10 + w,5,w,h));
+        GUI.Box(new Rect(0,0,w,h),"Camera Direction");
+        numRows = 5;
+        row = 1;
+        GUI.BeginGroup(new Rect(5,row * h / (numRows + 1),w - 5,h/numRows - 2));
+        if (GUI.Button(new Rect(0,5,w - 15,20),"Ship"))
         {
             RuntimeServices.SetProperty(camScLook, "enabled", true);
             RuntimeServices.SetProperty(camScOrbit, "enabled", false);
             RuntimeServices.SetProperty(camScLook, "target", transform);
         }
         GUI.EndGroup();
-        num2 = 2;
-        GUI.BeginGroup(new Rect(5,num2 * num1 / (num3 + 1),num - 5,num1/num3 - 2));
-        if (GUI.Button(new Rect(0,5,num - 15,20),"Tugboat 1"))
+        row = 2;
+        GUI.BeginGroup(new Rect(5,row * h / (numRows + 1),w - 5,h/numRows - 2));
+        if (GUI.Button(new Rect(0,5,w - 15,20),"Tugboat 1"))
         {
             RuntimeServices.SetProperty(camScLook, "enabled", true);
             RuntimeServices.SetProperty(camScOrbit, "enabled", false);
             RuntimeServices.SetProperty(camScLook, "target", tug1.transform);
         }
         GUI.EndGroup();
-        num2 = 3;
-        GUI.BeginGroup(new Rect(5,num2 * num1 / (num3 + 1),num - 5,num1/num3 - 2));
-        if (GUI.Button(new Rect(0,5,num - 15,20),"Tugboat 2"))
+        row = 3;
+        GUI.BeginGroup(new Rect(5,row * h / (numRows + 1),w - 5,h/numRows - 2));
+        if (GUI.Button(new Rect(0,5,w - 15,20),"Tugboat 2"))
         {
             RuntimeServices.SetProperty(camScLook, "enabled", true);
             RuntimeServices.SetProperty(camScOrbit, "enabled", false);
