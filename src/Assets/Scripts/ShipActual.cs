@@ -135,8 +135,8 @@ public class ShipActual : MonoBehaviour
                 if (txt == null)
                     return;
                 print(RuntimeServices.op_Addition("txt is ", txt));
-                string[] val1 = txt.Split(new char[]{':'});
-                position = ship.transform.position; position.x = UnityBuiltins.parseFloat(val1[0]); ship.transform.position = position;
+                string[] shipFields = txt.Split(new char[]{':'});
+                position = ship.transform.position; position.x = UnityBuiltins.parseFloat(shipFields[0]); ship.transform.position = position;
                 if(ship.transform.position.x == -716.52f)
                 {
                     string text1 = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("As the ship approaches the port, it will begin slowing down.  At the same time, ", "the captain will coordinate the dispatch of a harbor pilot.\n\n"), "The harbor pilot is intimately familiar with the water around the port and is specially "), "qualified to pilot the ship in the viscinity of the port and"), " coordinate the movement of the tugboats used to berth the ship.");
@@ -151,19 +151,19 @@ public class ShipActual : MonoBehaviour
                     string text4 = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("As the harbor pilot arrives with the tugboat, the incoming ship", "will slow down  further to allow the tugboat to approach and let the harbor pilot board.\n\n"), "The ship can completely stop, but in busy ports in order to save time, the pilot may board while "), "the ship is moving.");
                     Messanger(text4, 5f);
                 }
-                position = ship.transform.position; position.y = UnityBuiltins.parseFloat(val1[1]); ship.transform.position = position;
-                position = ship.transform.position; position.z = UnityBuiltins.parseFloat(val1[2]); ship.transform.position = position;
-                ship.transform.eulerAngles = new Vector3(UnityBuiltins.parseFloat(val1[3]), UnityBuiltins.parseFloat(val1[4]), UnityBuiltins.parseFloat(val1[5]));
+                position = ship.transform.position; position.y = UnityBuiltins.parseFloat(shipFields[1]); ship.transform.position = position;
+                position = ship.transform.position; position.z = UnityBuiltins.parseFloat(shipFields[2]); ship.transform.position = position;
+                ship.transform.eulerAngles = new Vector3(UnityBuiltins.parseFloat(shipFields[3]), UnityBuiltins.parseFloat(shipFields[4]), UnityBuiltins.parseFloat(shipFields[5]));
                 txt = sr.ReadLine();
                 if (txt == null)
                     return;
-                string[] val2 = txt.Split(new char[]{':'});
-                position = tug1.transform.position; position.x = UnityBuiltins.parseFloat(val2[0]); tug1.transform.position = position;
-                position = tug1.transform.position; position.y = UnityBuiltins.parseFloat(val2[1]); tug1.transform.position = position;
-                position = tug1.transform.position; position.z = UnityBuiltins.parseFloat(val2[2]); tug1.transform.position = position;
-                rotation = tug1.transform.rotation; rotation.x = UnityBuiltins.parseFloat(val2[3]); tug1.transform.rotation = rotation;
-                rotation = tug1.transform.rotation; rotation.y = UnityBuiltins.parseFloat(val2[4]); tug1.transform.rotation = rotation;
-                rotation = tug1.transform.rotation; rotation.z = UnityBuiltins.parseFloat(val2[5]); tug1.transform.rotation = rotation;
+                string[] tug1Fields = txt.Split(new char[]{':'});
+                position = tug1.transform.position; position.x = UnityBuiltins.parseFloat(tug1Fields[0]); tug1.transform.position = position;
+                position = tug1.transform.position; position.y = UnityBuiltins.parseFloat(tug1Fields[1]); tug1.transform.position = position;
+                position = tug1.transform.position; position.z = UnityBuiltins.parseFloat(tug1Fields[2]); tug1.transform.position = position;
+                rotation = tug1.transform.rotation; rotation.x = UnityBuiltins.parseFloat(tug1Fields[3]); tug1.transform.rotation = rotation;
+                rotation = tug1.transform.rotation; rotation.y = UnityBuiltins.parseFloat(tug1Fields[4]); tug1.transform.rotation = rotation;
+                rotation = tug1.transform.rotation; rotation.z = UnityBuiltins.parseFloat(tug1Fields[5]); tug1.transform.rotation = rotation;
                 txt = sr.ReadLine();
                 if (txt == null)
                     return;
@@ -172,13 +172,13 @@ public class ShipActual : MonoBehaviour
                 else if (ship.transform.position.x == -36.48546f)
                     if (ship.transform.position.y == 32)
                         RuntimeServices.SetProperty(tug1Sc, "showRope", false);
-                string[] val3 = txt.Split(new char[]{':'});
-                position = tug2.transform.position; position.x = UnityBuiltins.parseFloat(val3[0]); tug2.transform.position = position;
-                position = tug2.transform.position; position.y = UnityBuiltins.parseFloat(val3[1]); tug2.transform.position = position;
-                position = tug2.transform.position; position.z = UnityBuiltins.parseFloat(val3[2]); tug2.transform.position = position;
-                rotation = tug2.transform.rotation; rotation.x = UnityBuiltins.parseFloat(val3[3]); tug2.transform.rotation = rotation;
-                rotation = tug2.transform.rotation; rotation.y = UnityBuiltins.parseFloat(val3[4]); tug2.transform.rotation = rotation;
-                rotation = tug2.transform.rotation; rotation.z = UnityBuiltins.parseFloat(val3[5]); tug2.transform.rotation = rotation;
+                string[] tug2Fields = txt.Split(new char[]{':'});
+                position = tug2.transform.position; position.x = UnityBuiltins.parseFloat(tug2Fields[0]); tug2.transform.position = position;
+                position = tug2.transform.position; position.y = UnityBuiltins.parseFloat(tug2Fields[1]); tug2.transform.position = position;
+                position = tug2.transform.position; position.z = UnityBuiltins.parseFloat(tug2Fields[2]); tug2.transform.position = position;
+                rotation = tug2.transform.rotation; rotation.x = UnityBuiltins.parseFloat(tug2Fields[3]); tug2.transform.rotation = rotation;
+                rotation = tug2.transform.rotation; rotation.y = UnityBuiltins.parseFloat(tug2Fields[4]); tug2.transform.rotation = rotation;
+                rotation = tug2.transform.rotation; rotation.z = UnityBuiltins.parseFloat(tug2Fields[5]); tug2.transform.rotation = rotation;
                 if (tug2.transform.position.x < 73.81882f)
                     RuntimeServices.SetProperty(tug2Sc, "showRope", true);
                 else if (ship.transform.position.x == -36.48546f)
