@@ -82,11 +82,11 @@ public class ShipActual : MonoBehaviour
 
     public virtual void Messanger(string text, float dur)
     {
-        Message message1 = new Message();
-        message1.text = text;
-        message1.duration = dur;
-        message1.active = false;
-        messageQueue.Push(message1);
+        Message message = new Message();
+        message.text = text;
+        message.duration = dur;
+        message.active = false;
+        messageQueue.Push(message);
     }
 
     public virtual void AutoDriveToEdge()
