@@ -60,8 +60,8 @@ public class PauseMenu : MonoBehaviour {
 		
 		if (menuMode || gameOver) {		
 			Time.timeScale = 0;
-			var tempVar = currpage;
-			if (tempVar == Page.Main) {
+			var page = currpage;
+			if (page == Page.Main) {
 				if (started) {
 					if(GUI.Button(new Rect(Screen.width/2-100,curHeight,200,40),"Continue"))
 						Play();
@@ -110,11 +110,11 @@ public class PauseMenu : MonoBehaviour {
 					GUI.TextArea(new Rect(Screen.width/2-414,curHeight,828,390), InstructionsText);
 				}
 			}
-			else if(tempVar == Page.Instructions)
+			else if(page == Page.Instructions)
 				InstructionsSubPage();
-			else if(tempVar == Page.Options)
+			else if(page == Page.Options)
 				OptionsSubPage();
-			else if(tempVar == Page.GameOver) {
+			else if(page == Page.GameOver) {
 				GUI.skin = warningSkin;
 				GUI.Label(new Rect (Screen.width/2-150,curHeight,300,100), "Game Over");
 				curHeight += heightInc*2;
@@ -211,15 +211,15 @@ public class PauseMenu : MonoBehaviour {
 		
 		curHeight += heightInc;
 		
-		var tempVar = isubpage;
-		if (tempVar == ISubPage.Instructions) {
+		var subpage = isubpage;
+		if (subpage == ISubPage.Instructions) {
 			GUI.skin = null; //default skin
 			GUI.TextArea(new Rect(Screen.width/2-414,curHeight,828,390), InstructionsText);
 		}
-		else if (tempVar == ISubPage.Keyboard) {
+		else if (subpage == ISubPage.Keyboard) {
 			GUI.DrawTexture(new Rect(Screen.width/2-414,curHeight,828,390), KeyboardLayout);
 		}
-		else if (tempVar == ISubPage.Joystick) {
+		else if (subpage == ISubPage.Joystick) {
 			GUI.DrawTexture(new Rect(Screen.width/2-384,curHeight,768,576), JoystickLayout);
 		}
 		else { }
