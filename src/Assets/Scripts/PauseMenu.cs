@@ -230,6 +230,6 @@ public class PauseMenu : MonoBehaviour {
 		Time.timeScale = 1.0f;
 		currpage = Page.Main;
 		started = true;
-		(StartCam.camera as Camera).enabled = false;
+		StartCam.camera.enabled = false;
 	}
 }
