@@ -62,11 +62,9 @@ public class PauseMenu2 : UnityEngine.MonoBehaviour {
 				y += spacing;
 				if (UnityEngine.GUI.Button(new UnityEngine.Rect((UnityEngine.Screen.width / 2) - 100, y, 200, 40), "Options")) {
 					this.fs = UnityEngine.Screen.fullScreen;
-					UnityEngine.Resolution[] reses = UnityEngine.Screen.resolutions;
+					UnityEngine.Resolution[] resolutions = UnityEngine.Screen.resolutions;
 					int cnt = 0;
-					UnityEngine.Resolution[] resList = reses;
-					for (int resIndex = 0; resIndex < resList.Length; resIndex++) {
-						UnityEngine.Resolution res = resList[resIndex];
+					foreach (UnityEngine.Resolution res in resolutions) {
 						cnt++;
 						if ((res.width < UnityEngine.Screen.width) && (res.height < UnityEngine.Screen.height)) {
 							this.curidx = cnt;
