@@ -18,11 +18,7 @@ public class GlobalCameraControl : MonoBehaviour
 	}	//end start
 	// Update is called once per frame
 	public virtual void Update(){
-		bool down = true;
-		bool tog;
-		
-		tog = Input.GetButtonUp("ToggleDriveable");
-		if (tog == down)
+		if (Input.GetButtonUp("ToggleDriveable"))
 		{
 			print("Change Camera View");
 			if (CurrentDrivable == -1)
