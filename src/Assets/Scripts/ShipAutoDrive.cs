@@ -114,38 +114,38 @@ public class ShipAutoDrive : UnityEngine.MonoBehaviour {
 					state = ShipDriveState.RotateToDock1;
 					return;
 				}
-				System.String[] a = null;
+				System.String[] shipFields = null;
 				if (txt != null) {
-					a = txt.Split(new System.Char[] { ":"[0] });
+					shipFields = txt.Split(new System.Char[] { ":"[0] });
 				}
-				SetPosition(ship.transform, 0, UnityScript.Lang.UnityBuiltins.parseFloat(a[0]));
+				SetPosition(ship.transform, 0, UnityScript.Lang.UnityBuiltins.parseFloat(shipFields[0]));
 				if (!this.audio.isPlaying) {
 					this.audio.clip = drive_audio;
 					this.audio.Play();
 				}
-				if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) >= -183) {
+				if (UnityScript.Lang.UnityBuiltins.parseFloat(shipFields[0]) >= -183) {
 					this.audio.volume = 0.1f;
 				} else {
 					this.audio.volume = 1;
 				}
-				if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) == -712.4781f) {
+				if (UnityScript.Lang.UnityBuiltins.parseFloat(shipFields[0]) == -712.4781f) {
 					var text = "As the ship approaches the port, it will begin slowing down.  At the same time, " + "the captain will coordinate the dispatch of a harbor pilot.\n\n" + "The harbor pilot is intimately familiar with the water around the port and is specially " + "qualified to pilot the ship in the viscinity of the port and" + " coordinate the movement of the tugboats used to berth the ship.";
 					Messanger(text, 3);
-				} else if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) == -599.9265f) {
+				} else if (UnityScript.Lang.UnityBuiltins.parseFloat(shipFields[0]) == -599.9265f) {
 					var text = "The exact maneuver needed to berth the ship depends on the port layout and the " + "direction from which the ship arrives.\n\n" + "In this case, a straight approach will be demonstrated.";
 					Messanger(text, 3);
-				} else if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) == -525.8751f) {
+				} else if (UnityScript.Lang.UnityBuiltins.parseFloat(shipFields[0]) == -525.8751f) {
 					var text = "Here the harbor pilot is using one of the tugboats to approach the ship.  As " + "the tugboat approaches, the ship further reduces speed.";
 					Messanger(text, 5);
-				} else if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) == -456.6505f) {
+				} else if (UnityScript.Lang.UnityBuiltins.parseFloat(shipFields[0]) == -456.6505f) {
 					var text = "As the harbor pilot arrives with the tugboat, the incoming ship" + "will slow down  further to allow the tugboat to approach and let the harbor pilot board.\n\n" + "The ship can completely stop, but in busy ports in order to save time, the pilot may board while " + "the ship is moving.";
 					Messanger(text, 5);
-				} else if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) == -262.802f) {
+				} else if (UnityScript.Lang.UnityBuiltins.parseFloat(shipFields[0]) == -262.802f) {
 					var text = "Once the harbor pilot is boarded and in control of the ship, additional tugboats are dispatched" + " to help with the berthing maneuver.\n\n" + "The tugboat that ferried the harbor pilot will take the right towing position.\n\n" + "One additional tugboat is dispatched to help tow the ship.";
 					Messanger(text, 3);
 					text = "The first tugboat will be pulling this ship from the right side.\n\n" + "The second tugboat will maneuver to a similar towing position on the left side.";
 					Messanger(text, 3);
-				} else if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) == -179.4984f) {
+				} else if (UnityScript.Lang.UnityBuiltins.parseFloat(shipFields[0]) == -179.4984f) {
 					if (tug1.transform.position.x == -95.44186f) {
 						tug1Sc.showRope = true;
 					}
@@ -155,10 +155,10 @@ public class ShipAutoDrive : UnityEngine.MonoBehaviour {
 				if (tug2.transform.position.x == -193.4217f) {
 					tug2Sc.showRope = true;
 				}
-				if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) == -159.0009f) {
+				if (UnityScript.Lang.UnityBuiltins.parseFloat(shipFields[0]) == -159.0009f) {
 					var text = "With both tugboats in place, the ship is slowly towed towards the berth.\n\n" + "Depending on the size of the ship and the layout of the port, the harbor pilot " + "may partially use the ship's engines to help the tugboats tow the ship.";
 					Messanger(text, 5);
-				} else if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) == -35.71976f) {
+				} else if (UnityScript.Lang.UnityBuiltins.parseFloat(shipFields[0]) == -35.71976f) {
 					if (tug1.transform.position.x == -77.09319f) {
 						tug1Sc.showRope = false;
 					}
@@ -167,48 +167,48 @@ public class ShipAutoDrive : UnityEngine.MonoBehaviour {
 					}
 					var text = "Once the ship is near the berth, the tow cables are released and the tugboats will " + "now maneuver so they can push the boat sideways towards the berth.\n\n" + "Some ships have small engines that can produce sideways thrust; here the tugboats will carefully" + " push the ship on its side.";
 					Messanger(text, 5);
-				} else if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) == -25.0236f) {
+				} else if (UnityScript.Lang.UnityBuiltins.parseFloat(shipFields[0]) == -25.0236f) {
 					var text = "All maneuvers involving multiple tugboats require careful coordination. " + "It is the responsibility of the harbor pilot to coordinate the movement of " + "the tugboats and ensure the ship is moved as necessary.\n\nIt takes years of " + "experience to master the process, but it is always a stressful job.";
 					Messanger(text, 5);
-				} else if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) == 48.17292f) {
+				} else if (UnityScript.Lang.UnityBuiltins.parseFloat(shipFields[0]) == 48.17292f) {
 					var text = "When the ship is near enough, ropes can be used to fine tune its placement" + " and secure it to eliminate any movement during loading and unloading.\n\n" + "The ship is now docked.  A port specialist will now board in order to " + "negotiate the logistics of the unloading and loading process.";
 					Messanger(text, 5);
-				} else if (UnityScript.Lang.UnityBuiltins.parseFloat(a[0]) == 70.89649f) {
+				} else if (UnityScript.Lang.UnityBuiltins.parseFloat(shipFields[0]) == 70.89649f) {
 					var text = "This demonstration is now completed!";
 					Messanger(text, 9999);
 				}
-				SetPosition(ship.transform, 1, UnityScript.Lang.UnityBuiltins.parseFloat(a[1]));
-				SetPosition(ship.transform, 2, UnityScript.Lang.UnityBuiltins.parseFloat(a[2]));
-				SetLocalRotation(ship.transform, 0, UnityScript.Lang.UnityBuiltins.parseFloat(a[3]));
-				SetLocalRotation(ship.transform, 1, UnityScript.Lang.UnityBuiltins.parseFloat(a[4]));
-				UnityEngine.Debug.Log(("The transform local rotation of y is : " + ship.transform.localRotation.y + " " + a[4] + " " + ship.transform.rotation.y));
-				SetLocalRotation(ship.transform, 2, UnityScript.Lang.UnityBuiltins.parseFloat(a[5]));
+				SetPosition(ship.transform, 1, UnityScript.Lang.UnityBuiltins.parseFloat(shipFields[1]));
+				SetPosition(ship.transform, 2, UnityScript.Lang.UnityBuiltins.parseFloat(shipFields[2]));
+				SetLocalRotation(ship.transform, 0, UnityScript.Lang.UnityBuiltins.parseFloat(shipFields[3]));
+				SetLocalRotation(ship.transform, 1, UnityScript.Lang.UnityBuiltins.parseFloat(shipFields[4]));
+				UnityEngine.Debug.Log(("The transform local rotation of y is : " + ship.transform.localRotation.y + " " + shipFields[4] + " " + ship.transform.rotation.y));
+				SetLocalRotation(ship.transform, 2, UnityScript.Lang.UnityBuiltins.parseFloat(shipFields[5]));
 				txt = sr.ReadLine();
 				if (txt == null) {
 					state = ShipDriveState.RotateToDock1;
 					return;
 				}
-				System.String[] b;
-				b = txt.Split(new System.Char[] { ":"[0] });
-				SetPosition(tug1.transform, 0, UnityScript.Lang.UnityBuiltins.parseFloat(b[0]));
-				SetPosition(tug1.transform, 1, UnityScript.Lang.UnityBuiltins.parseFloat(b[1]));
-				SetPosition(tug1.transform, 2, UnityScript.Lang.UnityBuiltins.parseFloat(b[2]));
-				SetRotation(tug1.transform, 0, UnityScript.Lang.UnityBuiltins.parseFloat(b[3]));
-				SetRotation(tug1.transform, 1, UnityScript.Lang.UnityBuiltins.parseFloat(b[4]));
-				SetRotation(tug1.transform, 2, UnityScript.Lang.UnityBuiltins.parseFloat(b[5]));
+				System.String[] tug1Fields;
+				tug1Fields = txt.Split(new System.Char[] { ":"[0] });
+				SetPosition(tug1.transform, 0, UnityScript.Lang.UnityBuiltins.parseFloat(tug1Fields[0]));
+				SetPosition(tug1.transform, 1, UnityScript.Lang.UnityBuiltins.parseFloat(tug1Fields[1]));
+				SetPosition(tug1.transform, 2, UnityScript.Lang.UnityBuiltins.parseFloat(tug1Fields[2]));
+				SetRotation(tug1.transform, 0, UnityScript.Lang.UnityBuiltins.parseFloat(tug1Fields[3]));
+				SetRotation(tug1.transform, 1, UnityScript.Lang.UnityBuiltins.parseFloat(tug1Fields[4]));
+				SetRotation(tug1.transform, 2, UnityScript.Lang.UnityBuiltins.parseFloat(tug1Fields[5]));
 				txt = sr.ReadLine();
 				if (txt == null) {
 					state = ShipDriveState.RotateToDock1;
 					return;
 				}
-				System.String[] c;
-				c = txt.Split(new System.Char[] { ":"[0] });
-				SetPosition(tug2.transform, 0, UnityScript.Lang.UnityBuiltins.parseFloat(c[0]));
-				SetPosition(tug2.transform, 1, UnityScript.Lang.UnityBuiltins.parseFloat(c[1]));
-				SetPosition(tug2.transform, 2, UnityScript.Lang.UnityBuiltins.parseFloat(c[2]));
-				SetRotation(tug2.transform, 0, UnityScript.Lang.UnityBuiltins.parseFloat(c[3]));
-				SetRotation(tug2.transform, 1, UnityScript.Lang.UnityBuiltins.parseFloat(c[4]));
-				SetRotation(tug2.transform, 2, UnityScript.Lang.UnityBuiltins.parseFloat(c[5]));
+				System.String[] tug2Fields;
+				tug2Fields = txt.Split(new System.Char[] { ":"[0] });
+				SetPosition(tug2.transform, 0, UnityScript.Lang.UnityBuiltins.parseFloat(tug2Fields[0]));
+				SetPosition(tug2.transform, 1, UnityScript.Lang.UnityBuiltins.parseFloat(tug2Fields[1]));
+				SetPosition(tug2.transform, 2, UnityScript.Lang.UnityBuiltins.parseFloat(tug2Fields[2]));
+				SetRotation(tug2.transform, 0, UnityScript.Lang.UnityBuiltins.parseFloat(tug2Fields[3]));
+				SetRotation(tug2.transform, 1, UnityScript.Lang.UnityBuiltins.parseFloat(tug2Fields[4]));
+				SetRotation(tug2.transform, 2, UnityScript.Lang.UnityBuiltins.parseFloat(tug2Fields[5]));
 			}
 			if (txt == null) {
 				state = ShipDriveState.RotateToDock1;
