@@ -116,7 +116,7 @@ public class ShipAutoDrive : UnityEngine.MonoBehaviour {
 				}
 				System.String[] shipFields = null;
 				if (txt != null) {
-					shipFields = txt.Split(new System.Char[] { ":"[0] });
+					shipFields = txt.Split(new System.Char[] { ':' });
 				}
 				SetPosition(ship.transform, 0, UnityScript.Lang.UnityBuiltins.parseFloat(shipFields[0]));
 				if (!this.audio.isPlaying) {
@@ -189,7 +189,7 @@ public class ShipAutoDrive : UnityEngine.MonoBehaviour {
 					return;
 				}
 				System.String[] tug1Fields;
-				tug1Fields = txt.Split(new System.Char[] { ":"[0] });
+				tug1Fields = txt.Split(new System.Char[] { ':' });
 				SetPosition(tug1.transform, 0, UnityScript.Lang.UnityBuiltins.parseFloat(tug1Fields[0]));
 				SetPosition(tug1.transform, 1, UnityScript.Lang.UnityBuiltins.parseFloat(tug1Fields[1]));
 				SetPosition(tug1.transform, 2, UnityScript.Lang.UnityBuiltins.parseFloat(tug1Fields[2]));
@@ -202,7 +202,7 @@ public class ShipAutoDrive : UnityEngine.MonoBehaviour {
 					return;
 				}
 				System.String[] tug2Fields;
-				tug2Fields = txt.Split(new System.Char[] { ":"[0] });
+				tug2Fields = txt.Split(new System.Char[] { ':' });
 				SetPosition(tug2.transform, 0, UnityScript.Lang.UnityBuiltins.parseFloat(tug2Fields[0]));
 				SetPosition(tug2.transform, 1, UnityScript.Lang.UnityBuiltins.parseFloat(tug2Fields[1]));
 				SetPosition(tug2.transform, 2, UnityScript.Lang.UnityBuiltins.parseFloat(tug2Fields[2]));
