@@ -31,17 +31,17 @@ public class TugboatBehavior : MonoBehaviour
 	{
 		prev_err = new Array(new object[4]
 		{
-			(float)0,
-			(float)0,
-			(float)0,
-			(float)0
+			0f,
+			0f,
+			0f,
+			0f
 		});
 		integ = new Array(new object[4]
 		{
-			(float)0,
-			(float)0,
-			(float)0,
-			(float)0
+			0f,
+			0f,
+			0f,
+			0f
 		});
 		kI = new Array(new object[4]
 		{
@@ -57,26 +57,25 @@ public class TugboatBehavior : MonoBehaviour
 			29.7f,
 			29.7f
 		});
-		steer_prev_err = (float)0;
-		steer_integ = (float)0;
+		steer_prev_err = 0f;
+		steer_integ = 0f;
 		State = TugState.DriveOnSide;
 		moveInfo = new MoveToInfo();
 		Runtime.RuntimeServices.SetProperty(moveInfo, "nextPtIdx", 0);
 		Runtime.RuntimeServices.SetProperty(moveInfo, "traj", new Array());
 		Idle = true;
-		rope = ((Component)this).GetComponent(typeof(LineRenderer));
+		rope = GetComponent(typeof(LineRenderer));
 		showRope = false;
 	}
 
 	public virtual void MoveTo()
 	{
 		double sideSign;
-		double direction;
 		double distance;
-		object moveInfoProperty = Runtime.RuntimeServices.GetSlice(moveInfo, "traj", new object[1] { UnityRuntimeServices.GetProperty(moveInfo, "nextPtIdx") });
-		object moveInfoPropertyMinusMe = Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", moveInfoProperty, me.transform.position);
+		object nextPt = Runtime.RuntimeServices.GetSlice(moveInfo, "traj", new object[1] { UnityRuntimeServices.GetProperty(moveInfo, "nextPtIdx") });
+		object toNextPt = Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", nextPt, me.transform.position);
 		Vector3 trajSegDir;
-        distance = Runtime.RuntimeServices.UnboxDouble(UnityRuntimeServices.GetProperty(moveInfoPropertyMinusMe, "magnitude"));
+        distance = Runtime.RuntimeServices.UnboxDouble(UnityRuntimeServices.GetProperty(toNextPt, "magnitude"));
 		if (distance <= 25.0)
 		{
 			if (Runtime.RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(moveInfo, "nextPtIdx"), Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction",
@@ -95,7 +94,7 @@ public class TugboatBehavior : MonoBehaviour
 		}
 		else
 		{
-			trajSegDir = (Vector3)moveInfoPropertyMinusMe;
+			trajSegDir = (Vector3)toNextPt;
 		}
 		var trajAngle
 			= Vector3.Angle(trajSegDir, me.transform.forward);
@@ -107,7 +106,6 @@ public class TugboatBehavior : MonoBehaviour
 		{
             sideSign = 1;
 		}
-        direction = sideSign;
 		targPos = ship.transform.position + targPosOfs2;
 		if (Runtime.RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(moveInfo, "nextPtIdx"), 0))
 		{
@@ -119,7 +117,7 @@ public class TugboatBehavior : MonoBehaviour
 		}
 		double steerErr;
 		double steerDeriv;
-		steerErr = direction * trajAngle;
+		steerErr = sideSign * trajAngle;
 		steer_integ = Runtime.RuntimeServices.InvokeBinaryOperator("op_Addition",
 			steer_integ,
 			steerErr * Time.deltaTime
@@ -191,10 +189,7 @@ public class TugboatBehavior : MonoBehaviour
 			}
             else
             {
-                object val = UnityRuntimeServices.GetProperty(moveInfo, "nextPtIdx");
-                object val2 = 1;
-                object val3 = Runtime.RuntimeServices.InvokeBinaryOperator("op_Addition", val, val2);
-                Runtime.RuntimeServices.SetProperty(moveInfo, "nextPtIdx", val3);
+                Runtime.RuntimeServices.SetProperty(moveInfo, "nextPtIdx", Runtime.RuntimeServices.InvokeBinaryOperator("op_Addition", UnityRuntimeServices.GetProperty(moveInfo, "nextPtIdx"), 1));
             }
 		}
 	}
@@ -321,7 +316,6 @@ public class TugboatBehavior : MonoBehaviour
 
 	public virtual void Update()
 	{
-		bool False = true;
 		if (showRope)
 		{
 			Runtime.RuntimeServices.SetProperty(rope, "useWorldSpace", true);
@@ -400,7 +394,7 @@ public class TugboatBehavior : MonoBehaviour
 		{
 			rigidbody.isKinematic = true;
 		}
-		if (rigidbody.isKinematic != False)
+		if (!rigidbody.isKinematic)
 		{
 			me.rigidbody.AddRelativeForce(0f, 0f, (float)control.thrust);
 			me.rigidbody.AddRelativeTorque(0f, (float)control.steer, 0f);
@@ -423,11 +417,11 @@ public class TugboatBehavior : MonoBehaviour
 		});
 		double heightError;
 		double gFactor;
-		float mass = 5.5f * (0.25f * me.rigidbody.mass);
+		float kP = 5.5f * (0.25f * me.rigidbody.mass);
 		float kD = 2.0f;
 
 		double errorRate;
-		for (int i = 0; i < contactPointMe.length; i = checked(i + 1))
+		for (int i = 0; i < contactPointMe.length; i++)
 		{
 			heightError = Runtime.RuntimeServices.UnboxDouble(Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction",
 				Runtime.RuntimeServices.GetSlice(this, "level", new object[1]
@@ -465,7 +459,7 @@ public class TugboatBehavior : MonoBehaviour
 			gFactor = Runtime.RuntimeServices.UnboxDouble(Runtime.RuntimeServices.InvokeBinaryOperator("op_Addition",
 				Runtime.RuntimeServices.InvokeBinaryOperator("op_Addition",
 					Runtime.RuntimeServices.InvokeBinaryOperator("op_Multiply",
-						mass,
+						kP,
 						heightError
 					),
 					Runtime.RuntimeServices.InvokeBinaryOperator("op_Multiply",
@@ -486,14 +480,14 @@ public class TugboatBehavior : MonoBehaviour
 			));
 			me.rigidbody.AddForceAtPosition(new Vector3(0f, (float)gFactor, 0f), (Vector3)contactPointMe[i]);
 		}
-		float velocity_to_Kph = me.rigidbody.velocity.magnitude;
+		float speed = me.rigidbody.velocity.magnitude;
 		
 		Vector3 localVelocity = me.transform.InverseTransformDirection(me.rigidbody.velocity);
-		if (velocity_to_Kph > 25f)
+		if (speed > 25f)
 		{
-			velocity_to_Kph = 25;
+			speed = 25;
 		}
-		float drag = Mathf.InverseLerp(0f, 25f, velocity_to_Kph);
+		float drag = Mathf.InverseLerp(0f, 25f, speed);
 		localVelocity.x = localVelocity.x * (0.75f + 0.25f * drag);
 		me.rigidbody.velocity = me.transform.TransformDirection(localVelocity);
 	}
@@ -507,7 +501,7 @@ public class TugboatBehavior : MonoBehaviour
 			for (i = 0; Runtime.RuntimeServices.ToBool(Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan",
 				i,
 				UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(moveInfo, "traj"), "length")
-			)); i = checked(i + 1))
+			)); i++)
 			{
 				trajPoint = (Vector3)Runtime.RuntimeServices.GetSlice(moveInfo, "traj", new object[1]
 				{

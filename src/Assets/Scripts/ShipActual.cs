@@ -82,11 +82,11 @@ public class ShipActual : MonoBehaviour
 
     public virtual void Messanger(string text, float dur)
     {
-        Message message1 = new Message();
-        message1.text = text;
-        message1.duration = dur;
-        message1.active = false;
-        messageQueue.Push(message1);
+        Message message = new Message();
+        message.text = text;
+        message.duration = dur;
+        message.active = false;
+        messageQueue.Push(message);
     }
 
     public virtual void AutoDriveToEdge()
@@ -135,8 +135,8 @@ public class ShipActual : MonoBehaviour
                 if (txt == null)
                     return;
                 print(RuntimeServices.op_Addition("txt is ", txt));
-                string[] val1 = txt.Split(new char[]{':'});
-                position = ship.transform.position; position.x = UnityBuiltins.parseFloat(val1[0]); ship.transform.position = position;
+                string[] shipFields = txt.Split(new char[]{':'});
+                position = ship.transform.position; position.x = UnityBuiltins.parseFloat(shipFields[0]); ship.transform.position = position;
                 if(ship.transform.position.x == -716.52f)
                 {
                     string text1 = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("As the ship approaches the port, it will begin slowing down.  At the same time, ", "the captain will coordinate the dispatch of a harbor pilot.\n\n"), "The harbor pilot is intimately familiar with the water around the port and is specially "), "qualified to pilot the ship in the viscinity of the port and"), " coordinate the movement of the tugboats used to berth the ship.");
@@ -151,19 +151,19 @@ public class ShipActual : MonoBehaviour
                     string text4 = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("As the harbor pilot arrives with the tugboat, the incoming ship", "will slow down  further to allow the tugboat to approach and let the harbor pilot board.\n\n"), "The ship can completely stop, but in busy ports in order to save time, the pilot may board while "), "the ship is moving.");
                     Messanger(text4, 5f);
                 }
-                position = ship.transform.position; position.y = UnityBuiltins.parseFloat(val1[1]); ship.transform.position = position;
-                position = ship.transform.position; position.z = UnityBuiltins.parseFloat(val1[2]); ship.transform.position = position;
-                ship.transform.eulerAngles = new Vector3(UnityBuiltins.parseFloat(val1[3]), UnityBuiltins.parseFloat(val1[4]), UnityBuiltins.parseFloat(val1[5]));
+                position = ship.transform.position; position.y = UnityBuiltins.parseFloat(shipFields[1]); ship.transform.position = position;
+                position = ship.transform.position; position.z = UnityBuiltins.parseFloat(shipFields[2]); ship.transform.position = position;
+                ship.transform.eulerAngles = new Vector3(UnityBuiltins.parseFloat(shipFields[3]), UnityBuiltins.parseFloat(shipFields[4]), UnityBuiltins.parseFloat(shipFields[5]));
                 txt = sr.ReadLine();
                 if (txt == null)
                     return;
-                string[] val2 = txt.Split(new char[]{':'});
-                position = tug1.transform.position; position.x = UnityBuiltins.parseFloat(val2[0]); tug1.transform.position = position;
-                position = tug1.transform.position; position.y = UnityBuiltins.parseFloat(val2[1]); tug1.transform.position = position;
-                position = tug1.transform.position; position.z = UnityBuiltins.parseFloat(val2[2]); tug1.transform.position = position;
-                rotation = tug1.transform.rotation; rotation.x = UnityBuiltins.parseFloat(val2[3]); tug1.transform.rotation = rotation;
-                rotation = tug1.transform.rotation; rotation.y = UnityBuiltins.parseFloat(val2[4]); tug1.transform.rotation = rotation;
-                rotation = tug1.transform.rotation; rotation.z = UnityBuiltins.parseFloat(val2[5]); tug1.transform.rotation = rotation;
+                string[] tug1Fields = txt.Split(new char[]{':'});
+                position = tug1.transform.position; position.x = UnityBuiltins.parseFloat(tug1Fields[0]); tug1.transform.position = position;
+                position = tug1.transform.position; position.y = UnityBuiltins.parseFloat(tug1Fields[1]); tug1.transform.position = position;
+                position = tug1.transform.position; position.z = UnityBuiltins.parseFloat(tug1Fields[2]); tug1.transform.position = position;
+                rotation = tug1.transform.rotation; rotation.x = UnityBuiltins.parseFloat(tug1Fields[3]); tug1.transform.rotation = rotation;
+                rotation = tug1.transform.rotation; rotation.y = UnityBuiltins.parseFloat(tug1Fields[4]); tug1.transform.rotation = rotation;
+                rotation = tug1.transform.rotation; rotation.z = UnityBuiltins.parseFloat(tug1Fields[5]); tug1.transform.rotation = rotation;
                 txt = sr.ReadLine();
                 if (txt == null)
                     return;
@@ -172,13 +172,13 @@ public class ShipActual : MonoBehaviour
                 else if (ship.transform.position.x == -36.48546f)
                     if (ship.transform.position.y == 32)
                         RuntimeServices.SetProperty(tug1Sc, "showRope", false);
-                string[] val3 = txt.Split(new char[]{':'});
-                position = tug2.transform.position; position.x = UnityBuiltins.parseFloat(val3[0]); tug2.transform.position = position;
-                position = tug2.transform.position; position.y = UnityBuiltins.parseFloat(val3[1]); tug2.transform.position = position;
-                position = tug2.transform.position; position.z = UnityBuiltins.parseFloat(val3[2]); tug2.transform.position = position;
-                rotation = tug2.transform.rotation; rotation.x = UnityBuiltins.parseFloat(val3[3]); tug2.transform.rotation = rotation;
-                rotation = tug2.transform.rotation; rotation.y = UnityBuiltins.parseFloat(val3[4]); tug2.transform.rotation = rotation;
-                rotation = tug2.transform.rotation; rotation.z = UnityBuiltins.parseFloat(val3[5]); tug2.transform.rotation = rotation;
+                string[] tug2Fields = txt.Split(new char[]{':'});
+                position = tug2.transform.position; position.x = UnityBuiltins.parseFloat(tug2Fields[0]); tug2.transform.position = position;
+                position = tug2.transform.position; position.y = UnityBuiltins.parseFloat(tug2Fields[1]); tug2.transform.position = position;
+                position = tug2.transform.position; position.z = UnityBuiltins.parseFloat(tug2Fields[2]); tug2.transform.position = position;
+                rotation = tug2.transform.rotation; rotation.x = UnityBuiltins.parseFloat(tug2Fields[3]); tug2.transform.rotation = rotation;
+                rotation = tug2.transform.rotation; rotation.y = UnityBuiltins.parseFloat(tug2Fields[4]); tug2.transform.rotation = rotation;
+                rotation = tug2.transform.rotation; rotation.z = UnityBuiltins.parseFloat(tug2Fields[5]); tug2.transform.rotation = rotation;
                 if (tug2.transform.position.x < 73.81882f)
                     RuntimeServices.SetProperty(tug2Sc, "showRope", true);
                 else if (ship.transform.position.x == -36.48546f)
@@ -209,10 +209,10 @@ public class ShipActual : MonoBehaviour
     public virtual void OnGUI()
     {
         GUI.skin = null;
-        int num = 0;
-        int num1 = 0;
-        int num2 = 0;
-        int num3 = 0;
+        int w = 0;
+        int h = 0;
+        int row = 0;
+        int numRows = 0;
         string text = String.Empty;
         if (state == ShipDriveState.Prompt)
         {
@@ -228,14 +228,14 @@ public class ShipActual : MonoBehaviour
             GUI.skin = null;
             GUI.EndGroup();
         }
-        num = 130;
-        num1 = 160;
-        GUI.BeginGroup(new Rect(8,5,num,num1));
-        GUI.Box(new Rect(0,0,num,num1),"Camera Origin");
-        num3 = 5;
-        num2 = 1;
-        GUI.BeginGroup(new Rect(5,num2 * num1 / (num3 + 1),num - 5,num1/num3 - 2));
-        if (GUI.Button(new Rect(0,5,num - 15,20),"Ship"))
+        w = 130;
+        h = 160;
+        GUI.BeginGroup(new Rect(8,5,w,h));
+        GUI.Box(new Rect(0,0,w,h),"Camera Origin");
+        numRows = 5;
+        row = 1;
+        GUI.BeginGroup(new Rect(5,row * h / (numRows + 1),w - 5,h/numRows - 2));
+        if (GUI.Button(new Rect(0,5,w - 15,20),"Ship"))
         {
             RuntimeServices.SetProperty(camScLook, "enabled", false);
             RuntimeServices.SetProperty(camScOrbit, "enabled", true);
@@ -243,9 +243,9 @@ public class ShipActual : MonoBehaviour
             RuntimeServices.SetProperty(camScOrbit, "distance", 100f);
         }
         GUI.EndGroup();
-        num2 = 2;
-        GUI.BeginGroup(new Rect(5,num2 * num1 / (num3 + 1),num - 5,num1/num3 - 2));
-        if (GUI.Button(new Rect(0,5,num - 15,20),"Cranes"))
+        row = 2;
+        GUI.BeginGroup(new Rect(5,row * h / (numRows + 1),w - 5,h/numRows - 2));
+        if (GUI.Button(new Rect(0,5,w - 15,20),"Cranes"))
         {
             RuntimeServices.SetProperty(camScLook, "enabled", false);
             RuntimeServices.SetProperty(camScOrbit, "enabled", true);
@@ -253,9 +253,9 @@ public class ShipActual : MonoBehaviour
             RuntimeServices.SetProperty(camScOrbit, "distance", 15f);
         }
         GUI.EndGroup();
-        num2 = 3;
-        GUI.BeginGroup(new Rect(5,num2 * num1 / (num3 + 1),num - 5,num1/num3 - 2));
-        if (GUI.Button(new Rect(0,5,num - 15,20),"Tugboat 1"))
+        row = 3;
+        GUI.BeginGroup(new Rect(5,row * h / (numRows + 1),w - 5,h/numRows - 2));
+        if (GUI.Button(new Rect(0,5,w - 15,20),"Tugboat 1"))
         {
             RuntimeServices.SetProperty(camScLook, "enabled", false);
             RuntimeServices.SetProperty(camScOrbit, "enabled", true);
@@ -263,9 +263,9 @@ public class ShipActual : MonoBehaviour
             RuntimeServices.SetProperty(camScOrbit, "distance", 30f);
         }
         GUI.EndGroup();
-        num2 = 4;
-        GUI.BeginGroup(new Rect(5,num2 * num1 / (num3 + 1),num - 5,num1/num3 - 2));
-        if (GUI.Button(new Rect(0,5,num - 15,20),"Tugboat 2"))
+        row = 4;
+        GUI.BeginGroup(new Rect(5,row * h / (numRows + 1),w - 5,h/numRows - 2));
+        if (GUI.Button(new Rect(0,5,w - 15,20),"Tugboat 2"))
         {
             RuntimeServices.SetProperty(camScLook, "enabled", false);
             RuntimeServices.SetProperty(camScOrbit, "enabled", true);
@@ -274,30 +274,30 @@ public class ShipActual : MonoBehaviour
         }
         GUI.EndGroup();
         GUI.EndGroup();
-        GUI.BeginGroup(new Rect(10 + num,5,num,num1));
-        GUI.Box(new Rect(0,0,num,num1),"Camera Direction");
-        num3 = 5;
-        num2 = 1;
-        GUI.BeginGroup(new Rect(5,num2 * num1 / (num3 + 1),num - 5,num1/num3 - 2));
-        if (GUI.Button(new Rect(0,5,num - 15,20),"Ship"))
+        GUI.BeginGroup(new Rect(10 + w,5,w,h));
+        GUI.Box(new Rect(0,0,w,h),"Camera Direction");
+        numRows = 5;
+        row = 1;
+        GUI.BeginGroup(new Rect(5,row * h / (numRows + 1),w - 5,h/numRows - 2));
+        if (GUI.Button(new Rect(0,5,w - 15,20),"Ship"))
         {
             RuntimeServices.SetProperty(camScLook, "enabled", true);
             RuntimeServices.SetProperty(camScOrbit, "enabled", false);
             RuntimeServices.SetProperty(camScLook, "target", transform);
         }
         GUI.EndGroup();
-        num2 = 2;
-        GUI.BeginGroup(new Rect(5,num2 * num1 / (num3 + 1),num - 5,num1/num3 - 2));
-        if (GUI.Button(new Rect(0,5,num - 15,20),"Tugboat 1"))
+        row = 2;
+        GUI.BeginGroup(new Rect(5,row * h / (numRows + 1),w - 5,h/numRows - 2));
+        if (GUI.Button(new Rect(0,5,w - 15,20),"Tugboat 1"))
         {
             RuntimeServices.SetProperty(camScLook, "enabled", true);
             RuntimeServices.SetProperty(camScOrbit, "enabled", false);
             RuntimeServices.SetProperty(camScLook, "target", tug1.transform);
         }
         GUI.EndGroup();
-        num2 = 3;
-        GUI.BeginGroup(new Rect(5,num2 * num1 / (num3 + 1),num - 5,num1/num3 - 2));
-        if (GUI.Button(new Rect(0,5,num - 15,20),"Tugboat 2"))
+        row = 3;
+        GUI.BeginGroup(new Rect(5,row * h / (numRows + 1),w - 5,h/numRows - 2));
+        if (GUI.Button(new Rect(0,5,w - 15,20),"Tugboat 2"))
         {
             RuntimeServices.SetProperty(camScLook, "enabled", true);
             RuntimeServices.SetProperty(camScOrbit, "enabled", false);
