@@ -462,7 +462,7 @@ public class DriveReachStacker : MonoBehaviour
         int height = 0;
         int y = 0;
         int size = 0;
-        bool sweating;
+        bool repeat;
         float st;
         float dist;
         float velmph;
@@ -514,11 +514,11 @@ public class DriveReachStacker : MonoBehaviour
         GUI.Box(new Rect(0, 0, width, height), "View");
         GUI.BeginGroup(new Rect(10, 25, width, checked(height - 25)));
 
-        sweating = false;
+        repeat = false;
         if (GUI.RepeatButton(new Rect(40, 0, 40, 40), "Up"))
         {
             camPitch -= 0.25f;
-            sweating = true;
+            repeat = true;
         }
 
         if (GUI.RepeatButton(new Rect(40, 40, 40, 40), "Cent"))
@@ -526,25 +526,25 @@ public class DriveReachStacker : MonoBehaviour
             camPitch = 0;
             camYaw = 0;
             Cam_Main.transform.eulerAngles = new Vector3(0, 0, 0);
-            sweating = true;
+            repeat = true;
         }
 
         if (GUI.RepeatButton(new Rect(0, 40, 40, 40), "Left"))
         {
             camYaw -= 0.25f;
-            sweating = true;
+            repeat = true;
         }
 
         if (GUI.RepeatButton(new Rect(40, 80, 40, 40), "Down"))
         {
             camPitch += 0.25f;
-            sweating = true;
+            repeat = true;
         }
 
         if (GUI.RepeatButton(new Rect(80, 40, 40, 40), "Right"))
         {
             camYaw += 0.25f;
-            sweating = true;
+            repeat = true;
         }
 
         if (GUI.Button(new Rect(80, 80, 40, 40), "Back"))
