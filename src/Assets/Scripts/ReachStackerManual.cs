@@ -18,7 +18,7 @@ public class ReachStackerManual : MonoBehaviour {
 		float gas = 0;
 		float steer = 0;
 		float boomWiden = 0;
-		float boomLift = 0;
+		float boomExtend = 0;
 		float boomRaise = 0;
 		steer = UnityEngine.Input.GetAxis("KeyTurn") * 50;
 		gas = UnityEngine.Input.GetAxis("KeyGas") * 15;
@@ -31,9 +31,9 @@ public class ReachStackerManual : MonoBehaviour {
 		if (UnityEngine.Input.GetKey(KeyCode.Keypad6))
 			boomWiden = 1;
 		if (UnityEngine.Input.GetKey(KeyCode.Keypad9))
-			boomLift = 1;
+			boomExtend = 1;
 		if (UnityEngine.Input.GetKey(KeyCode.Keypad3))
-			boomLift = -1;
+			boomExtend = -1;
 		if (((gas == 0) && !((UnityEngine.Input.GetAxis("Gas") == 0))))
 			gas = 10 - (UnityEngine.Input.GetAxis("Gas") + 1) * 5;
 		if (!((UnityEngine.Input.GetAxis("BrakeWheel") == 0)))
@@ -42,8 +42,8 @@ public class ReachStackerManual : MonoBehaviour {
 			steer = UnityEngine.Input.GetAxis("Steer") * 50;
 		if (((boomRaise == 0) && !((UnityEngine.Input.GetAxis("ReachStackerImplementRaise") == 0))))
 			boomRaise = -2 * UnityEngine.Input.GetAxis("ReachStackerImplementRaise");
-		if (((boomLift == 0) && !((UnityEngine.Input.GetAxis("ReachStackerImplementExtend") == 0))))
-			boomLift = 12 * UnityEngine.Input.GetAxis("ReachStackerImplementExtend");
+		if (((boomExtend == 0) && !((UnityEngine.Input.GetAxis("ReachStackerImplementExtend") == 0))))
+			boomExtend = 12 * UnityEngine.Input.GetAxis("ReachStackerImplementExtend");
 		if ((UnityEngine.Input.GetAxis("ReachStackerImplementLeftRight") > 0))
 			boomWiden = 1 * UnityEngine.Input.GetAxis("ReachStackerImplementLeftRight");
 		if ((UnityEngine.Input.GetAxis("ReachStackerImplementLeftRight") < 0))
@@ -58,7 +58,7 @@ public class ReachStackerManual : MonoBehaviour {
 			DriveScript.Pickup();
 		if (((UnityEngine.Input.GetButtonUp("Fire3")) == (true)) || ((UnityEngine.Input.GetButtonUp("Fire")) == (true)))
 			DriveScript.CameraSwap();
-		DriveScript.BoomExtend(boomLift);
+		DriveScript.BoomExtend(boomExtend);
 		DriveScript.BoomRaise(boomRaise);
 		DriveScript.BoomWiden(boomWiden);
 		DriveScript.SetSteer(steer);
