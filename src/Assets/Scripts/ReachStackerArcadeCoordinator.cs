@@ -223,36 +223,36 @@ public class ReachStackerArcadeCoordinator : MonoBehaviour {
 							float miny;
 							float maxx;
 							float maxy;
-							Array containerManager = new Array();
-							containerManager.Add(reachCamera.WorldToScreenPoint(TargetContainer.transform.position + new UnityEngine.Vector3(1.2f,0,6.1f)));
-							containerManager.Add(reachCamera.WorldToScreenPoint(TargetContainer.transform.position + new UnityEngine.Vector3(-1.2f,0,6.1f)));
-							containerManager.Add(reachCamera.WorldToScreenPoint(TargetContainer.transform.position + new UnityEngine.Vector3(-1.2f,0,-6.1f)));
-							containerManager.Add(reachCamera.WorldToScreenPoint(TargetContainer.transform.position + new UnityEngine.Vector3(1.2f,0,-6.1f)));
-							containerManager.Add(reachCamera.WorldToScreenPoint(TargetContainer.transform.position + new UnityEngine.Vector3(1.2f,2.6f,6.1f)));
-							containerManager.Add(reachCamera.WorldToScreenPoint(TargetContainer.transform.position + new UnityEngine.Vector3(-1.2f,2.6f,6.1f)));
-							containerManager.Add(reachCamera.WorldToScreenPoint(TargetContainer.transform.position + new UnityEngine.Vector3(-1.2f,2.6f,-6.1f)));
-							containerManager.Add(reachCamera.WorldToScreenPoint(TargetContainer.transform.position + new UnityEngine.Vector3(1.2f,2.6f,-6.1f)));
-							minx = ((Vector3)containerManager[0]).x;
-							miny = ((Vector3)containerManager[0]).y;
-							maxx = ((Vector3)containerManager[0]).x;
-							maxy = ((Vector3)containerManager[0]).y;
-							foreach (Vector3 pass in containerManager)
+							Array corners = new Array();
+							corners.Add(reachCamera.WorldToScreenPoint(TargetContainer.transform.position + new UnityEngine.Vector3(1.2f,0,6.1f)));
+							corners.Add(reachCamera.WorldToScreenPoint(TargetContainer.transform.position + new UnityEngine.Vector3(-1.2f,0,6.1f)));
+							corners.Add(reachCamera.WorldToScreenPoint(TargetContainer.transform.position + new UnityEngine.Vector3(-1.2f,0,-6.1f)));
+							corners.Add(reachCamera.WorldToScreenPoint(TargetContainer.transform.position + new UnityEngine.Vector3(1.2f,0,-6.1f)));
+							corners.Add(reachCamera.WorldToScreenPoint(TargetContainer.transform.position + new UnityEngine.Vector3(1.2f,2.6f,6.1f)));
+							corners.Add(reachCamera.WorldToScreenPoint(TargetContainer.transform.position + new UnityEngine.Vector3(-1.2f,2.6f,6.1f)));
+							corners.Add(reachCamera.WorldToScreenPoint(TargetContainer.transform.position + new UnityEngine.Vector3(-1.2f,2.6f,-6.1f)));
+							corners.Add(reachCamera.WorldToScreenPoint(TargetContainer.transform.position + new UnityEngine.Vector3(1.2f,2.6f,-6.1f)));
+							minx = ((Vector3)corners[0]).x;
+							miny = ((Vector3)corners[0]).y;
+							maxx = ((Vector3)corners[0]).x;
+							maxy = ((Vector3)corners[0]).y;
+							foreach (Vector3 corner in corners)
 							{
-								if (minx > pass.x)
+								if (minx > corner.x)
 								{
-									minx = pass.x;
+									minx = corner.x;
 								}
-								if (miny > pass.y)
+								if (miny > corner.y)
 								{
-									miny = pass.y;
+									miny = corner.y;
 								}
-								if (maxx < pass.x)
+								if (maxx < corner.x)
 								{
-									maxx = pass.x;
+									maxx = corner.x;
 								}
-								if (maxy < pass.y)
+								if (maxy < corner.y)
 								{
-									maxy = pass.y;
+									maxy = corner.y;
 								}
 							}
 							maxy = UnityEngine.Screen.height - maxy;
