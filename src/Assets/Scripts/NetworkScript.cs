@@ -27,12 +27,12 @@ public class NetworkScript : MonoBehaviour
 		System.Collections.IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(componentsInChildren);
 		while (enumerator.MoveNext())
 		{
-			Transform newRule = (Transform)Boo.Lang.Runtime.RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
-			if (newRule != ((Component)this).transform)
+			Transform child = (Transform)Boo.Lang.Runtime.RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
+			if (child != ((Component)this).transform)
 			{
 				node = new DJKNode();
-				node.node = newRule;
-				UnityRuntimeServices.Update(enumerator, (object)newRule);
+				node.node = child;
+				UnityRuntimeServices.Update(enumerator, (object)child);
 				Nodes.Add((object)node);
 			}
 		}
