@@ -22,18 +22,18 @@ public class NetworkScript : MonoBehaviour
 	{
 		Nodes = new UnityScript.Lang.Array();
 		thePath = new UnityScript.Lang.Array();
-		object[] componentsInChildren = ((Component)this).GetComponentsInChildren(typeof(Transform));
+		object[] componentsInChildren = this.GetComponentsInChildren(typeof(Transform));
 		DJKNode node = null;
 		System.Collections.IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(componentsInChildren);
 		while (enumerator.MoveNext())
 		{
 			Transform child = (Transform)Boo.Lang.Runtime.RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
-			if (child != ((Component)this).transform)
+			if (child != this.transform)
 			{
 				node = new DJKNode();
 				node.node = child;
-				UnityRuntimeServices.Update(enumerator, (object)child);
-				Nodes.Add((object)node);
+				UnityRuntimeServices.Update(enumerator, child);
+				Nodes.Add(node);
 			}
 		}
 		DJKNodes = (DJKNode[])Nodes.ToBuiltin(typeof(DJKNode));
@@ -59,15 +59,15 @@ public class NetworkScript : MonoBehaviour
 		{
 			o = enumerator.Current;
 			Boo.Lang.Runtime.RuntimeServices.SetProperty(o, "previous", null);
-			UnityRuntimeServices.Update(enumerator, (object)o);
+			UnityRuntimeServices.Update(enumerator, o);
 			Boo.Lang.Runtime.RuntimeServices.SetProperty(o, "dist", 9999);
-			UnityRuntimeServices.Update(enumerator, (object)o);
+			UnityRuntimeServices.Update(enumerator, o);
 			Boo.Lang.Runtime.RuntimeServices.SetProperty(o, "visited", false);
-			UnityRuntimeServices.Update(enumerator, (object)o);
+			UnityRuntimeServices.Update(enumerator, o);
 			if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(o, "node"), StartPoint))
 			{
 				Boo.Lang.Runtime.RuntimeServices.SetProperty(o, "dist", 0);
-				UnityRuntimeServices.Update(enumerator, (object)o);
+				UnityRuntimeServices.Update(enumerator, o);
 			}
 		}
 		UnityScript.Lang.Array CopyNodes = new UnityScript.Lang.Array((System.Collections.IEnumerable)Nodes);
@@ -112,16 +112,16 @@ public class NetworkScript : MonoBehaviour
 			CopyNodes.RemoveAt(u);
 			index = 0;
 			DJKNode t = null;
-			g = (NetworkNodeScript)Boo.Lang.Runtime.RuntimeServices.Coerce(((Component)p.node).GetComponent(typeof(NetworkNodeScript)), typeof(NetworkNodeScript));
+			g = (NetworkNodeScript)Boo.Lang.Runtime.RuntimeServices.Coerce(p.node.GetComponent(typeof(NetworkNodeScript)), typeof(NetworkNodeScript));
 			object distToNext = null;
-			while (index < ((System.Array)g.Adjacent).Length)
+			while (index < g.Adjacent.Length)
 			{
 				if (g.Adjacent[index] == null)
 				{
 					index++;
 					continue;
 				}
-				distToNext = p.dist + Vector3.Distance(g.Adjacent[index].transform.position, ((Component)p.node).transform.position);
+				distToNext = p.dist + Vector3.Distance(g.Adjacent[index].transform.position, p.node.transform.position);
 				t = GetNode(g.Adjacent[index].transform);
 				if (Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_GreaterThan", t.dist, distToNext)))
 				{
@@ -132,20 +132,20 @@ public class NetworkScript : MonoBehaviour
 			}
 		}
 		DJKNode x = null;
-		x = GetNode(((Component)EndPoint).transform);
-		thePath.Unshift((object)((Component)EndPoint).transform);
+		x = GetNode(EndPoint.transform);
+		thePath.Unshift(EndPoint.transform);
 		while (x.previous != null)
 		{
 			x = GetNode(x.previous);
-			thePath.Unshift((object)x.node);
+			thePath.Unshift(x.node);
 		}
 		splinePath = new UnityScript.Lang.Array();
 		if (thePath.length > 1)
 		{
-			splinePath = (UnityScript.Lang.Array)Boo.Lang.Runtime.RuntimeServices.Coerce(UnityRuntimeServices.Invoke(((Component)this).GetComponent(typeof(CustomSplineController)), "GetWPList", new object[2]
+			splinePath = (UnityScript.Lang.Array)Boo.Lang.Runtime.RuntimeServices.Coerce(UnityRuntimeServices.Invoke(this.GetComponent(typeof(CustomSplineController)), "GetWPList", new object[2]
 			{
 				thePath,
-				(object)checked(thePath.length * 4)
+				thePath.length * 4
 			}, typeof(MonoBehaviour)), typeof(UnityScript.Lang.Array));
 		}
 		else
@@ -156,7 +156,7 @@ public class NetworkScript : MonoBehaviour
 			{
 				c = enumerator3.Current;
 				splinePath.Add(UnityRuntimeServices.GetProperty(c, "position"));
-				UnityRuntimeServices.Update(enumerator3, (object)c);
+				UnityRuntimeServices.Update(enumerator3, c);
 			}
 		}
 		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(splinePath, null))
@@ -221,7 +221,7 @@ public class NetworkScript : MonoBehaviour
 			{
 				typeof(NetworkNodeScript)
 			}, typeof(MonoBehaviour)), typeof(NetworkNodeScript));
-			UnityRuntimeServices.Update(enumerator, (object)n);
+			UnityRuntimeServices.Update(enumerator, n);
 			if (!nns.isEntry)
 			{
 				continue;
@@ -229,16 +229,16 @@ public class NetworkScript : MonoBehaviour
 			if (target == null)
 			{
 				target = (Transform)Boo.Lang.Runtime.RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(n, "node"), typeof(Transform));
-				UnityRuntimeServices.Update(enumerator, (object)n);
+				UnityRuntimeServices.Update(enumerator, n);
 				continue;
 			}
 			newDist = Vector3.Distance((Vector3)UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(n, "node"), "position"), loc);
-			UnityRuntimeServices.Update(enumerator, (object)n);
+			UnityRuntimeServices.Update(enumerator, n);
 			closeDist = Vector3.Distance(target.position, loc);
 			if (!(newDist >= closeDist))
 			{
 				target = (Transform)Boo.Lang.Runtime.RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(n, "node"), typeof(Transform));
-				UnityRuntimeServices.Update(enumerator, (object)n);
+				UnityRuntimeServices.Update(enumerator, n);
 			}
 		}
 		return target;
@@ -264,16 +264,16 @@ public class NetworkScript : MonoBehaviour
 			if (target == null)
 			{
 				target = (Transform)Boo.Lang.Runtime.RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(n, "node"), typeof(Transform));
-				UnityRuntimeServices.Update(enumerator, (object)n);
+				UnityRuntimeServices.Update(enumerator, n);
 				continue;
 			}
 			newDist = Vector3.Distance((Vector3)UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(n, "node"), "position"), loc);
-			UnityRuntimeServices.Update(enumerator, (object)n);
+			UnityRuntimeServices.Update(enumerator, n);
 			closeDist = Vector3.Distance(target.position, loc);
 			if (!(newDist >= closeDist))
 			{
 				target = (Transform)Boo.Lang.Runtime.RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(n, "node"), typeof(Transform));
-				UnityRuntimeServices.Update(enumerator, (object)n);
+				UnityRuntimeServices.Update(enumerator, n);
 			}
 		}
 		return target;
@@ -295,12 +295,12 @@ public class NetworkScript : MonoBehaviour
 				if (lastPos != new Vector3(0, 0, 0))
 				{
 					Gizmos.DrawLine(lastPos, (Vector3)UnityRuntimeServices.GetProperty(n, "position"));
-					UnityRuntimeServices.Update(enumerator, (object)n);
+					UnityRuntimeServices.Update(enumerator, n);
 				}
 				Gizmos.DrawSphere((Vector3)UnityRuntimeServices.GetProperty(n, "position"), 3);
-				UnityRuntimeServices.Update(enumerator, (object)n);
+				UnityRuntimeServices.Update(enumerator, n);
 				lastPos = (Vector3)UnityRuntimeServices.GetProperty(n, "position");
-				UnityRuntimeServices.Update(enumerator, (object)n);
+				UnityRuntimeServices.Update(enumerator, n);
 			}
 		}
 		lastPos = new Vector3(0, 0, 0);
@@ -315,12 +315,12 @@ public class NetworkScript : MonoBehaviour
 				if (lastPos != new Vector3(0, 0, 0))
 				{
 					Gizmos.DrawLine(lastPos, (Vector3)n);
-					UnityRuntimeServices.Update(enumerator2, (object)n);
+					UnityRuntimeServices.Update(enumerator2, n);
 				}
 				Gizmos.DrawSphere((Vector3)n, 3);
-				UnityRuntimeServices.Update(enumerator2, (object)n);
+				UnityRuntimeServices.Update(enumerator2, n);
 				lastPos = (Vector3)n;
-				UnityRuntimeServices.Update(enumerator2, (object)n);
+				UnityRuntimeServices.Update(enumerator2, n);
 			}
 		}
 		Gizmos.color = Color.green;
