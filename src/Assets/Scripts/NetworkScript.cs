@@ -202,7 +202,6 @@ public class NetworkScript : MonoBehaviour
 	public virtual Transform FindClosestEntry(Vector3 loc)
 	{
 		Transform target = null;
-		target = null;
 		float newDist;
 		newDist = 0.0f;
 		float closeDist;
@@ -247,7 +246,6 @@ public class NetworkScript : MonoBehaviour
 	public virtual Transform FindClosest(Vector3 loc)
 	{
 		Transform target = null;
-		target = null;
 		float newDist;
 		newDist = 0.0f;
 		float closeDist;
@@ -282,7 +280,6 @@ public class NetworkScript : MonoBehaviour
 	public virtual void OnDrawGizmos()
 	{
 		Vector3 lastPos;
-		lastPos = default(Vector3);
 		lastPos = new Vector3(0, 0, 0);
 		Gizmos.color = Color.green;
 		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(thePath, null))
