@@ -18,8 +18,8 @@ public class AI_Vehicle : MonoBehaviour
     {
         DriveScript = (DriveVehicle) GetComponent(typeof(DriveVehicle));
         GI = (GlobalInterface) GetComponent(typeof(GlobalInterface));
-        SpeedLimit = (float)5;
-        GasLevel = (float)0;
+        SpeedLimit = 5f;
+        GasLevel = 0f;
         VehicleNetwork = (NetworkScript) GameObject.Find("StraddleNetwork").GetComponent(typeof(NetworkScript));
         Working = false;
         StartCoroutine_Auto(this.DriveAI());
@@ -57,13 +57,13 @@ public class AI_Vehicle : MonoBehaviour
             while (routeEnumerator.MoveNext())
             {
                 object wp = routeEnumerator.Current;
-                while (Vector3.Distance(transform.position, (Vector3) wp) > (float)2)
+                while (Vector3.Distance(transform.position, (Vector3) wp) > 2f)
                 {
                     MoveToPointDirect((Vector3) wp, i == Route.length);
                     UnityRuntimeServices.Update(routeEnumerator, wp);
                     yield return null;
                 }
-                i = checked(i + 1);
+                i++;
             }
         }
         else
@@ -77,30 +77,30 @@ public class AI_Vehicle : MonoBehaviour
         Vector3 q1t = new Vector3(0, 0, 0);
         Vector3 targspot = new Vector3(0, 0, 0);
         q1t = transform.position;
-        q1t.y = (float)0;
+        q1t.y = 0f;
         targspot = targetpoint;
-        targspot.y = (float)0;
+        targspot.y = 0f;
         float mydist = (q1t - targspot).magnitude;
         float currvelocity = 0;
         currvelocity = RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(GetComponent(typeof(Rigidbody)), "velocity"), "magnitude"));
         float decelTime = mydist / (currvelocity * currvelocity);
         if (decelTime < 2f && isEnd == true)
         {
-            GasLevel = (float)0;
+            GasLevel = 0f;
             DriveScript.Brake();
         }
         else
         {
             DriveScript.ResetBrake();
-            GasLevel = GasLevel + (float)0.01;
+            GasLevel = GasLevel + 0.01f;
             if (currvelocity > SpeedLimit)
             {
-                GasLevel = (float)0;
+                GasLevel = 0f;
                 DriveScript.Brake();
             }
         }
         float newsteer = 0;
-        newsteer = SteerControl(targetpoint, (int)1);
+        newsteer = SteerControl(targetpoint, 1);
         DriveScript.SetSteer(newsteer);
         DriveScript.SetGas(GasLevel);
     }
@@ -108,26 +108,26 @@ public class AI_Vehicle : MonoBehaviour
     {
         Vector3 m1 = new Vector3(0, 0, 0);
         Vector3 rearsteer = new Vector3(0, 0, 0);
-        float steering = (float)0.8;
+        float steering = 0.8f;
         float usesteer = 0;
         float costheta = 0;
-        targ.y = (float)0;
+        targ.y = 0f;
         rearsteer = TrackPoint.position;
-        rearsteer.y = (float)0;
+        rearsteer.y = 0f;
         m1 = targ - rearsteer;
         m1.Normalize();
-        costheta = Mathf.Clamp(Vector3.Dot(m1, (float)dir * transform.forward), (float)-1, (float)1);
+        costheta = Mathf.Clamp(Vector3.Dot(m1, dir * transform.forward), -1f, 1f);
         float theta1 = Mathf.Acos(costheta) / 0.017453292f;
         float theta = theta1;
-        if (Vector3.Cross((float)dir * transform.forward, m1).y > (float)0)
+        if (Vector3.Cross(dir * transform.forward, m1).y > 0f)
         {
             usesteer = steering * theta;
         }
         else
         {
-            usesteer = (float)0 - steering * theta;
+            usesteer = 0f - steering * theta;
         }
-        return Mathf.Clamp(usesteer, (float)-24, (float)24);
+        return Mathf.Clamp(usesteer, -24f, 24f);
     }
     public virtual void Main()
     {
