@@ -74,13 +74,13 @@ public class AI_Vehicle : MonoBehaviour
     }
     public virtual void MoveToPointDirect(Vector3 targetpoint, bool isEnd)
     {
-        Vector3 q1t = new Vector3(0, 0, 0);
+        Vector3 curPos = new Vector3(0, 0, 0);
         Vector3 targspot = new Vector3(0, 0, 0);
-        q1t = transform.position;
-        q1t.y = 0f;
+        curPos = transform.position;
+        curPos.y = 0f;
         targspot = targetpoint;
         targspot.y = 0f;
-        float mydist = (q1t - targspot).magnitude;
+        float mydist = (curPos - targspot).magnitude;
         float currvelocity = 0;
         currvelocity = RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(GetComponent(typeof(Rigidbody)), "velocity"), "magnitude"));
         float decelTime = mydist / (currvelocity * currvelocity);
@@ -106,7 +106,7 @@ public class AI_Vehicle : MonoBehaviour
     }
     public virtual float SteerControl(Vector3 targ, int dir)
     {
-        Vector3 m1 = new Vector3(0, 0, 0);
+        Vector3 toTarg = new Vector3(0, 0, 0);
         Vector3 rearsteer = new Vector3(0, 0, 0);
         float steering = 0.8f;
         float usesteer = 0;
@@ -114,12 +114,12 @@ public class AI_Vehicle : MonoBehaviour
         targ.y = 0f;
         rearsteer = TrackPoint.position;
         rearsteer.y = 0f;
-        m1 = targ - rearsteer;
-        m1.Normalize();
-        costheta = Mathf.Clamp(Vector3.Dot(m1, dir * transform.forward), -1f, 1f);
+        toTarg = targ - rearsteer;
+        toTarg.Normalize();
+        costheta = Mathf.Clamp(Vector3.Dot(toTarg, dir * transform.forward), -1f, 1f);
         float theta1 = Mathf.Acos(costheta) / 0.017453292f;
         float theta = theta1;
-        if (Vector3.Cross(dir * transform.forward, m1).y > 0f)
+        if (Vector3.Cross(dir * transform.forward, toTarg).y > 0f)
         {
             usesteer = steering * theta;
         }
