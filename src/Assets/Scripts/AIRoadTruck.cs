@@ -247,7 +247,7 @@ public class AIRoadTruck : MonoBehaviour {
 		
 		var dotp = Mathf.Clamp(Vector3.Dot(diff, dir*transform.forward), -1f, 1f);
 		
-		var angle = Mathf.Acos(dotp)/0.017453292f;
+		var angle = Mathf.Acos(dotp)/Mathf.Deg2Rad;
 		
 		var err = angle;
 		

@@ -117,7 +117,7 @@ public class AI_Vehicle : MonoBehaviour
         toTarg = targ - rearsteer;
         toTarg.Normalize();
         costheta = Mathf.Clamp(Vector3.Dot(toTarg, dir * transform.forward), -1f, 1f);
-        float theta = Mathf.Acos(costheta) / 0.017453292f;
+        float theta = Mathf.Acos(costheta) / Mathf.Deg2Rad;
         if (Vector3.Cross(dir * transform.forward, toTarg).y > 0f)
         {
             usesteer = steering * theta;

@@ -19,7 +19,7 @@ public class ChassisScript : MonoBehaviour
         Vector3 BodyCenterTemp = GetComponent<Rigidbody>().centerOfMass;
         BodyCenterTemp.z = tempZValue;
         GetComponent<Rigidbody>().centerOfMass = BodyCenterTemp;
-        wheelRotationScale = (float)180 / ((float)3.1415927 * eitherCollider.radius);
+        wheelRotationScale = 180f / (Mathf.PI * eitherCollider.radius);
     }
     public virtual void OnDrawGizmos()
     {
