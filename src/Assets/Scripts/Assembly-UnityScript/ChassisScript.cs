@@ -11,11 +11,11 @@ public class ChassisScript : MonoBehaviour
     float wheelRotationScale;
     public virtual void Start()
     {
-        float SinkValue = (float) GetComponent<Rigidbody>().centerOfMass.y - (float)0.3;
+        float SinkValue = GetComponent<Rigidbody>().centerOfMass.y - 0.3f;
         Vector3 BodyCenter = GetComponent<Rigidbody>().centerOfMass;
         BodyCenter.y = SinkValue;
         GetComponent<Rigidbody>().centerOfMass = BodyCenter;
-        float tempZValue = (float) GetComponent<Rigidbody>().centerOfMass.z - (float)0.5;
+        float tempZValue = GetComponent<Rigidbody>().centerOfMass.z - 0.5f;
         Vector3 BodyCenterTemp = GetComponent<Rigidbody>().centerOfMass;
         BodyCenterTemp.z = tempZValue;
         GetComponent<Rigidbody>().centerOfMass = BodyCenterTemp;
@@ -23,16 +23,16 @@ public class ChassisScript : MonoBehaviour
     }
     public virtual void OnDrawGizmos()
     {
-        Gizmos.DrawSphere(transform.TransformPoint(GetComponent<Rigidbody>().centerOfMass), (float)0.1);
+        Gizmos.DrawSphere(transform.TransformPoint(GetComponent<Rigidbody>().centerOfMass), 0.1f);
     }
     public virtual void Update()
     {
         Vector3 vectemp = transform.InverseTransformDirection(eitherCollider.attachedRigidbody.velocity);
         float move_vel = wheelRotationScale * vectemp.z * Time.deltaTime;
-        frontrightWheel.Rotate(move_vel, (float)0, (float)0);
-        frontleftWheel.Rotate(move_vel, (float)0, (float)0);
-        rearrightWheel.Rotate(move_vel, (float)0, (float)0);
-        rearleftWheel.Rotate(move_vel, (float)0, (float)0);
+        frontrightWheel.Rotate(move_vel, 0, 0);
+        frontleftWheel.Rotate(move_vel, 0, 0);
+        rearrightWheel.Rotate(move_vel, 0, 0);
+        rearleftWheel.Rotate(move_vel, 0, 0);
     }
     public virtual void Main()
     {
