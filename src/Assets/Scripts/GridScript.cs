@@ -53,8 +53,8 @@ public virtual int GetNearestNode(Vector3 Loc){
 	bool onnode = false;
 		
 		for (int node = 0; node < numpoints; node++){
-      	if (Mathf.Abs((float)(gridpoints[node].position.z- Loc.z)) < 5 ){
-		if (Mathf.Abs((float)(gridpoints[node].position.x- Loc.x)) < 5 ){
+      	if (Mathf.Abs(gridpoints[node].position.z- Loc.z) < 5 ){
+		if (Mathf.Abs(gridpoints[node].position.x- Loc.x) < 5 ){
 			currentgridpoint = node;
 			onnode = true;
 			

@@ -13,7 +13,7 @@ public class Border : MonoBehaviour
     }
     public virtual void OnGUI()
     {
-        GUI.DrawTexture(new Rect(Screen.width * (float)0.01f, Screen.height - Screen.height * (float)0.2f, Screen.width * (float)0.25f, Screen.height * (float)0.1f), tex);
+        GUI.DrawTexture(new Rect(Screen.width * 0.01f, Screen.height - Screen.height * 0.2f, Screen.width * 0.25f, Screen.height * 0.1f), tex);
     }
     public virtual void Main()
     {

@@ -15,16 +15,16 @@ public class CarriedContainerBehavior : MonoBehaviour
     }
     public virtual void OnCollisionEnter(Collision collision)
     {
-        MonoBehaviour.print(RuntimeServices.op_Addition("BadCollision with", ((Component) collision.transform).name));
+        MonoBehaviour.print(RuntimeServices.op_Addition("BadCollision with", collision.transform.name));
         ContactPoint[] contacts = collision.contacts;
-        int index = (int) 0;
+        int index = 0;
         int count = contacts.Length;
         while (index < count)
         {
             ContactPoint contact = contacts[index];
             MonoBehaviour.print(RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", UnityRuntimeServices.GetProperty(contact.thisCollider, "name"), " hit "), UnityRuntimeServices.GetProperty(contact.otherCollider, "name")));
             Debug.DrawRay(contact.point, contact.normal, Color.white);
-            index = checked(index + 1);
+            index++;
         }
     }
     public virtual void OnCollisionExit()

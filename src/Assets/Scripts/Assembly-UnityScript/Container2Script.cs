@@ -22,16 +22,16 @@ public class Container2Script : MonoBehaviour
                 ((Rigidbody) transform.parent.GetComponent(typeof(Rigidbody))).isKinematic = false;
                 return;
             }
-            transform.parent.transform.position = Carrier.position + new Vector3((float)0, (float)-3, (float)0);
+            transform.parent.transform.position = Carrier.position + new Vector3(0, -3, 0);
             transform.parent.transform.rotation = Carrier.rotation;
         }
     }
     public virtual void OnTriggerEnter(Collider col)
     {
-        if (pickedup == false && ((Component) col.transform).name == "Implement")
+        if (pickedup == false && col.transform.name == "Implement")
         {
             MonoBehaviour.print("Implement Collided");
-            if (RuntimeServices.ToBool(((DriveStraddle) ((Component) col.transform.parent).GetComponent(typeof(DriveStraddle))).PickupMode))
+            if (RuntimeServices.ToBool(((DriveStraddle) col.transform.parent.GetComponent(typeof(DriveStraddle))).PickupMode))
             {
                 MonoBehaviour.print("Being Picked Up");
                 pickedup = true;
@@ -42,10 +42,10 @@ public class Container2Script : MonoBehaviour
     }
     public virtual void OnTriggerStay(Collider col)
     {
-        if (pickedup == false && ((Component) col.transform).name == "Implement")
+        if (pickedup == false && col.transform.name == "Implement")
         {
             MonoBehaviour.print("Implement Collided");
-            if (RuntimeServices.ToBool(((DriveStraddle) ((Component) col.transform.parent).GetComponent(typeof(DriveStraddle))).PickupMode))
+            if (RuntimeServices.ToBool(((DriveStraddle) col.transform.parent.GetComponent(typeof(DriveStraddle))).PickupMode))
             {
                 MonoBehaviour.print("Being Picked Up");
                 pickedup = true;

@@ -7,7 +7,7 @@ public class ContainerScript : MonoBehaviour
     public float lastTimePlayed;
     public virtual void Start()
     {
-        GetComponent<Rigidbody>().centerOfMass = GetComponent<Rigidbody>().centerOfMass + new Vector3((float)0, (float)0, (float)-1.2);
+        GetComponent<Rigidbody>().centerOfMass = GetComponent<Rigidbody>().centerOfMass + new Vector3(0, 0, -1.2f);
     }
     public virtual void OnCollisionEnter(Collision collision)
     {
@@ -15,7 +15,7 @@ public class ContainerScript : MonoBehaviour
         {
             return;
         }
-        if (!(Time.timeSinceLevelLoad - lastTimePlayed <= (float)0.35))
+        if (!(Time.timeSinceLevelLoad - lastTimePlayed <= 0.35f))
         {
             GetComponent<AudioSource>().PlayOneShot(aclip_Cont2Con);
         }

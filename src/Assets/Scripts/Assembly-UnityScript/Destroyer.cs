@@ -20,7 +20,7 @@ public class Destroyer : MonoBehaviour
         }
         lastDestroyed = op;
         Destroy(op.gameObject);
-        numDestroyed = checked(numDestroyed + 1);
+        numDestroyed++;
     }
     public virtual void Main()
     {
