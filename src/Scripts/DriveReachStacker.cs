@@ -120,7 +120,7 @@ public class DriveReachStacker : MonoBehaviour
 
     public virtual void ToggleDirection()
     {
-        controls.direction = checked(controls.direction * -1);
+        controls.direction = controls.direction * -1;
     }
 
     public virtual void Pickup()
@@ -167,17 +167,17 @@ public class DriveReachStacker : MonoBehaviour
 
     public virtual void BoomExtend(float extend)
     {
-        controls.boomExtend = checked((int)extend);
+        controls.boomExtend = (int)extend;
     }
 
     public virtual void BoomRaise(float raise)
     {
-        controls.boomRaise = checked((int)raise);
+        controls.boomRaise = (int)raise;
     }
 
     public virtual void BoomWiden(float widen)
     {
-        controls.boomWiden = checked((int)widen);
+        controls.boomWiden = (int)widen;
     }
 
     public virtual IEnumerator playSound()
@@ -231,7 +231,7 @@ public class DriveReachStacker : MonoBehaviour
             position = boomRightExtension.localPosition;
             position.x = 3.93f + boomLatOffset;
             boomRightExtension.localPosition = position;
-            if ((bool)CarriedContainer)
+            if (CarriedContainer)
             {
                 CarriedContainer.transform.localPosition = new Vector3(boomLatOffset - 0.1f, -3.45f, -0.77f);
             }
@@ -250,7 +250,7 @@ public class DriveReachStacker : MonoBehaviour
             position = boomRightExtension.localPosition;
             position.x = 3.93f + boomLatOffset;
             boomRightExtension.localPosition = position;
-            if ((bool)CarriedContainer)
+            if (CarriedContainer)
             {
                 CarriedContainer.transform.localPosition = new Vector3(boomLatOffset - 0.1f, -3.45f, -0.77f);
             }
@@ -468,51 +468,51 @@ public class DriveReachStacker : MonoBehaviour
         float velmph;
         width = 250;
         height = 150;
-        GUI.BeginGroup(new Rect(500, checked(764 - height), width, height));
+        GUI.BeginGroup(new Rect(500, 764 - height, width, height));
         GUI.Box(new Rect(0, 0, width, height), "Controls");
         size = 5;
         y = 1;
-        GUI.BeginGroup(checked(new Rect(1, (((y * height) / size) + 1), (width / 2), ((height / size) - 2))));
+        GUI.BeginGroup(new Rect(1, y * height / size + 1, width / 2, height / size - 2));
         GUI.Label(new Rect(1, 1, 50, 20), "Throttle: ");
         GUI.Label(new Rect(51, 1, 80, 20), controls.gas.ToString(" #0.00"));
         GUI.EndGroup();
         y = 2;
-        GUI.BeginGroup(checked(new Rect(1, (((y * height) / size) + 1), (width / 2), ((height / size) - 2))));
+        GUI.BeginGroup(new Rect(1, y * height / size + 1, width / 2, height / size - 2));
         GUI.Label(new Rect(1, 1, 50, 20), "Brake: ");
         GUI.Label(new Rect(51, 1, 80, 20), controls.brake.ToString(" #0.00"));
         GUI.EndGroup();
         y = 3;
-        GUI.BeginGroup(checked(new Rect(1, (((y * height) / size) + 1), (width / 2), ((height / size) - 2))));
+        GUI.BeginGroup(new Rect(1, y * height / size + 1, width / 2, height / size - 2));
         GUI.Label(new Rect(1, 1, 50, 20), "Steer: ");
         GUI.Label(new Rect(51, 1, 80, 20), controls.steer.ToString(" #0.00"));
         GUI.EndGroup();
         y = 4;
-        GUI.BeginGroup(checked(new Rect(1, (((y * height) / size) + 1), (width / 2), ((height / size) - 2))));
+        GUI.BeginGroup(new Rect(1, y * height / size + 1, width / 2, height / size - 2));
         GUI.Label(new Rect(1, 1, 50, 20), "Vel: ");
         velmph = rigidbody.velocity.magnitude * 2.237f;
         GUI.Label(new Rect(51, 1, 80, 20), velmph.ToString(" #0.00") + " mph");
         GUI.EndGroup();
         if (controls.direction > 0)
         {
-            GUI.Label(new Rect(width / 2, checked((height / size) + 1), 100, 20), "Forward");
+            GUI.Label(new Rect(width / 2, height / size + 1, 100, 20), "Forward");
         }
         else
         {
-            GUI.Label(new Rect(width / 2, checked((height / size) + 1), 100, 20), "Reverse");
+            GUI.Label(new Rect(width / 2, height / size + 1, 100, 20), "Reverse");
         }
 
         st = boomHead.transform.position.y - 32 - 2.6f;
         dist = st / 2.6f;
-        GUI.BeginGroup(new Rect(checked(width - 50), 20, 70, height));
+        GUI.BeginGroup(new Rect(width - 50, 20, 70, height));
         GUI.Label(new Rect(1, 1, 30, 25), st.ToString("#0.0"));
         GUI.Label(new Rect(1, 20, 30, 25), dist.ToString("#0.0"));
-        GUI.VerticalSlider(new Rect(21, 1, 15, checked(height - 40)), 6 - dist, 1, 6);
+        GUI.VerticalSlider(new Rect(21, 1, 15, height - 40), 6 - dist, 1, 6);
         GUI.EndGroup();
         GUI.EndGroup();
         width = 150;
-        GUI.BeginGroup(new Rect(770, checked(764 - height), width, height));
+        GUI.BeginGroup(new Rect(770, 764 - height, width, height));
         GUI.Box(new Rect(0, 0, width, height), "View");
-        GUI.BeginGroup(new Rect(10, 25, width, checked(height - 25)));
+        GUI.BeginGroup(new Rect(10, 25, width, height - 25));
 
         repeat = false;
         if (GUI.RepeatButton(new Rect(40, 0, 40, 40), "Up"))
