@@ -463,8 +463,8 @@ public class DriveReachStacker : MonoBehaviour
         int y = 0;
         int size = 0;
         bool repeat;
-        float st;
-        float dist;
+        float boomHeight;
+        float tiers;
         float velmph;
         width = 250;
         height = 150;
@@ -501,12 +501,12 @@ public class DriveReachStacker : MonoBehaviour
             GUI.Label(new Rect(width / 2, height / size + 1, 100, 20), "Reverse");
         }
 
-        st = boomHead.transform.position.y - 32 - 2.6f;
-        dist = st / 2.6f;
+        boomHeight = boomHead.transform.position.y - 32 - 2.6f;
+        tiers = boomHeight / 2.6f;
         GUI.BeginGroup(new Rect(width - 50, 20, 70, height));
-        GUI.Label(new Rect(1, 1, 30, 25), st.ToString("#0.0"));
-        GUI.Label(new Rect(1, 20, 30, 25), dist.ToString("#0.0"));
-        GUI.VerticalSlider(new Rect(21, 1, 15, height - 40), 6 - dist, 1, 6);
+        GUI.Label(new Rect(1, 1, 30, 25), boomHeight.ToString("#0.0"));
+        GUI.Label(new Rect(1, 20, 30, 25), tiers.ToString("#0.0"));
+        GUI.VerticalSlider(new Rect(21, 1, 15, height - 40), 6 - tiers, 1, 6);
         GUI.EndGroup();
         GUI.EndGroup();
         width = 150;
