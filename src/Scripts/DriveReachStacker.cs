@@ -196,7 +196,7 @@ public class DriveReachStacker : MonoBehaviour
     public virtual void FixedUpdate()
     {
         float wheelrot;
-        float wheelopening;
+        float rate;
         Vector3 position;
         if (CarriedContainer != null)
         {
@@ -216,10 +216,10 @@ public class DriveReachStacker : MonoBehaviour
             controls.brake = 0;
         }
 
-        wheelopening = 0.004f;
+        rate = 0.004f;
         if (controls.boomWiden > 0)
         {
-            boomLatOffset = boomLatOffset + wheelopening;
+            boomLatOffset = boomLatOffset + rate;
             if (boomLatOffset > 1f)
             {
                 boomLatOffset = 1f;
@@ -238,7 +238,7 @@ public class DriveReachStacker : MonoBehaviour
         }
         else if (controls.boomWiden < 0)
         {
-            boomLatOffset = boomLatOffset - wheelopening;
+            boomLatOffset = boomLatOffset - rate;
             if (boomLatOffset < -1f)
             {
                 boomLatOffset = -1f;
@@ -257,45 +257,45 @@ public class DriveReachStacker : MonoBehaviour
         }
 
         //boom and boomHydrau
-        wheelopening = 0.25f;
+        rate = 0.25f;
         if (controls.boomRotate > 0)
         {
-            Implement.transform.Rotate(0, wheelopening * Time.fixedDeltaTime, 0);
+            Implement.transform.Rotate(0, rate * Time.fixedDeltaTime, 0);
         }
         else if (controls.boomRotate < 0)
         {
-            Implement.transform.Rotate(0, -wheelopening * Time.fixedDeltaTime, 0);
+            Implement.transform.Rotate(0, -rate * Time.fixedDeltaTime, 0);
         }
 
-        wheelopening = 1;
+        rate = 1;
         if (controls.boomRaise > 0)
         {
             if (boom.localEulerAngles.x > 311)
             {
-                boom.Rotate(wheelopening * -2.5f * Time.fixedDeltaTime, 0, 0);
-                boomHead.Rotate(wheelopening * 2.5f * Time.fixedDeltaTime, 0, 0);
+                boom.Rotate(rate * -2.5f * Time.fixedDeltaTime, 0, 0);
+                boomHead.Rotate(rate * 2.5f * Time.fixedDeltaTime, 0, 0);
                 position = boomHydrau.localPosition;
-                position.y = boomHydrau.localPosition.y + wheelopening * 0.0015f;
+                position.y = boomHydrau.localPosition.y + rate * 0.0015f;
                 boomHydrau.localPosition = position;
             }
         }
         else if (controls.boomRaise < 0)
         {
-            if (boom.localEulerAngles.x < 360 - (wheelopening * 2.5f * Time.fixedDeltaTime + 0.1f))
+            if (boom.localEulerAngles.x < 360 - (rate * 2.5f * Time.fixedDeltaTime + 0.1f))
             {
-                boom.Rotate(wheelopening * 2.5f * Time.fixedDeltaTime, 0, 0);
-                boomHead.Rotate(-wheelopening * 2.5f * Time.fixedDeltaTime, 0, 0);
+                boom.Rotate(rate * 2.5f * Time.fixedDeltaTime, 0, 0);
+                boomHead.Rotate(-rate * 2.5f * Time.fixedDeltaTime, 0, 0);
                 position = boomHydrau.localPosition;
-                position.y = boomHydrau.localPosition.y - wheelopening * 0.0015f;
+                position.y = boomHydrau.localPosition.y - rate * 0.0015f;
                 boomHydrau.localPosition = position;
             }
         }
 
-        wheelopening = 1.5f;
+        rate = 1.5f;
         if (controls.boomExtend > 0)
         {
             position = boomExtend.localPosition;
-            position.z = boomExtend.localPosition.z + wheelopening * 0.25f * Time.fixedDeltaTime;
+            position.z = boomExtend.localPosition.z + rate * 0.25f * Time.fixedDeltaTime;
             boomExtend.localPosition = position;
             if (boomExtend.localPosition.z > 6.2f)
             {
@@ -307,7 +307,7 @@ public class DriveReachStacker : MonoBehaviour
         else if (controls.boomExtend < 0)
         {
             position = boomExtend.localPosition;
-            position.z = boomExtend.localPosition.z - wheelopening * 0.25f * Time.fixedDeltaTime;
+            position.z = boomExtend.localPosition.z - rate * 0.25f * Time.fixedDeltaTime;
             boomExtend.localPosition = position;
             if (boomExtend.localPosition.z < 0)
             {
@@ -342,12 +342,12 @@ public class DriveReachStacker : MonoBehaviour
         colliders.rearRightColl.steerAngle = -wheelrot;
         colliders.rearLeftColl.steerAngle = -wheelrot;
         //rollarm rotations
-        wheelopening = Time.fixedDeltaTime * 360f / 60f;
-        wheels.frontRightWheel.transform.Rotate(wheelopening * colliders.frontRightColl.rpm, 0, 0);
-        wheels.frontLeftWheel.transform.Rotate(wheelopening * colliders.frontLeftColl.rpm, 0, 0);
+        rate = Time.fixedDeltaTime * 360f / 60f;
+        wheels.frontRightWheel.transform.Rotate(rate * colliders.frontRightColl.rpm, 0, 0);
+        wheels.frontLeftWheel.transform.Rotate(rate * colliders.frontLeftColl.rpm, 0, 0);
 
-        wheels.rearRightWheel_rot.transform.Rotate(wheelopening * colliders.rearRightColl.rpm, 0, 0);
-        wheels.rearLeftWheel_rot.transform.Rotate(wheelopening * colliders.rearLeftColl.rpm, 0, 0);
+        wheels.rearRightWheel_rot.transform.Rotate(rate * colliders.rearRightColl.rpm, 0, 0);
+        wheels.rearLeftWheel_rot.transform.Rotate(rate * colliders.rearLeftColl.rpm, 0, 0);
         Vector3 steerAngles = wheels.rearRightWheel_steer.localEulerAngles;
         steerAngles.y = -0.55f * wheelrot;
         wheels.rearRightWheel_steer.localEulerAngles = steerAngles;
