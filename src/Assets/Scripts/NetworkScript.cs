@@ -202,10 +202,8 @@ public class NetworkScript : MonoBehaviour
 	public virtual Transform FindClosestEntry(Vector3 loc)
 	{
 		Transform target = null;
-		float newDist;
-		newDist = 0.0f;
-		float closeDist;
-		closeDist = 0.0f;
+		float newDist = 0.0f;
+		float closeDist = 0.0f;
 		NetworkNodeScript nns = null;
 		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(Nodes, null))
 		{
@@ -246,10 +244,8 @@ public class NetworkScript : MonoBehaviour
 	public virtual Transform FindClosest(Vector3 loc)
 	{
 		Transform target = null;
-		float newDist;
-		newDist = 0.0f;
-		float closeDist;
-		closeDist = 0.0f;
+		float newDist = 0.0f;
+		float closeDist = 0.0f;
 		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(Nodes, null))
 		{
 			return null;
@@ -279,8 +275,7 @@ public class NetworkScript : MonoBehaviour
 
 	public virtual void OnDrawGizmos()
 	{
-		Vector3 lastPos;
-		lastPos = new Vector3(0, 0, 0);
+		Vector3 lastPos = new Vector3(0, 0, 0);
 		Gizmos.color = Color.green;
 		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(thePath, null))
 		{
