@@ -77,7 +77,7 @@ public class NetworkScript : MonoBehaviour
 		index = 0;
 		int u;
 		u = 0;
-		NetworkNodeScript g = null;
+		NetworkNodeScript nodeScript = null;
 		u = -1;
 		while (CopyNodes.length > 0)
 		{
@@ -112,17 +112,17 @@ public class NetworkScript : MonoBehaviour
 			CopyNodes.RemoveAt(u);
 			index = 0;
 			DJKNode t = null;
-			g = (NetworkNodeScript)Boo.Lang.Runtime.RuntimeServices.Coerce(p.node.GetComponent(typeof(NetworkNodeScript)), typeof(NetworkNodeScript));
+			nodeScript = (NetworkNodeScript)Boo.Lang.Runtime.RuntimeServices.Coerce(p.node.GetComponent(typeof(NetworkNodeScript)), typeof(NetworkNodeScript));
 			object distToNext = null;
-			while (index < g.Adjacent.Length)
+			while (index < nodeScript.Adjacent.Length)
 			{
-				if (g.Adjacent[index] == null)
+				if (nodeScript.Adjacent[index] == null)
 				{
 					index++;
 					continue;
 				}
-				distToNext = p.dist + Vector3.Distance(g.Adjacent[index].transform.position, p.node.transform.position);
-				t = GetNode(g.Adjacent[index].transform);
+				distToNext = p.dist + Vector3.Distance(nodeScript.Adjacent[index].transform.position, p.node.transform.position);
+				t = GetNode(nodeScript.Adjacent[index].transform);
 				if (Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_GreaterThan", t.dist, distToNext)))
 				{
 					t.dist = Boo.Lang.Runtime.RuntimeServices.UnboxSingle(distToNext);
