@@ -120,7 +120,7 @@ public class DriveReachStacker : MonoBehaviour
 
     public virtual void ToggleDirection()
     {
-        controls.direction = checked(controls.direction * -1);
+        controls.direction = controls.direction * -1;
     }
 
     public virtual void Pickup()
@@ -167,17 +167,17 @@ public class DriveReachStacker : MonoBehaviour
 
     public virtual void BoomExtend(float extend)
     {
-        controls.boomExtend = checked((int)extend);
+        controls.boomExtend = (int)extend;
     }
 
     public virtual void BoomRaise(float raise)
     {
-        controls.boomRaise = checked((int)raise);
+        controls.boomRaise = (int)raise;
     }
 
     public virtual void BoomWiden(float widen)
     {
-        controls.boomWiden = checked((int)widen);
+        controls.boomWiden = (int)widen;
     }
 
     public virtual IEnumerator playSound()
@@ -196,7 +196,7 @@ public class DriveReachStacker : MonoBehaviour
     public virtual void FixedUpdate()
     {
         float wheelrot;
-        float wheelopening;
+        float rate;
         Vector3 position;
         if (CarriedContainer != null)
         {
@@ -216,10 +216,10 @@ public class DriveReachStacker : MonoBehaviour
             controls.brake = 0;
         }
 
-        wheelopening = 0.004f;
+        rate = 0.004f;
         if (controls.boomWiden > 0)
         {
-            boomLatOffset = boomLatOffset + wheelopening;
+            boomLatOffset = boomLatOffset + rate;
             if (boomLatOffset > 1f)
             {
                 boomLatOffset = 1f;
@@ -231,14 +231,14 @@ public class DriveReachStacker : MonoBehaviour
             position = boomRightExtension.localPosition;
             position.x = 3.93f + boomLatOffset;
             boomRightExtension.localPosition = position;
-            if ((bool)CarriedContainer)
+            if (CarriedContainer)
             {
                 CarriedContainer.transform.localPosition = new Vector3(boomLatOffset - 0.1f, -3.45f, -0.77f);
             }
         }
         else if (controls.boomWiden < 0)
         {
-            boomLatOffset = boomLatOffset - wheelopening;
+            boomLatOffset = boomLatOffset - rate;
             if (boomLatOffset < -1f)
             {
                 boomLatOffset = -1f;
@@ -250,52 +250,52 @@ public class DriveReachStacker : MonoBehaviour
             position = boomRightExtension.localPosition;
             position.x = 3.93f + boomLatOffset;
             boomRightExtension.localPosition = position;
-            if ((bool)CarriedContainer)
+            if (CarriedContainer)
             {
                 CarriedContainer.transform.localPosition = new Vector3(boomLatOffset - 0.1f, -3.45f, -0.77f);
             }
         }
 
         //boom and boomHydrau
-        wheelopening = 0.25f;
+        rate = 0.25f;
         if (controls.boomRotate > 0)
         {
-            Implement.transform.Rotate(0, wheelopening * Time.fixedDeltaTime, 0);
+            Implement.transform.Rotate(0, rate * Time.fixedDeltaTime, 0);
         }
         else if (controls.boomRotate < 0)
         {
-            Implement.transform.Rotate(0, -wheelopening * Time.fixedDeltaTime, 0);
+            Implement.transform.Rotate(0, -rate * Time.fixedDeltaTime, 0);
         }
 
-        wheelopening = 1;
+        rate = 1;
         if (controls.boomRaise > 0)
         {
             if (boom.localEulerAngles.x > 311)
             {
-                boom.Rotate(wheelopening * -2.5f * Time.fixedDeltaTime, 0, 0);
-                boomHead.Rotate(wheelopening * 2.5f * Time.fixedDeltaTime, 0, 0);
+                boom.Rotate(rate * -2.5f * Time.fixedDeltaTime, 0, 0);
+                boomHead.Rotate(rate * 2.5f * Time.fixedDeltaTime, 0, 0);
                 position = boomHydrau.localPosition;
-                position.y = boomHydrau.localPosition.y + wheelopening * 0.0015f;
+                position.y = boomHydrau.localPosition.y + rate * 0.0015f;
                 boomHydrau.localPosition = position;
             }
         }
         else if (controls.boomRaise < 0)
         {
-            if (boom.localEulerAngles.x < 360 - (wheelopening * 2.5f * Time.fixedDeltaTime + 0.1f))
+            if (boom.localEulerAngles.x < 360 - (rate * 2.5f * Time.fixedDeltaTime + 0.1f))
             {
-                boom.Rotate(wheelopening * 2.5f * Time.fixedDeltaTime, 0, 0);
-                boomHead.Rotate(-wheelopening * 2.5f * Time.fixedDeltaTime, 0, 0);
+                boom.Rotate(rate * 2.5f * Time.fixedDeltaTime, 0, 0);
+                boomHead.Rotate(-rate * 2.5f * Time.fixedDeltaTime, 0, 0);
                 position = boomHydrau.localPosition;
-                position.y = boomHydrau.localPosition.y - wheelopening * 0.0015f;
+                position.y = boomHydrau.localPosition.y - rate * 0.0015f;
                 boomHydrau.localPosition = position;
             }
         }
 
-        wheelopening = 1.5f;
+        rate = 1.5f;
         if (controls.boomExtend > 0)
         {
             position = boomExtend.localPosition;
-            position.z = boomExtend.localPosition.z + wheelopening * 0.25f * Time.fixedDeltaTime;
+            position.z = boomExtend.localPosition.z + rate * 0.25f * Time.fixedDeltaTime;
             boomExtend.localPosition = position;
             if (boomExtend.localPosition.z > 6.2f)
             {
@@ -307,7 +307,7 @@ public class DriveReachStacker : MonoBehaviour
         else if (controls.boomExtend < 0)
         {
             position = boomExtend.localPosition;
-            position.z = boomExtend.localPosition.z - wheelopening * 0.25f * Time.fixedDeltaTime;
+            position.z = boomExtend.localPosition.z - rate * 0.25f * Time.fixedDeltaTime;
             boomExtend.localPosition = position;
             if (boomExtend.localPosition.z < 0)
             {
@@ -342,12 +342,12 @@ public class DriveReachStacker : MonoBehaviour
         colliders.rearRightColl.steerAngle = -wheelrot;
         colliders.rearLeftColl.steerAngle = -wheelrot;
         //rollarm rotations
-        wheelopening = Time.fixedDeltaTime * 360f / 60f;
-        wheels.frontRightWheel.transform.Rotate(wheelopening * colliders.frontRightColl.rpm, 0, 0);
-        wheels.frontLeftWheel.transform.Rotate(wheelopening * colliders.frontLeftColl.rpm, 0, 0);
+        rate = Time.fixedDeltaTime * 360f / 60f;
+        wheels.frontRightWheel.transform.Rotate(rate * colliders.frontRightColl.rpm, 0, 0);
+        wheels.frontLeftWheel.transform.Rotate(rate * colliders.frontLeftColl.rpm, 0, 0);
 
-        wheels.rearRightWheel_rot.transform.Rotate(wheelopening * colliders.rearRightColl.rpm, 0, 0);
-        wheels.rearLeftWheel_rot.transform.Rotate(wheelopening * colliders.rearLeftColl.rpm, 0, 0);
+        wheels.rearRightWheel_rot.transform.Rotate(rate * colliders.rearRightColl.rpm, 0, 0);
+        wheels.rearLeftWheel_rot.transform.Rotate(rate * colliders.rearLeftColl.rpm, 0, 0);
         Vector3 steerAngles = wheels.rearRightWheel_steer.localEulerAngles;
         steerAngles.y = -0.55f * wheelrot;
         wheels.rearRightWheel_steer.localEulerAngles = steerAngles;
@@ -462,63 +462,63 @@ public class DriveReachStacker : MonoBehaviour
         int height = 0;
         int y = 0;
         int size = 0;
-        bool sweating;
-        float st;
-        float dist;
+        bool repeat;
+        float boomHeight;
+        float tiers;
         float velmph;
         width = 250;
         height = 150;
-        GUI.BeginGroup(new Rect(500, checked(764 - height), width, height));
+        GUI.BeginGroup(new Rect(500, 764 - height, width, height));
         GUI.Box(new Rect(0, 0, width, height), "Controls");
         size = 5;
         y = 1;
-        GUI.BeginGroup(checked(new Rect(1, (((y * height) / size) + 1), (width / 2), ((height / size) - 2))));
+        GUI.BeginGroup(new Rect(1, y * height / size + 1, width / 2, height / size - 2));
         GUI.Label(new Rect(1, 1, 50, 20), "Throttle: ");
         GUI.Label(new Rect(51, 1, 80, 20), controls.gas.ToString(" #0.00"));
         GUI.EndGroup();
         y = 2;
-        GUI.BeginGroup(checked(new Rect(1, (((y * height) / size) + 1), (width / 2), ((height / size) - 2))));
+        GUI.BeginGroup(new Rect(1, y * height / size + 1, width / 2, height / size - 2));
         GUI.Label(new Rect(1, 1, 50, 20), "Brake: ");
         GUI.Label(new Rect(51, 1, 80, 20), controls.brake.ToString(" #0.00"));
         GUI.EndGroup();
         y = 3;
-        GUI.BeginGroup(checked(new Rect(1, (((y * height) / size) + 1), (width / 2), ((height / size) - 2))));
+        GUI.BeginGroup(new Rect(1, y * height / size + 1, width / 2, height / size - 2));
         GUI.Label(new Rect(1, 1, 50, 20), "Steer: ");
         GUI.Label(new Rect(51, 1, 80, 20), controls.steer.ToString(" #0.00"));
         GUI.EndGroup();
         y = 4;
-        GUI.BeginGroup(checked(new Rect(1, (((y * height) / size) + 1), (width / 2), ((height / size) - 2))));
+        GUI.BeginGroup(new Rect(1, y * height / size + 1, width / 2, height / size - 2));
         GUI.Label(new Rect(1, 1, 50, 20), "Vel: ");
         velmph = rigidbody.velocity.magnitude * 2.237f;
         GUI.Label(new Rect(51, 1, 80, 20), velmph.ToString(" #0.00") + " mph");
         GUI.EndGroup();
         if (controls.direction > 0)
         {
-            GUI.Label(new Rect(width / 2, checked((height / size) + 1), 100, 20), "Forward");
+            GUI.Label(new Rect(width / 2, height / size + 1, 100, 20), "Forward");
         }
         else
         {
-            GUI.Label(new Rect(width / 2, checked((height / size) + 1), 100, 20), "Reverse");
+            GUI.Label(new Rect(width / 2, height / size + 1, 100, 20), "Reverse");
         }
 
-        st = boomHead.transform.position.y - 32 - 2.6f;
-        dist = st / 2.6f;
-        GUI.BeginGroup(new Rect(checked(width - 50), 20, 70, height));
-        GUI.Label(new Rect(1, 1, 30, 25), st.ToString("#0.0"));
-        GUI.Label(new Rect(1, 20, 30, 25), dist.ToString("#0.0"));
-        GUI.VerticalSlider(new Rect(21, 1, 15, checked(height - 40)), 6 - dist, 1, 6);
+        boomHeight = boomHead.transform.position.y - 32 - 2.6f;
+        tiers = boomHeight / 2.6f;
+        GUI.BeginGroup(new Rect(width - 50, 20, 70, height));
+        GUI.Label(new Rect(1, 1, 30, 25), boomHeight.ToString("#0.0"));
+        GUI.Label(new Rect(1, 20, 30, 25), tiers.ToString("#0.0"));
+        GUI.VerticalSlider(new Rect(21, 1, 15, height - 40), 6 - tiers, 1, 6);
         GUI.EndGroup();
         GUI.EndGroup();
         width = 150;
-        GUI.BeginGroup(new Rect(770, checked(764 - height), width, height));
+        GUI.BeginGroup(new Rect(770, 764 - height, width, height));
         GUI.Box(new Rect(0, 0, width, height), "View");
-        GUI.BeginGroup(new Rect(10, 25, width, checked(height - 25)));
+        GUI.BeginGroup(new Rect(10, 25, width, height - 25));
 
-        sweating = false;
+        repeat = false;
         if (GUI.RepeatButton(new Rect(40, 0, 40, 40), "Up"))
         {
             camPitch -= 0.25f;
-            sweating = true;
+            repeat = true;
         }
 
         if (GUI.RepeatButton(new Rect(40, 40, 40, 40), "Cent"))
@@ -526,25 +526,25 @@ public class DriveReachStacker : MonoBehaviour
             camPitch = 0;
             camYaw = 0;
             Cam_Main.transform.eulerAngles = new Vector3(0, 0, 0);
-            sweating = true;
+            repeat = true;
         }
 
         if (GUI.RepeatButton(new Rect(0, 40, 40, 40), "Left"))
         {
             camYaw -= 0.25f;
-            sweating = true;
+            repeat = true;
         }
 
         if (GUI.RepeatButton(new Rect(40, 80, 40, 40), "Down"))
         {
             camPitch += 0.25f;
-            sweating = true;
+            repeat = true;
         }
 
         if (GUI.RepeatButton(new Rect(80, 40, 40, 40), "Right"))
         {
             camYaw += 0.25f;
-            sweating = true;
+            repeat = true;
         }
 
         if (GUI.Button(new Rect(80, 80, 40, 40), "Back"))

@@ -22,18 +22,18 @@ public class NetworkScript : MonoBehaviour
 	{
 		Nodes = new UnityScript.Lang.Array();
 		thePath = new UnityScript.Lang.Array();
-		object[] componentsInChildren = ((Component)this).GetComponentsInChildren(typeof(Transform));
+		object[] componentsInChildren = this.GetComponentsInChildren(typeof(Transform));
 		DJKNode node = null;
 		System.Collections.IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(componentsInChildren);
 		while (enumerator.MoveNext())
 		{
-			Transform newRule = (Transform)Boo.Lang.Runtime.RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
-			if (newRule != ((Component)this).transform)
+			Transform child = (Transform)Boo.Lang.Runtime.RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
+			if (child != this.transform)
 			{
 				node = new DJKNode();
-				node.node = newRule;
-				UnityRuntimeServices.Update(enumerator, (object)newRule);
-				Nodes.Add((object)node);
+				node.node = child;
+				UnityRuntimeServices.Update(enumerator, child);
+				Nodes.Add(node);
 			}
 		}
 		DJKNodes = (DJKNode[])Nodes.ToBuiltin(typeof(DJKNode));
@@ -59,15 +59,15 @@ public class NetworkScript : MonoBehaviour
 		{
 			o = enumerator.Current;
 			Boo.Lang.Runtime.RuntimeServices.SetProperty(o, "previous", null);
-			UnityRuntimeServices.Update(enumerator, (object)o);
+			UnityRuntimeServices.Update(enumerator, o);
 			Boo.Lang.Runtime.RuntimeServices.SetProperty(o, "dist", 9999);
-			UnityRuntimeServices.Update(enumerator, (object)o);
+			UnityRuntimeServices.Update(enumerator, o);
 			Boo.Lang.Runtime.RuntimeServices.SetProperty(o, "visited", false);
-			UnityRuntimeServices.Update(enumerator, (object)o);
+			UnityRuntimeServices.Update(enumerator, o);
 			if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(o, "node"), StartPoint))
 			{
 				Boo.Lang.Runtime.RuntimeServices.SetProperty(o, "dist", 0);
-				UnityRuntimeServices.Update(enumerator, (object)o);
+				UnityRuntimeServices.Update(enumerator, o);
 			}
 		}
 		UnityScript.Lang.Array CopyNodes = new UnityScript.Lang.Array((System.Collections.IEnumerable)Nodes);
@@ -77,7 +77,7 @@ public class NetworkScript : MonoBehaviour
 		index = 0;
 		int u;
 		u = 0;
-		NetworkNodeScript g = null;
+		NetworkNodeScript nodeScript = null;
 		u = -1;
 		while (CopyNodes.length > 0)
 		{
@@ -112,17 +112,17 @@ public class NetworkScript : MonoBehaviour
 			CopyNodes.RemoveAt(u);
 			index = 0;
 			DJKNode t = null;
-			g = (NetworkNodeScript)Boo.Lang.Runtime.RuntimeServices.Coerce(((Component)p.node).GetComponent(typeof(NetworkNodeScript)), typeof(NetworkNodeScript));
+			nodeScript = (NetworkNodeScript)Boo.Lang.Runtime.RuntimeServices.Coerce(p.node.GetComponent(typeof(NetworkNodeScript)), typeof(NetworkNodeScript));
 			object distToNext = null;
-			while (index < ((System.Array)g.Adjacent).Length)
+			while (index < nodeScript.Adjacent.Length)
 			{
-				if (g.Adjacent[index] == null)
+				if (nodeScript.Adjacent[index] == null)
 				{
 					index++;
 					continue;
 				}
-				distToNext = p.dist + Vector3.Distance(g.Adjacent[index].transform.position, ((Component)p.node).transform.position);
-				t = GetNode(g.Adjacent[index].transform);
+				distToNext = p.dist + Vector3.Distance(nodeScript.Adjacent[index].transform.position, p.node.transform.position);
+				t = GetNode(nodeScript.Adjacent[index].transform);
 				if (Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_GreaterThan", t.dist, distToNext)))
 				{
 					t.dist = Boo.Lang.Runtime.RuntimeServices.UnboxSingle(distToNext);
@@ -132,20 +132,20 @@ public class NetworkScript : MonoBehaviour
 			}
 		}
 		DJKNode x = null;
-		x = GetNode(((Component)EndPoint).transform);
-		thePath.Unshift((object)((Component)EndPoint).transform);
+		x = GetNode(EndPoint.transform);
+		thePath.Unshift(EndPoint.transform);
 		while (x.previous != null)
 		{
 			x = GetNode(x.previous);
-			thePath.Unshift((object)x.node);
+			thePath.Unshift(x.node);
 		}
 		splinePath = new UnityScript.Lang.Array();
 		if (thePath.length > 1)
 		{
-			splinePath = (UnityScript.Lang.Array)Boo.Lang.Runtime.RuntimeServices.Coerce(UnityRuntimeServices.Invoke(((Component)this).GetComponent(typeof(CustomSplineController)), "GetWPList", new object[2]
+			splinePath = (UnityScript.Lang.Array)Boo.Lang.Runtime.RuntimeServices.Coerce(UnityRuntimeServices.Invoke(this.GetComponent(typeof(CustomSplineController)), "GetWPList", new object[2]
 			{
 				thePath,
-				(object)checked(thePath.length * 4)
+				thePath.length * 4
 			}, typeof(MonoBehaviour)), typeof(UnityScript.Lang.Array));
 		}
 		else
@@ -156,7 +156,7 @@ public class NetworkScript : MonoBehaviour
 			{
 				c = enumerator3.Current;
 				splinePath.Add(UnityRuntimeServices.GetProperty(c, "position"));
-				UnityRuntimeServices.Update(enumerator3, (object)c);
+				UnityRuntimeServices.Update(enumerator3, c);
 			}
 		}
 		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(splinePath, null))
@@ -202,11 +202,8 @@ public class NetworkScript : MonoBehaviour
 	public virtual Transform FindClosestEntry(Vector3 loc)
 	{
 		Transform target = null;
-		target = null;
-		float newDist;
-		newDist = 0.0f;
-		float closeDist;
-		closeDist = 0.0f;
+		float newDist = 0.0f;
+		float closeDist = 0.0f;
 		NetworkNodeScript nns = null;
 		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(Nodes, null))
 		{
@@ -221,7 +218,7 @@ public class NetworkScript : MonoBehaviour
 			{
 				typeof(NetworkNodeScript)
 			}, typeof(MonoBehaviour)), typeof(NetworkNodeScript));
-			UnityRuntimeServices.Update(enumerator, (object)n);
+			UnityRuntimeServices.Update(enumerator, n);
 			if (!nns.isEntry)
 			{
 				continue;
@@ -229,16 +226,16 @@ public class NetworkScript : MonoBehaviour
 			if (target == null)
 			{
 				target = (Transform)Boo.Lang.Runtime.RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(n, "node"), typeof(Transform));
-				UnityRuntimeServices.Update(enumerator, (object)n);
+				UnityRuntimeServices.Update(enumerator, n);
 				continue;
 			}
 			newDist = Vector3.Distance((Vector3)UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(n, "node"), "position"), loc);
-			UnityRuntimeServices.Update(enumerator, (object)n);
+			UnityRuntimeServices.Update(enumerator, n);
 			closeDist = Vector3.Distance(target.position, loc);
 			if (!(newDist >= closeDist))
 			{
 				target = (Transform)Boo.Lang.Runtime.RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(n, "node"), typeof(Transform));
-				UnityRuntimeServices.Update(enumerator, (object)n);
+				UnityRuntimeServices.Update(enumerator, n);
 			}
 		}
 		return target;
@@ -247,11 +244,8 @@ public class NetworkScript : MonoBehaviour
 	public virtual Transform FindClosest(Vector3 loc)
 	{
 		Transform target = null;
-		target = null;
-		float newDist;
-		newDist = 0.0f;
-		float closeDist;
-		closeDist = 0.0f;
+		float newDist = 0.0f;
+		float closeDist = 0.0f;
 		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(Nodes, null))
 		{
 			return null;
@@ -264,16 +258,16 @@ public class NetworkScript : MonoBehaviour
 			if (target == null)
 			{
 				target = (Transform)Boo.Lang.Runtime.RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(n, "node"), typeof(Transform));
-				UnityRuntimeServices.Update(enumerator, (object)n);
+				UnityRuntimeServices.Update(enumerator, n);
 				continue;
 			}
 			newDist = Vector3.Distance((Vector3)UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(n, "node"), "position"), loc);
-			UnityRuntimeServices.Update(enumerator, (object)n);
+			UnityRuntimeServices.Update(enumerator, n);
 			closeDist = Vector3.Distance(target.position, loc);
 			if (!(newDist >= closeDist))
 			{
 				target = (Transform)Boo.Lang.Runtime.RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(n, "node"), typeof(Transform));
-				UnityRuntimeServices.Update(enumerator, (object)n);
+				UnityRuntimeServices.Update(enumerator, n);
 			}
 		}
 		return target;
@@ -281,9 +275,7 @@ public class NetworkScript : MonoBehaviour
 
 	public virtual void OnDrawGizmos()
 	{
-		Vector3 lastPos;
-		lastPos = default(Vector3);
-		lastPos = new Vector3(0, 0, 0);
+		Vector3 lastPos = new Vector3(0, 0, 0);
 		Gizmos.color = Color.green;
 		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(thePath, null))
 		{
@@ -295,12 +287,12 @@ public class NetworkScript : MonoBehaviour
 				if (lastPos != new Vector3(0, 0, 0))
 				{
 					Gizmos.DrawLine(lastPos, (Vector3)UnityRuntimeServices.GetProperty(n, "position"));
-					UnityRuntimeServices.Update(enumerator, (object)n);
+					UnityRuntimeServices.Update(enumerator, n);
 				}
 				Gizmos.DrawSphere((Vector3)UnityRuntimeServices.GetProperty(n, "position"), 3);
-				UnityRuntimeServices.Update(enumerator, (object)n);
+				UnityRuntimeServices.Update(enumerator, n);
 				lastPos = (Vector3)UnityRuntimeServices.GetProperty(n, "position");
-				UnityRuntimeServices.Update(enumerator, (object)n);
+				UnityRuntimeServices.Update(enumerator, n);
 			}
 		}
 		lastPos = new Vector3(0, 0, 0);
@@ -315,12 +307,12 @@ public class NetworkScript : MonoBehaviour
 				if (lastPos != new Vector3(0, 0, 0))
 				{
 					Gizmos.DrawLine(lastPos, (Vector3)n);
-					UnityRuntimeServices.Update(enumerator2, (object)n);
+					UnityRuntimeServices.Update(enumerator2, n);
 				}
 				Gizmos.DrawSphere((Vector3)n, 3);
-				UnityRuntimeServices.Update(enumerator2, (object)n);
+				UnityRuntimeServices.Update(enumerator2, n);
 				lastPos = (Vector3)n;
-				UnityRuntimeServices.Update(enumerator2, (object)n);
+				UnityRuntimeServices.Update(enumerator2, n);
 			}
 		}
 		Gizmos.color = Color.green;
