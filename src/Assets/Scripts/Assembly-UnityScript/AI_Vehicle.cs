@@ -22,7 +22,7 @@ public class AI_Vehicle : MonoBehaviour
         GasLevel = 0f;
         VehicleNetwork = (NetworkScript) GameObject.Find("StraddleNetwork").GetComponent(typeof(NetworkScript));
         Working = false;
-        StartCoroutine_Auto(this.DriveAI());
+        StartCoroutine(DriveAI());
     }
     public virtual void Update()
     {
@@ -33,7 +33,7 @@ public class AI_Vehicle : MonoBehaviour
         {
             if (!(Working))
             {
-                StartCoroutine_Auto(this.NetworkMove(new Vector3(262f, 32f, 508f)));
+                StartCoroutine(NetworkMove(new Vector3(262f, 32f, 508f)));
             }
             yield return null;
         }
